@@ -1,0 +1,14 @@
+using UnityEngine;
+using UnityEngine.Rendering;
+
+namespace CALNELIA.Glow
+{
+    /// <summary>
+    /// Luminance is 0, so it is used when no workflow is set.
+    /// </summary>
+    public enum Workflow
+    {
+        Luminance,
+        Selective
+    }
+}

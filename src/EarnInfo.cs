@@ -1,0 +1,122 @@
+using UnityEngine;
+
+/// <summary>
+/// Gold earned per arriving car at one station; stationID is also used as the world index.
+/// </summary>
+public class EarnInfo
+{
+    private const int   SPECIAL_CAR_MUL = 2;
+    private const float BASE_EARN = 45;
+    private const float STATION_COST_MUL = 1000;
+
+    private CarInfo carInfo;
+
+    public int StationID { get { return stationID; } }
+    readonly int stationID;
+    public EarnInfo(int _stationID)
+    {
+        stationID = _stationID;
+    }
+
+    /// <summary>
+    /// Earn is 45 * 1000^StationID * doubleGold * boost * price attribute, e.g. station 1 with all
+    /// multipliers at 1 gives 45,000.
+    /// </summary>
+    public BigNumber GetEarn()
+    {
+        float catchMul = Singleton<BottomDataMgr>.Instance.GetDatas(StationID).priceData.GetAttribute();
+        float doubleGoldMul = Singleton<BonusMgr>.Instance.GetGlobalValue(BonusType.DoubleGold);
+        float worldBoostMul = Singleton<BonusMgr>.Instance.BoostInfo.GetGlobalValue();
+
+        BigNumber data = new BigNumber(BASE_EARN);
+        data.Times(ToolMgr.Pow(STATION_COST_MUL, StationID));
+        data.Times(doubleGoldMul* worldBoostMul * catchMul);
+
+        return data;
+    }
+
+    /// <summary>
+    /// Same base as GetEarn but without the DoubleGold and boost multipliers.
+    /// </summary>
+    public BigNumber GetBaseEarn()
+    {
+        var baseProductionLevel = (Singleton<BottomDataMgr>.Instance.GetDatas(StationID).priceData.GetAttribute());
+        return new BigNumber(baseProductionLevel * BASE_EARN * ToolMgr.Pow(STATION_COST_MUL, StationID));
+    }
+
+
+    public void AddEarn(CarInfo _carInfo)
+    {
+        carInfo = _carInfo;
+        BigNumber data;
+        Vector3 effectSpwanPos = carInfo.carInfoGo.transform.position + new Vector3(0, 8);
+
+        // While DoubleGold is active, special cars lose their x2, so the two bonuses never stack.
+        if (Singleton<BonusMgr>.Instance.IsGlobalUp(BonusType.DoubleGold))
+        {
+            data = GetEarn();
+        }
+        else
+        {
+            data = carInfo.CurCarType == CarType.Special ? GetEarn().Times(SPECIAL_CAR_MUL) : GetEarn();
+        }
+       
+        if(carInfo!=null)
+            data.Times(carInfo.GetNewSkinMul());
+
+        Singleton<CurrencyMgr>.Instance.AddGold(data, GoldType.Gold);
+
+        // Experience equals the gold amount, raised by 1.5x outside world 0.
+        Send.SendMsg(SendType.AddExp, new object[] { data * (carInfo.WorldID == 0? 1 : 1.5f) });
+
+        // Vibration, particles and the floating text happen only for the world on screen; gold and
+        // experience are credited for every world.
+        if (stationID == Singleton<WorldMgr>.Instance.WorldID)
+        {
+            Singleton<SettingsMgr>.Instance.PlayVibrate(MoreMountains.NiceVibrations.HapticTypes.LightImpact);
+
+            if (Singleton<BonusMgr>.Instance.IsGlobalUp(BonusType.DoubleExp))
+            {
+                Send.SendMsg(SendType.CreateExpEffect, new object[] { effectSpwanPos });
+            }
+
+            if (Singleton<BonusMgr>.Instance.IsGlobalUp(BonusType.DoubleGold))
+            {
+                // 掉落特效 暴击 两倍金币特效
+                Singleton<ParticleMgr>.Instance.CreateParticle(ParticleType.moreCoin, effectSpwanPos);
+            }
+            else
+            {
+                Singleton<ParticleMgr>.Instance.CreateParticle(ParticleType.coin, effectSpwanPos);
+            }
+            
+
+            GameObject go = Singleton<ObjectPool>.Instance.Get("Env", "txtEarn");
+            EarnProxy earnProxy = go.GetComponent<EarnProxy>();
+            earnProxy.SetData(data);
+        }
+
+        // Cash rewards only come from the last usable world. If the camera is inactive, the reward
+        // is credited directly with no fly animation.
+        if (stationID == Singleton<WorldMgr>.Instance.lastCanUseWorldID)
+        {
+            int reward = Singleton<NORTETECMgr>.Instance.GetCircleReward(stationID + 1);
+
+            var cam = Util.GetChildControl<Camera>(Singleton<SkinMgr>.Instance.mainRootGO, "Main Camera");
+            if (reward > 0 && stationID == Singleton<WorldMgr>.Instance.WorldID && cam != null)
+            {
+
+                if (cam.gameObject.activeInHierarchy)
+                {
+                    Vector3 uiPos = Singleton<ToolMgr>.Instance.WorldPosToUI(cam, effectSpwanPos);
+                    Send.SendMsg(SendType.SetFlyHBTarget, new object[] {null, reward, uiPos, true, 1, false });
+                }
+                else
+                {
+                    Singleton<NORTETECMgr>.Instance.ChangeCurHBCount(reward);
+                    Send.SendMsg(SendType.GetHB, new object[] { reward });
+                }
+            }
+        }
+    }
+}
