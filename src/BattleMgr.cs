@@ -1,20 +1,5 @@
 using UnityEngine;
 
-public enum BattleState
-{
-	StartWindow,
-	Game,
-	PauseWindow,
-    FastTravel,
-}
-
-public enum DeviceType
-{
-	Phone = 1,
-	PhoneX = 2,
-	Ipad = 3,
-}
-
 /// <summary>
 /// Owns the play-session state, the detected device shape and the main camera's adapter.
 /// </summary>

@@ -343,8 +343,8 @@ public class BonusMgr : Singleton<BonusMgr>
 	void ResetFlyTime()
 	{
 		var jsonInfo = Singleton<JsonMgr>.Instance.CurJsonInfo;
-		int min = jsonInfo.free_fly_min_frequency;
-		int max = jsonInfo.free_fly_max_frequency;
+		float min = jsonInfo.free_fly_min_frequency;
+		float max = jsonInfo.free_fly_max_frequency;
 		curFlyBonusTime = curFlyBonusTime = Singleton<NORTETECMgr>.Instance.GetHBCD(HBCDType.FlyHB);
 		isShowFlyBonus = true;
 	}

@@ -166,7 +166,7 @@ public class BonusPanelProxy : MonoBehaviour
         int index = 0;
         // Any other bonus type keeps index 0 and shows the speed look; all four color lists need
         // at least three entries.
-        if (bonusType == BonusType.BoostBonus)
+        if (bonusType == BonusType.Boost)
         {
             index = 0;
         }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System;
-using EGA;
 
 /// <summary>
 /// Visual mirror of one CarInfo; it owns no game state and copies position, drift and boost flags

@@ -148,7 +148,7 @@ public class CollectWindow : BaseWindowWrapper<CollectWindow>
                 {
                     // For a new world, mul is unused; the reward is marked shown with true here
                     // and false on close.
-                    World curWorldData = Singleton<WorldMgr>.Instance.worldInfoList[Singleton<WorldMgr>.Instance.WorldID];
+                    WorldInfo curWorldData = Singleton<WorldMgr>.Instance.worldInfoList[Singleton<WorldMgr>.Instance.WorldID];
                     curWorldData?.HasShowReward(true);
                 }
                 break;
@@ -175,7 +175,7 @@ public class CollectWindow : BaseWindowWrapper<CollectWindow>
                 break;
             case CollectType.NewWorld:
                 {
-                    World curWorldData = Singleton<WorldMgr>.Instance.worldInfoList[Singleton<WorldMgr>.Instance.WorldID];
+                    WorldInfo curWorldData = Singleton<WorldMgr>.Instance.worldInfoList[Singleton<WorldMgr>.Instance.WorldID];
                     curWorldData?.HasShowReward(false);
                     Singleton<WindowMgr>.Instance.CloseWindow<CollectWindow>();
                 }

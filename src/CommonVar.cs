@@ -60,6 +60,7 @@ public enum CarType
 public enum CatchType
 {
     Free,
+    AD = Free,
     Diamond,
 }
 
@@ -237,15 +238,6 @@ public enum ParticleType
     NewSkin,
     CollectSuper,
     coinMore,
-}
-
-public enum RefitItemState
-{
-    /// <summary>
-    /// Unlcok is 0, so an unset value reads as unlocked.
-    /// </summary>
-    Unlcok,
-    Lock
 }
 
 public enum RefitType

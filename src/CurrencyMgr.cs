@@ -81,7 +81,7 @@ public class CurrencyMgr : Singleton<CurrencyMgr>
 
     private void GoldChange (GoldType type) {
         // One message per balance type so each display refreshes separately.
-        Send.SendMsg (type == GoldType.Gold ? SendType.UpdateGoldText : SendType.UpdateSuperGoldText);
+        Send.SendMsg (type == GoldType.Gold ? SendType.GoldChange : SendType.DiamondChange);
     }
     #endregion
 }

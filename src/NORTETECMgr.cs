@@ -5,15 +5,6 @@ using DG.Tweening;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
-public enum HBCDType
-{
-    FlyHB,
-    UpLeft,
-    UpRight,
-    Dragon,
-    DropHB,
-}
-
 /// <summary>
 /// Bridge to the native Java classes named below; every call builds a fresh AndroidJavaClass and
 /// falls back to a default value when the null check fails.

@@ -1,9 +1,4 @@
 using UnityEngine;
-public enum OperationState
-{
-    MainScene,
-    SkinScene
-}
 public partial class PlayerMgr : Singleton<PlayerMgr>
 {
     private OperationState m_operationState;

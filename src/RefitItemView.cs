@@ -107,7 +107,7 @@ public class RefitItemView
     {
         if (refitInfo != null)
         {
-            refitInfo.TryUpgrade();
+            refitInfo.TryUpgrade(false);
         }
     }
 

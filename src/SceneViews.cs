@@ -1,4 +1,3 @@
-using NORDETO;
 using UnityEngine;
 /// <summary>
 /// Scene-level view that owns one pooled SceneItemView and refreshes it from broadcast messages;

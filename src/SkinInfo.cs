@@ -1,4 +1,3 @@
-using NORDETO;
 using UnityEngine;
 
 public class SkinInfo

@@ -1,12 +1,7 @@
 using System.Collections.Generic;
-using NORDETO;
 using System.Linq;
 using System;
 using UnityEngine;
-public enum CatchType {
-    AD,
-    Diamond
-}
 public class SkinMgr : Singleton<SkinMgr>
 {
     public List<SkinInfo> skinInfoList;

@@ -1,5 +1,3 @@
-using deVoid.Utils;
-using TalriVo;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using TSpace;
 /// <summary>
 /// Popup that shows the prize from the wheel; closing it is what sends the reward message.
 /// </summary>

@@ -1,4 +1,3 @@
-using TSpace;
 using UnityEngine;
 using UnityEngine.UI;
 /// <summary>

@@ -3,7 +3,6 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using TSpace;
 using Newtonsoft.Json;
 using DG.Tweening;
 

@@ -102,7 +102,7 @@ public class StationItemView
  
         // Each branch sets the lock and unlock panels itself, so a reused item shows only the
         // current state.
-        if (stationInfo.State == StationState.Cur)
+        if (stationInfo.State == StationState.InUse)
         {
             btnUnlock.gameObject.SetActive(false);
             imgChoose.gameObject.SetActive(true);

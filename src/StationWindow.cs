@@ -3,7 +3,6 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using TSpace;
 
 /// <summary>
 /// Scrolling list of stations that can close itself five seconds after opening when

@@ -1,4 +1,3 @@
-using deVoid.Utils;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Brarano;
 using System.Threading;
 using System.Timers;
 

@@ -1,4 +1,3 @@
-using deVoid.Utils;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -325,14 +324,6 @@ public class WorldMgr : Singleton<WorldMgr>
             }
         }
     }
-}
-
-public enum StationState
-{
-    Unlock = 1,
-    InUse,
-    Lock,
-    CanUnlock,
 }
 
 /// <summary>

@@ -1,0 +1,11 @@
+// Stand-in for UnityEngine.EventSystems.BaseEventData (Unity engine, not on this machine): the argument of
+// EventTrigger callbacks.
+namespace UnityEngine.EventSystems
+{
+    public class BaseEventData
+    {
+        public BaseEventData(EventSystem eventSystem)
+        {
+        }
+    }
+}

@@ -1,0 +1,67 @@
+using Xunit;
+
+/// <summary>
+/// BigNumber, which every price and reward rests on: arithmetic, comparisons and the display with
+/// unit suffixes.
+/// </summary>
+public class BigNumberTests
+{
+    [Fact]
+    public void ArithmeticChangesInPlaceOrMakesANewNumber()
+    {
+        var n = new BigNumber(100);
+        Assert.Same(n, n.Times(3));
+        n.Add(new BigNumber(50));
+        n.Minus(new BigNumber(25));
+        Assert.Equal(325, n.TurnToDoble());
+
+        var copy = new BigNumber(n);
+        Assert.Same(copy, copy.SetNumber(1f));
+        Assert.Equal(325, n.TurnToDoble());
+
+        Assert.Equal(650, (n + n).TurnToDoble());
+        Assert.Equal(300, (n - new BigNumber(25)).TurnToDoble());
+        Assert.Equal(162.5, (n * 0.5f).TurnToDoble());
+        Assert.Equal(0.25, (new BigNumber(1) / new BigNumber(4)).TurnToDoble());
+        Assert.Equal(325, n.TurnToDoble());
+
+        n.ResetBigNum();
+        Assert.Equal(0, n.TurnToDoble());
+    }
+
+    [Fact]
+    public void IsBiggerChecksAreStrict()
+    {
+        var five = new BigNumber(5);
+        var alsoFive = new BigNumber(5d);
+        var seven = new BigNumber(null, 7);
+        Assert.False(five.IsBiggerThan(alsoFive));
+        Assert.False(five.IsBiggerAndNotEquals(alsoFive));
+        Assert.True(seven.IsBiggerThan(five));
+        Assert.True(seven.IsBiggerAndNotEquals(five));
+        Assert.True(five >= alsoFive && five <= alsoFive && !(five > alsoFive));
+        Assert.True(seven > five && five < seven && !(seven <= five));
+    }
+
+    [Theory]
+    [InlineData(0, "0", "0", "0")]
+    [InlineData(2.5, "2", "2.5", "2.5")]
+    [InlineData(999, "999", "999", "999")]
+    [InlineData(1234, "1.23K", "1.23K", "1.23K")]
+    [InlineData(123456, "123.45K", "123.45K", "123K")]
+    [InlineData(30000, "30K", "30K", "30K")]
+    [InlineData(1.5e6, "1.5M", "1.5M", "1.5M")]
+    [InlineData(4.567e9, "4.56B", "4.56B", "4.56B")]
+    [InlineData(7e12, "7T", "7T", "7T")]
+    [InlineData(1e15, "1aa", "1aa", "1aa")]
+    [InlineData(2.5e18, "2.5ab", "2.5ab", "2.5ab")]
+    [InlineData(3e93, "3ba", "3ba", "3ba")]
+    [InlineData(-1234, "-1.23K", "-1.23K", "-1.23K")]
+    public void DisplayCutsToUnits(double value, string round, string full, string threeDigits)
+    {
+        var n = new BigNumber(value);
+        Assert.Equal(round, n.ToRoundString());
+        Assert.Equal(full, n.ToString());
+        Assert.Equal(threeDigits, n.To3LengthString());
+    }
+}
