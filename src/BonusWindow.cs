@@ -1,4 +1,3 @@
-using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
@@ -47,7 +46,7 @@ public class BonusWindow : BaseWindowWrapper<BonusWindow>
 
     private void Refresh(BonusInfo boostInfo)
     {
-        txtTime.text = ToolMgr.FormatTime(Mathf.Max(0, boostInfo.BonusTime), "");
+        txtTime.text = ToolMgr.FormatTime(boostInfo.BonusTime);
     }
 
     // The window stays open, so the new time shows once the ad has paid.

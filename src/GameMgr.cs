@@ -84,6 +84,7 @@ public class GameMgr : SingletonMonoBehavior<GameMgr>
         Singleton<SuperManagerMgr>.Instance.Update();
         Singleton<UltraMgr>.Instance.Update();
         Singleton<WaitingMgr>.Instance.Update();
+        Singleton<SignMgr>.Instance.Update();
     }
 
     private void OnApplicationFocus(bool focus)
@@ -159,5 +160,7 @@ public class GameMgr : SingletonMonoBehavior<GameMgr>
         Singleton<WorldMgr>.Instance.Clear();
         Singleton<CurrencyMgr>.Instance.Clear();
         Singleton<TimeMgr>.Instance.Clear();
+        Singleton<SignMgr>.Instance.Clear();
+        Singleton<GradeMgr>.Instance.Clear();
     }
 }

@@ -75,7 +75,6 @@ public class ObjectPool : Singleton<ObjectPool>
                 return null;
             }
             go = Object.Instantiate(prefab, parent, worldPositionStays);
-            go.name = name;
             pathDic[go] = path;
         }
         go.SetActive(true);

@@ -142,13 +142,13 @@ public class SignMgr : Singleton<SignMgr>
         BigNumber reward;
         if (info.refSign.SignType == SignType.Diamond)
         {
-            reward = new BigNumber(Convert.ToDouble(info.refSign.RewardNum) * mul);
+            reward = new BigNumber(info.refSign.RewardNum * mul);
             Singleton<CurrencyMgr>.Instance.AddGold(reward, GoldType.Diamond);
         }
         else
         {
             reward = new BigNumber(mul);
-            Send.SendMsg(SendType.AddSignSkin, Convert.ToInt32(info.refSign.RewardNum), mul);
+            Send.SendMsg(SendType.AddSignSkin, info.refSign.RewardNum, mul);
         }
 
         SignDay++;
