@@ -86,7 +86,7 @@ namespace UnityEngine
         }
 
         /// <summary>Engine components: every field; game components: public or [SerializeField], not
-        /// [NonSerialized] nor readonly. Never UnityEvents or delegates. References into the copied
+        /// [NonSerialized] nor readonly. Never delegates, nor UnityEvents but their persistent calls. References into the copied
         /// hierarchy point into the copy; lists and arrays are new ones.</summary>
         static void CopyFields(Component src, Component dst, Dictionary<Object, Object> map)
         {
@@ -95,6 +95,8 @@ namespace UnityEngine
                 bool engine = t.Namespace != null && engineSpaces.Any(s => t.Namespace == s || t.Namespace.StartsWith(s + "."));
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
+                    if (f.GetValue(src) is Events.UnityEventBase ev && f.GetValue(dst) is Events.UnityEventBase copy)
+                        foreach (var (target, method) in ev.persistentCalls) copy.persistentCalls.Add(((Object)Remap(target, map), method));
                     if (f.IsDefined(typeof(NonSerializedAttribute)) || typeof(Delegate).IsAssignableFrom(f.FieldType) || IsUnityEvent(f.FieldType)) continue;
                     if (!engine && (f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField))))) continue;
                     f.SetValue(dst, Remap(f.GetValue(src), map));

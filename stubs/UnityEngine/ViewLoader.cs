@@ -16,7 +16,9 @@
 //   enum member name, Vector2/Vector3 "x,y[,z]", Color "#RRGGBB[AA]" or "r,g,b,a", GameObject/Transform/
 //   Component: the path of an object in this file relative to the root ("" or "." = the root; a component
 //   type takes that object's component), Sprite/Material/...: a placeholder of that name, List<T>/T[]: items
-//   separated by "|". The field is an instance field (any visibility, base classes too), else a settable property.
+//   separated by "|", UnityEvent (e.g. Button.onClick): persistent calls "[path/]Component.Method" separated by
+//   "|" (path as above, default the object itself). The field is an instance field (any visibility, base
+//   classes too), else a property (settable, or an event's getter).
 // Mistakes are reported with Debug.LogError("file:line: ...") and the rest of the view still loads.
 using System;
 using System.Collections;
@@ -159,6 +161,17 @@ namespace UnityEngine
             for (Type t = c.GetType(); t != null; t = t.BaseType)
             {
                 PropertyInfo p = t.GetProperty(name, Members);
+                if (p?.GetValue(c) is Events.UnityEventBase ev)
+                {
+                    foreach (string call in value.Split('|'))
+                    {
+                        int slash = call.LastIndexOf('/'), dot = call.LastIndexOf('.');
+                        Transform tr = slash < 0 ? c.transform : root.transform.Find(call.Substring(0, slash));
+                        Component target = tr?.gameObject.GetComponent(FindType(call.Substring(slash + 1, dot - slash - 1)));
+                        ev.persistentCalls.Add((target ?? throw new ArgumentException("no target " + call), call.Substring(dot + 1)));
+                    }
+                    return;
+                }
                 if (p?.SetMethod != null) { p.SetValue(c, Convert(value, p.PropertyType, root)); return; }
             }
             throw new MissingFieldException("no such field or settable property");

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Events.UnityEventBase (Unity engine, not on this machine): the runtime listener
-// list shared by UnityEvent and UnityEvent<T0>. Instantiate gives a copy a fresh event (runtime listeners are
-// not serialized), which the engine core's cloning relies on by this type.
+// list shared by UnityEvent and UnityEvent<T0>, and the persistent calls a view wires (a target component and
+// a public method name, as Unity's inspector does). Instantiate gives a copy a fresh event with only the
+// persistent calls, retargeted into the copy (runtime listeners are not serialized).
 using System;
 using System.Collections.Generic;
 
@@ -9,6 +10,7 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         private readonly List<Delegate> calls = new List<Delegate>();
+        internal readonly List<(Object target, string method)> persistentCalls = new List<(Object, string)>();
 
         protected void AddCall(Delegate call)
         {
@@ -25,6 +27,12 @@ namespace UnityEngine.Events
         public void RemoveAllListeners()
         {
             calls.Clear();
+        }
+
+        protected void InvokePersistent(object[] args)
+        {
+            foreach (var (target, method) in persistentCalls.ToArray())
+                if (target) target.GetType().GetMethod(method, args.Length == 0 ? Type.EmptyTypes : new[] { args[0].GetType() })?.Invoke(target, args);
         }
 
         // A snapshot, so listeners added or removed while invoking take effect on the next Invoke.
