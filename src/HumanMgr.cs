@@ -79,6 +79,7 @@ public class HumanMgr : Singleton<HumanMgr>
         Send.RegisterMsg(SendType.RemoveHumanInfo, OnRemoveHumanInfo);
         Send.RegisterMsg(SendType.RefreshHumanQueue, OnRefreshHumanQueue);
         Send.RegisterMsg(SendType.RefreshOuterHuman, OnRefreshOuterHuman);
+        Send.RegisterMsg(SendType.RefreshEnterHuman, OnRefreshHumanQueue);
     }
     public void ClearMsg()
     {
@@ -87,6 +88,7 @@ public class HumanMgr : Singleton<HumanMgr>
         Send.UnregisterMsg(SendType.RemoveHumanInfo, OnRemoveHumanInfo);
         Send.UnregisterMsg(SendType.RefreshHumanQueue, OnRefreshHumanQueue);
         Send.UnregisterMsg(SendType.RefreshOuterHuman, OnRefreshOuterHuman);
+        Send.UnregisterMsg(SendType.RefreshEnterHuman, OnRefreshHumanQueue);
     }
 
 
