@@ -53,6 +53,8 @@ public class HBMgr: SingletonMonoBehavior<HBMgr>
     /// </summary>
     public void Init()
     {
+        // Initialised in the boot scene by HWManager, so it must outlive the load of Main as HWManager does.
+        DontDestroyOnLoad(gameObject);
         m_hbReddemClick = LocalSave.GetBool(HBREDEEM_CLICK_TUTORIAL);
         m_hbReddem = LocalSave.GetBool(HBREDEEM_TUTORIAL);
         ShowHBDailyBtn = Singleton<NORTETECMgr>.Instance.IsBonusShow();

@@ -75,7 +75,7 @@ public class HBRewardWindow : BaseWindowWrapper<HBRewardWindow>
         SingletonMonoBehavior<HBMgr>.Instance.GetHBResult(false);
     }
 
-    // A failed result keeps the window open; NORTETECMgr shows the message.
+    // A taken packet adds its reward to the shown count; a failed result keeps the window open and NORTETECMgr shows the message.
     private void OnHBResult(HBGetResult result)
     {
         if (result.code != 0 || !hasOpen)
@@ -83,6 +83,7 @@ public class HBRewardWindow : BaseWindowWrapper<HBRewardWindow>
             return;
         }
         Singleton<SettingsMgr>.Instance.PlaySound(SoundType.Collect);
+        Singleton<NORTETECMgr>.Instance.ChangeCurHBCount(result.reward);
         Close();
     }
 

@@ -82,6 +82,7 @@ public class MainWindow : BaseWindowWrapper<MainWindow>
         Send.RegisterMsg(SendType.CreateClickEffect, OnCreateClickEffect);
         Send.RegisterMsg(SendType.CreateAutoClickEffect, OnCreateAutoClickEffect);
         Send.RegisterMsg(SendType.WorldChange, WorldChange);
+        Send.RegisterMsg(SendType.SetFlyHBTarget, OnSetFlyHBTarget);
     }
 
     protected override void ClearMsg()
@@ -94,6 +95,7 @@ public class MainWindow : BaseWindowWrapper<MainWindow>
         Send.UnregisterMsg(SendType.CreateClickEffect, OnCreateClickEffect);
         Send.UnregisterMsg(SendType.CreateAutoClickEffect, OnCreateAutoClickEffect);
         Send.UnregisterMsg(SendType.WorldChange, WorldChange);
+        Send.UnregisterMsg(SendType.SetFlyHBTarget, OnSetFlyHBTarget);
     }
 
     private void OnCreateAutoClickEffect(object[] _objs)
@@ -105,6 +107,12 @@ public class MainWindow : BaseWindowWrapper<MainWindow>
     {
         var _v = (Vector2)_objs[0];
         Singleton<ParticleMgr>.Instance.CreateParticle(ParticleType.click, _v, clickRootRT);
+    }
+
+    // 飞行红包 (config, gain, pos, auto, count, animFly)：从 pos 飞向主界面
+    private void OnSetFlyHBTarget(object[] objs)
+    {
+        SingletonMonoBehavior<GainCoinCtrl>.Instance.ShowFlyEffect((HBConfig)objs[0], (int)objs[1], (Vector3)objs[2], transform.position, (bool)objs[3], (int)objs[4], (bool)objs[5]);
     }
 
     private void WorldChange(object[] objs)

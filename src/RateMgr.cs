@@ -71,6 +71,7 @@ public class RateMgr : Singleton<RateMgr>
     }
     public void ShowRate(int grade)
     {
+        this.OpenRate();
     }
     private bool ChangeWithOpen()
     {

@@ -391,11 +391,9 @@ public class RefitInfo
             Singleton<GameAnalytics>.Instance.Log_Event("ornament", valuesPair);
         }
 
-        // The level goes up before GetCost, so the gold taken is the price of the next level, not
-        // the one CanBuy checked.
-        CurLevel = CurLevel + 1;
-
         Singleton<CurrencyMgr>.Instance.MinusGold(GetCost(), GoldType.Gold);
+
+        CurLevel = CurLevel + 1;
 
         // Matched by the Des string, so renaming the table entry stops the UnlockSpeed message.
         if (refRefit.Des == "Speed Up")

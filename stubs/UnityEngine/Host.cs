@@ -96,20 +96,30 @@ namespace UnityEngine
         }
 
         /// <summary>A press on a world object: PointerDown at its screen point to the topmost active
-        /// EventTrigger with pointer entries, one frame, then PointerUp.</summary>
+        /// EventTrigger with pointer entries whose rect holds that point, one frame, then PointerUp.</summary>
         public static bool Tap(string path)
         {
             GameObject go = Find(path);
             Camera cam = Camera.main;
             if (!go || !cam) return false;
+            Vector2 point = cam.WorldToScreenPoint(go.transform.position);
             EventTrigger et = World.Objects(true).Select(g => g.GetComponent<EventTrigger>())
-                .LastOrDefault(t => t && t.enabled && t.triggers.Any(e => e.eventID == EventTriggerType.PointerDown || e.eventID == EventTriggerType.PointerUp));
+                .LastOrDefault(t => t && t.enabled && Covers(t.transform as RectTransform, point)
+                    && t.triggers.Any(e => e.eventID == EventTriggerType.PointerDown || e.eventID == EventTriggerType.PointerUp));
             if (!et) return false;
-            var data = new PointerEventData(null) { position = cam.WorldToScreenPoint(go.transform.position) };
+            var data = new PointerEventData(null) { position = point };
             Dispatch(et, EventTriggerType.PointerDown, data);
             Frame(FrameLength);
             Dispatch(et, EventTriggerType.PointerUp, data);
             return true;
+        }
+
+        /// <summary>Whether the rect, centred on its screen point, holds the point.</summary>
+        static bool Covers(RectTransform rt, Vector2 point)
+        {
+            if (rt is null) return false;
+            Vector2 d = point - rt.ScreenPoint();
+            return Math.Abs(d.x) <= rt.sizeDelta.x / 2f && Math.Abs(d.y) <= rt.sizeDelta.y / 2f;
         }
 
         static bool Dispatch(EventTrigger et, EventTriggerType type, BaseEventData data)
