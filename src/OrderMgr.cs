@@ -365,9 +365,8 @@ public class OrderMgr : Singleton<OrderMgr>
     {
         // Poor..High give 1..4, so richer orders scale the reward linearly.
         int index = GetOrderTypeIndex(CurOrderShowInfo.CurOrderType) + 1;
-        BigNumber baseNum = Singleton<BonusMgr>.Instance.GetShowFlyNum();
+        BigNumber baseNum = new BigNumber(Singleton<BonusMgr>.Instance.GetShowFlyNum());
 
-        // Scales the value BonusMgr returned directly.
         baseNum.Times(Singleton<JsonMgr>.Instance.CurJsonInfo.order_reward_multiplier * index);
 
         rewardNum.SetNumber(new BigNumber(baseNum));

@@ -168,7 +168,6 @@ public class SpinWindow : BaseWindowWrapper<SpinWindow>
     {
         // The very first spin is free on the diamond button, which shows the teaching hand and
         // hides the ad button.
-        btnDiamond.gameObject.SetActive(SpinMgr.Instance.FirstSpin);
         if (SpinMgr.Instance.FirstSpin)
         {
             Util.SetActiveExten(btnAd.gameObject, false);

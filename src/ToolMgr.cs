@@ -137,12 +137,12 @@ public class ToolMgr : Singleton<ToolMgr>
     }
 
     /// <summary>
-    /// Screen point of worldPos seen by cam, measured from the screen centre (the UI root's
-    /// origin).
+    /// The UI world position over worldPos seen by cam: its screen point, from the screen centre,
+    /// placed on the modal canvas.
     /// </summary>
     public Vector3 WorldPosToUI(Camera cam, Vector3 worldPos)
     {
         Vector3 screenPos = cam.WorldToScreenPoint(worldPos);
-        return new Vector3(screenPos.x - Screen.width / 2f, screenPos.y - Screen.height / 2f, 0);
+        return UIRootTwoD.Instance.modalCanvas.transform.TransformPoint(new Vector3(screenPos.x - Screen.width / 2f, screenPos.y - Screen.height / 2f, 0));
     }
 }

@@ -1,5 +1,4 @@
-// Stand-in for UnityEngine.Networking.UnityWebRequest (Unity engine, not on this machine): a GET on a
-// background Task. GAME_URL_MAP="prefix=replacement;..." rewrites the URL by its first matching prefix;
+// Stand-in for UnityEngine.Networking.UnityWebRequest (Unity engine, not on this machine): a GET. GAME_URL_MAP="prefix=replacement;..." rewrites the URL by its first matching prefix;
 // file:// is read from disk, http(s) goes through HttpClient. Failures set error, never throw.
 using System;
 using System.IO;
@@ -27,20 +26,23 @@ namespace UnityEngine.Networking
 
         public static UnityWebRequest Get(string uri) => new UnityWebRequest { url = uri };
 
+        /// <summary>A file:// request is read at once (a local read takes no frames); http(s) runs on a Task.</summary>
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
-            Task.Run(async () =>
+            string u = Map(url);
+            if (u.StartsWith("file://"))
+            {
+                try { downloadHandler.text = File.ReadAllText(u.Substring("file://".Length)); }
+                catch (Exception e) { error = e.Message; }
+                done = true;
+            }
+            else Task.Run(async () =>
             {
                 try
                 {
-                    string u = Map(url);
-                    if (u.StartsWith("file://")) downloadHandler.text = File.ReadAllText(u.Substring("file://".Length));
-                    else
-                    {
-                        HttpResponseMessage r = await http.GetAsync(u);
-                        downloadHandler.text = await r.Content.ReadAsStringAsync();
-                        if (!r.IsSuccessStatusCode) error = "HTTP/1.1 " + (int)r.StatusCode + " " + r.ReasonPhrase;
-                    }
+                    HttpResponseMessage r = await http.GetAsync(u);
+                    downloadHandler.text = await r.Content.ReadAsStringAsync();
+                    if (!r.IsSuccessStatusCode) error = "HTTP/1.1 " + (int)r.StatusCode + " " + r.ReasonPhrase;
                 }
                 catch (Exception e) { error = e.Message; }
                 finally { done = true; }
