@@ -12,10 +12,6 @@ public class CheatWindow : BaseWindowWrapper<CheatWindow>
         btnClose = Util.GetChildControl<Button>(gameObject, "Root/btnClose");
     }
 
-    protected override void OnOpen()
-    {
-    }
-
     protected override void InitMsg()
     {
         btnClose.onClick.AddListener(OnBtnCloseClick);

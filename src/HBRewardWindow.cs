@@ -23,10 +23,6 @@ public class HBRewardWindow : BaseWindowWrapper<HBRewardWindow>
         btnClose = Util.GetChildControl<Button>(gameObject, "Root/btnClose");
     }
 
-    protected override void OnOpen()
-    {
-    }
-
     protected override void InitMsg()
     {
         btnOpen.onClick.AddListener(OnBtnOpenClick);

@@ -1,11 +1,11 @@
 using UnityEngine;
 
 /// <summary>
-/// 池中的特效：播放后过 lifeTime 秒自动回收到对象池。
+/// 池中的特效：播放后过 LIFE_TIME 秒自动回收到对象池。
 /// </summary>
 public class RecycleParticle : MonoBehaviour
 {
-    public float lifeTime = 2f;
+    private const float LIFE_TIME = 2f;
 
     private float leftTime;
 
@@ -16,7 +16,7 @@ public class RecycleParticle : MonoBehaviour
         {
             ps.Play(true);
         }
-        leftTime = lifeTime;
+        leftTime = LIFE_TIME;
     }
 
     private void Update()

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using UnityEngine;
 
 /// <summary>
 /// JsonUtility 不能直接序列化 List，用它包一层。
@@ -8,7 +7,6 @@ using UnityEngine;
 [Serializable]
 public class Serialization<T>
 {
-    [SerializeField]
     public List<T> target;
 
     public Serialization(List<T> target)

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using MoreMountains.NiceVibrations;
 
@@ -34,7 +33,6 @@ public class SettingsMgr : Singleton<SettingsMgr>
     }
 
     private AudioSource audioSource;
-    private Dictionary<SoundType, AudioClip> clipDic = new Dictionary<SoundType, AudioClip>();
 
     public void Init()
     {
@@ -57,12 +55,7 @@ public class SettingsMgr : Singleton<SettingsMgr>
         {
             return;
         }
-        if (!clipDic.TryGetValue(type, out AudioClip clip))
-        {
-            clip = Resources.Load<AudioClip>(SOUND_FOLDER + type);
-            clipDic[type] = clip;
-        }
-        audioSource.clip = clip;
+        audioSource.clip = Resources.Load<AudioClip>(SOUND_FOLDER + type);
         audioSource.loop = isLoop;
         audioSource.Play();
     }

@@ -18,7 +18,6 @@ public class SoundMgr : SingletonMonoBehavior<SoundMgr>
             audioSource = gameObject.AddMissingComponent<AudioSource>();
         }
         audioSource.clip = Resources.Load<AudioClip>("Sound/" + soundName);
-        audioSource.loop = false;
         audioSource.Play();
     }
 }

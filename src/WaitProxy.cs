@@ -22,24 +22,20 @@ public class WaitProxy : FacilityProxy
     {
         RefreshList();
 
-        Send.RegisterMsg(SendType.GoldChange, OnGoldChange);
+        Send.RegisterMsg(SendType.GoldChange, OnValueChange);
         Send.RegisterMsg(SendType.WorldChange, OnWorldChange);
-        Send.RegisterMsg(SendType.WaitingInfoChange, OnWaitingInfoChange);
+        Send.RegisterMsg(SendType.WaitingInfoChange, OnValueChange);
     }
 
     public override void OnClose()
     {
-        Send.UnregisterMsg(SendType.GoldChange, OnGoldChange);
+        Send.UnregisterMsg(SendType.GoldChange, OnValueChange);
         Send.UnregisterMsg(SendType.WorldChange, OnWorldChange);
-        Send.UnregisterMsg(SendType.WaitingInfoChange, OnWaitingInfoChange);
+        Send.UnregisterMsg(SendType.WaitingInfoChange, OnValueChange);
     }
 
-    private void OnGoldChange(params object[] _objs)
-    {
-        Refresh();
-    }
-
-    private void OnWaitingInfoChange(params object[] _objs)
+    // Gold or a level changed: prices and values are refreshed.
+    private void OnValueChange(params object[] _objs)
     {
         Refresh();
     }

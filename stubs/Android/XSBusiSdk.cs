@@ -1,6 +1,5 @@
 // Stand-in for the native class com.dorbero.android.xsbusi.XSBusiSdk (red packets, beans balance,
 // withdrawal, WeChat binding): the static methods NORTETECMgr calls, working on SdkState.
-using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using UnityEngine;

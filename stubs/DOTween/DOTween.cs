@@ -36,7 +36,7 @@ namespace DG.Tweening
                 UnityEngine.Object.DontDestroyOnLoad(go);
                 host = go.AddComponent<DOTweenComponent>();
             }
-            var t = new TweenerCore { target = target, hasTarget = target != null, duration = duration, begin = begin };
+            var t = new Tweener { target = target, hasTarget = target != null, duration = duration, begin = begin };
             host.live.Add(t);
             return t;
         }
@@ -45,11 +45,11 @@ namespace DG.Tweening
     /// <summary>DOTween's updater: advances every live tween by the frame's scaled time.</summary>
     internal class DOTweenComponent : MonoBehaviour
     {
-        internal readonly List<Tween> live = new List<Tween>();
+        internal readonly List<Tweener> live = new List<Tweener>();
 
         void Update()
         {
-            foreach (Tween t in live.ToArray())
+            foreach (Tweener t in live.ToArray())
             {
                 try { t.Step(Time.deltaTime); }
                 catch (Exception e) { t.active = false; Debug.LogError(e); }

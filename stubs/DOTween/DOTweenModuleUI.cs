@@ -7,21 +7,21 @@ namespace DG.Tweening
 {
     public static class DOTweenModuleUI
     {
-        public static Tweener DOAnchorPos(this RectTransform target, Vector2 endValue, float duration, bool snapping = false)
+        public static Tweener DOAnchorPos(this RectTransform target, Vector2 endValue, float duration)
             => DOTween.Add(target, duration, () =>
             {
                 Vector2 s = target.anchoredPosition;
                 return f => target.anchoredPosition = new Vector2(s.x + (endValue.x - s.x) * f, s.y + (endValue.y - s.y) * f);
             });
 
-        public static Tweener DOAnchorPosX(this RectTransform target, float endValue, float duration, bool snapping = false)
+        public static Tweener DOAnchorPosX(this RectTransform target, float endValue, float duration)
             => DOTween.Add(target, duration, () =>
             {
                 float s = target.anchoredPosition.x;
                 return f => target.anchoredPosition = new Vector2(s + (endValue - s) * f, target.anchoredPosition.y);
             });
 
-        public static Tweener DOAnchorPosY(this RectTransform target, float endValue, float duration, bool snapping = false)
+        public static Tweener DOAnchorPosY(this RectTransform target, float endValue, float duration)
             => DOTween.Add(target, duration, () =>
             {
                 float s = target.anchoredPosition.y;

@@ -12,26 +12,26 @@ namespace DG.Tweening
     public static class ShortcutExtensions
     {
         public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false) => Move(target, false, endValue, duration);
-        public static Tweener DOMoveY(this Transform target, float endValue, float duration, bool snapping = false) => MoveAxis(target, false, 1, endValue, duration);
-        public static Tweener DOMoveZ(this Transform target, float endValue, float duration, bool snapping = false) => MoveAxis(target, false, 2, endValue, duration);
-        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false) => Move(target, true, endValue, duration);
-        public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false) => MoveAxis(target, true, 0, endValue, duration);
-        public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration, bool snapping = false) => MoveAxis(target, true, 1, endValue, duration);
-        public static Tweener DOLocalMoveZ(this Transform target, float endValue, float duration, bool snapping = false) => MoveAxis(target, true, 2, endValue, duration);
+        public static Tweener DOMoveY(this Transform target, float endValue, float duration) => MoveAxis(target, false, 1, endValue, duration);
+        public static Tweener DOMoveZ(this Transform target, float endValue, float duration) => MoveAxis(target, false, 2, endValue, duration);
+        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration) => Move(target, true, endValue, duration);
+        public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration) => MoveAxis(target, true, 0, endValue, duration);
+        public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration) => MoveAxis(target, true, 1, endValue, duration);
+        public static Tweener DOLocalMoveZ(this Transform target, float endValue, float duration) => MoveAxis(target, true, 2, endValue, duration);
 
         public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast) => Rotate(target, false, () => endValue, duration, mode);
         public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast) => Rotate(target, true, () => endValue, duration, mode);
 
         /// <summary>Turns the transform to face towards (the end rotation is worked out when the tween starts).</summary>
-        public static Tweener DOLookAt(this Transform target, Vector3 towards, float duration, AxisConstraint axisConstraint = AxisConstraint.None, Vector3? up = null)
-            => Rotate(target, false, () => Quaternion.LookRotation(towards - target.position, up ?? Vector3.up).eulerAngles, duration, RotateMode.Fast);
+        public static Tweener DOLookAt(this Transform target, Vector3 towards, float duration, AxisConstraint axisConstraint)
+            => Rotate(target, false, () => Quaternion.LookRotation(towards - target.position).eulerAngles, duration, RotateMode.Fast);
 
         public static Tweener DOScale(this Transform target, float endValue, float duration) => DOScale(target, new Vector3(endValue, endValue, endValue), duration);
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
             => DOTween.Add(target, duration, () => { Vector3 s = target.localScale; return f => target.localScale = Vector3.Lerp(s, endValue, f); });
 
         /// <summary>Moves at constant speed from the current position through the points: straight lines, or a Catmull-Rom curve sampled resolution times a segment.</summary>
-        public static Tweener DOPath(this Transform target, Vector3[] path, float duration, PathType pathType = PathType.Linear, PathMode pathMode = PathMode.Full3D, int resolution = 10, Color? gizmoColor = null)
+        public static Tweener DOPath(this Transform target, Vector3[] path, float duration, PathType pathType = PathType.Linear, PathMode pathMode = PathMode.Full3D, int resolution = 10)
             => DOTween.Add(target, duration, () =>
             {
                 var wp = new List<Vector3> { target.position };

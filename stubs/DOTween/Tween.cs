@@ -1,12 +1,11 @@
-// Stand-in for DOTween's Tween/Tweener and its TweenSettingsExtensions/TweenExtensions (DG.Tweening):
+// Stand-in for DOTween's Tweener and its TweenSettingsExtensions/TweenExtensions (DG.Tweening):
 // a tween eases from the value read on its first update to the end value over its duration (times
 // timeScale), then sets the end value, runs OnComplete and dies; one whose target was destroyed is killed.
 using System;
-using UnityEngine;
 
 namespace DG.Tweening
 {
-    public abstract class Tween
+    public class Tweener
     {
         public float timeScale = 1f;
         internal UnityEngine.Object target;
@@ -23,20 +22,14 @@ namespace DG.Tweening
             if (hasTarget && target == null) { active = false; return; }
             if (apply == null) apply = begin();
             elapsed += dt * timeScale;
-            if (elapsed < duration) apply(Evaluate(ease, elapsed / duration));
-            else Complete();
-        }
-
-        internal void Complete()
-        {
-            if (apply == null) apply = begin();
+            if (elapsed < duration) { apply(Evaluate(ease, elapsed / duration)); return; }
             apply(1f);
             active = false;
             onComplete?.Invoke();
         }
 
         /// <summary>DOTween's ease curves over x in 0..1.</summary>
-        internal static float Evaluate(Ease e, float x)
+        static float Evaluate(Ease e, float x)
         {
             switch (e)
             {
@@ -53,25 +46,17 @@ namespace DG.Tweening
         }
     }
 
-    public abstract class Tweener : Tween { }
-
-    internal sealed class TweenerCore : Tweener { }
-
     public static class TweenSettingsExtensions
     {
-        public static T SetEase<T>(this T t, Ease ease) where T : Tween { if (t != null) t.ease = ease; return t; }
-        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onComplete = action; return t; }
+        public static Tweener SetEase(this Tweener t, Ease ease) { t.ease = ease; return t; }
+        public static Tweener OnComplete(this Tweener t, TweenCallback action) { t.onComplete = action; return t; }
     }
 
     public static class TweenExtensions
     {
-        /// <summary>Stops the tween where it is (or, with complete, sets its end value and runs OnComplete). Null or dead: nothing.</summary>
-        public static void Kill(this Tween t, bool complete = false)
-        {
-            if (t == null || !t.active) return;
-            if (complete) t.Complete(); else t.active = false;
-        }
-        public static T Pause<T>(this T t) where T : Tween { if (t != null) t.playing = false; return t; }
-        public static T Play<T>(this T t) where T : Tween { if (t != null) t.playing = true; return t; }
+        /// <summary>Stops the tween where it is (the game never asks for complete).</summary>
+        public static void Kill(this Tweener t, bool complete = false) { if (t != null) t.active = false; }
+        public static void Pause(this Tweener t) => t.playing = false;
+        public static void Play(this Tweener t) => t.playing = true;
     }
 }

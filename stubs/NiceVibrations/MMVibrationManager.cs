@@ -5,10 +5,6 @@ namespace MoreMountains.NiceVibrations
 {
     public static class MMVibrationManager
     {
-        public static void Haptic(HapticTypes type)
-        {
-            if (type != HapticTypes.None)
-                UnityEngine.Host.Record("Vibrate " + type);
-        }
+        public static void Haptic(HapticTypes type) => UnityEngine.Host.Record("Vibrate " + type);
     }
 }

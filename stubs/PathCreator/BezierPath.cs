@@ -2,6 +2,7 @@
 // polyline, whether it closes back to the first, and the game's own additions over the per-anchor drift
 // data (GetFirsetPoint, GetClosestRootPoint, GetDriftData).
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace PathCreation
@@ -12,19 +13,9 @@ namespace PathCreation
         internal readonly bool isClosed;
         readonly List<Vector2> drift;
 
-        /// <summary>A path through the transforms' positions, flattened onto the plane of a 2D space.</summary>
-        public BezierPath(Transform[] transforms, bool isClosed = false, PathSpace space = PathSpace.xyz)
-        {
-            points = new List<Vector3>();
-            foreach (Transform t in transforms)
-            {
-                Vector3 p = t.position;
-                if (space == PathSpace.xy) p.z = 0f; else if (space == PathSpace.xz) p.y = 0f;
-                points.Add(p);
-            }
-            this.isClosed = isClosed;
-            drift = new List<Vector2>();
-        }
+        /// <summary>A path through the transforms' positions (space is always xyz in the game).</summary>
+        public BezierPath(Transform[] transforms, bool isClosed, PathSpace space)
+            : this(transforms.Select(t => t.position).ToList(), null, isClosed) { }
 
         internal BezierPath(List<Vector3> worldPoints, List<Vector2> drift, bool isClosed)
         {

@@ -9,8 +9,8 @@ using UnityEngine;
 
 namespace PathCreation
 {
-    public enum EndOfPathInstruction { Loop, Reverse, Stop }
-    public enum PathSpace { xyz, xy, xz }
+    public enum EndOfPathInstruction { Loop, Stop }
+    public enum PathSpace { xyz }
 
     public class PathCreator : MonoBehaviour
     {

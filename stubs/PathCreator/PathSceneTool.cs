@@ -14,13 +14,11 @@ namespace PathCreation.Examples
         void OnEnable()
         {
             if (pathCreator == null) return;
-            pathCreator.pathUpdated -= OnPathModified;
-            pathCreator.pathUpdated += OnPathModified;
-            OnPathModified();
+            pathCreator.pathUpdated -= PathUpdated;
+            pathCreator.pathUpdated += PathUpdated;
+            PathUpdated();
         }
 
-        void OnDisable() { if (pathCreator != null) pathCreator.pathUpdated -= OnPathModified; }
-
-        void OnPathModified() { PathUpdated(); }
+        void OnDisable() { if (pathCreator != null) pathCreator.pathUpdated -= PathUpdated; }
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for Path Creator's VertexPath (PathCreation): the polyline through a BezierPath's anchors
 // (back to the first when closed) with its length; points, rotations (looking along the segment, up is
-// world up) and distances worked out along it, t being the fraction of the length. maxAngleError and
-// minVertexDst only shaped the sampling of the real curve and are unused here.
+// world up) and distances worked out along it, t being the fraction of the length. maxAngleError only
+// shaped the sampling of the real curve and is unused here.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -14,7 +14,7 @@ namespace PathCreation
         readonly List<Vector3> v = new List<Vector3>();
         readonly List<float> d = new List<float>(); // distance along the path at each vertex
 
-        public VertexPath(BezierPath bezierPath, float maxAngleError = 0.3f, float minVertexDst = 0)
+        public VertexPath(BezierPath bezierPath, float maxAngleError = 0.3f)
         {
             var pts = new List<Vector3>(bezierPath.points);
             if (bezierPath.isClosed && pts.Count > 1) pts.Add(pts[0]);
@@ -31,15 +31,15 @@ namespace PathCreation
         public Vector3 GetPointAtDistance(float dst, EndOfPathInstruction endOfPathInstruction = EndOfPathInstruction.Loop) => GetPoint(ToT(dst), endOfPathInstruction);
         public Quaternion GetRotationAtDistance(float dst, EndOfPathInstruction endOfPathInstruction = EndOfPathInstruction.Loop) => GetRotation(ToT(dst), endOfPathInstruction);
 
-        public Vector3 GetPoint(float t, EndOfPathInstruction endOfPathInstruction = EndOfPathInstruction.Loop)
+        public Vector3 GetPoint(float t, EndOfPathInstruction endOfPathInstruction)
         {
             int i = Segment(t, endOfPathInstruction, out float f);
             return i < 0 ? (v.Count > 0 ? v[0] : Vector3.zero) : Vector3.Lerp(v[i], v[i + 1], f);
         }
 
-        public Quaternion GetRotation(float t, EndOfPathInstruction endOfPathInstruction = EndOfPathInstruction.Loop)
+        public Quaternion GetRotation(float t, EndOfPathInstruction endOfPathInstruction)
         {
-            int i = Segment(t, endOfPathInstruction, out float f);
+            int i = Segment(t, endOfPathInstruction, out _);
             return i < 0 ? Quaternion.identity : Quaternion.LookRotation(v[i + 1] - v[i], Vector3.up);
         }
 
@@ -58,15 +58,13 @@ namespace PathCreation
 
         float ToT(float dst) => length > 0f ? dst / length : 0f;
 
-        // The segment (vertex i to i+1) holding fraction t, after the end instruction: Loop wraps, Reverse
-        // goes back and forth, Stop clamps; f is the fraction along that segment. -1 when there is none.
+        // The segment (vertex i to i+1) holding fraction t, after the end instruction: Loop wraps, Stop
+        // clamps; f is the fraction along that segment. -1 when there is none.
         int Segment(float t, EndOfPathInstruction e, out float f)
         {
             f = 0f;
             if (v.Count < 2) return -1;
-            if (e == EndOfPathInstruction.Loop) t -= MathF.Floor(t);
-            else if (e == EndOfPathInstruction.Reverse) { t -= MathF.Floor(t / 2f) * 2f; if (t > 1f) t = 2f - t; }
-            else t = Math.Clamp(t, 0f, 1f);
+            t = e == EndOfPathInstruction.Loop ? t - MathF.Floor(t) : Math.Clamp(t, 0f, 1f);
             float dst = t * length;
             int i = d.BinarySearch(dst);
             i = Math.Clamp(i < 0 ? ~i - 1 : i, 0, v.Count - 2);

@@ -7,7 +7,7 @@ namespace TMPro
         [UnityEngine.SerializeField]
         protected string m_text = "";
 
-        public virtual string text
+        public string text
         {
             get { return m_text; }
             set { m_text = value ?? ""; }

@@ -8,7 +8,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float fieldOfView { get; set; } = 60f;
-        public float nearClipPlane { get; set; } = 0.3f;
 
         /// <summary>The first enabled camera tagged MainCamera on an active object.</summary>
         public static Camera main => World.Objects(true).Where(g => g.tag == "MainCamera")
@@ -31,7 +30,7 @@ namespace UnityEngine
         {
             var d = new Vector3((pos.x / Screen.width * 2 - 1) * TanHalf * Aspect, (pos.y / Screen.height * 2 - 1) * TanHalf, 1);
             Vector3 w = transform.rotation * d;
-            return new Ray(transform.position + w * nearClipPlane, w);
+            return new Ray(transform.position + w * 0.3f, w); // from Unity's default near plane, 0.3
         }
     }
 }

@@ -60,12 +60,12 @@ namespace UnityEngine
         public static GameObject Find(string name) => World.Find(name);
         public static GameObject FindWithTag(string tag) => World.Objects(true).FirstOrDefault(g => g.tag == tag);
 
-        /// <summary>Calls the method on every MonoBehaviour of this object; an error if none has it.</summary>
-        public void SendMessage(string methodName, object value = null)
+        /// <summary>Calls the one-argument method on every MonoBehaviour of this object; an error if none has it.</summary>
+        public void SendMessage(string methodName, object value)
         {
             bool any = false;
             foreach (MonoBehaviour mb in comps.OfType<MonoBehaviour>().ToArray())
-                any |= Messages.Call(mb, methodName, -1, value);
+                any |= Messages.Call(mb, methodName, 1, value);
             if (!any) Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
     }
@@ -76,9 +76,7 @@ namespace UnityEngine
         public GameObject gameObject => go;
         public Transform transform => go.transform;
         public override string name { get => go.name; set => go.name = value; }
-        public string tag { get => go.tag; set => go.tag = value; }
         public T GetComponent<T>() => go.GetComponent<T>();
-        public void SendMessage(string methodName, object value = null) => go.SendMessage(methodName, value);
     }
 
     public class Behaviour : Component

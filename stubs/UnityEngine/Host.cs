@@ -12,19 +12,14 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float smoothDeltaTime { get; private set; }
         public static float time { get; private set; }
-        public static float realtimeSinceStartup { get; private set; }
-        public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
 
         internal static void Advance(float dt)
         {
-            unscaledDeltaTime = dt;
-            smoothDeltaTime = deltaTime = dt * timeScale;
-            time += deltaTime;
-            realtimeSinceStartup += dt;
+            smoothDeltaTime = deltaTime = dt;
+            time += dt;
             frameCount++;
         }
     }
@@ -36,8 +31,8 @@ namespace UnityEngine
         public static List<string> Records = new List<string>();
         static readonly ConcurrentQueue<Action> posted = new ConcurrentQueue<Action>();
 
-        /// <summary>One frame: Time advances, posted actions, Start, Update, coroutines, LateUpdate,
-        /// end-of-frame coroutines, then queued destroys and a scene load.</summary>
+        /// <summary>One frame: Time advances, posted actions, Start, Update, coroutines, then queued
+        /// destroys and a scene load.</summary>
         public static void Frame(float dt)
         {
             Time.Advance(dt);
@@ -50,25 +45,11 @@ namespace UnityEngine
                 foreach (MonoBehaviour mb in all)
                     if (mb.live && !mb.started) { mb.started = true; Messages.Call(mb, "Start"); }
                 foreach (MonoBehaviour mb in all) if (mb.live && mb.started) Messages.Call(mb, "Update");
-                StepCoroutines(false);
-                foreach (MonoBehaviour mb in all) if (mb.live && mb.started) Messages.Call(mb, "LateUpdate");
-                StepCoroutines(true);
+                foreach (Coroutine c in World.coroutines.ToArray()) if (c.Ready()) c.Step();
+                World.coroutines.RemoveAll(c => c.done);
             }
             finally { World.inFrame = false; }
             World.EndOfFrame();
-        }
-
-        /// <summary>Steps the ready coroutines; again while one ends, so that a routine waiting on it goes on
-        /// in the same frame.</summary>
-        static void StepCoroutines(bool endOfFrame)
-        {
-            for (bool again = true; again;)
-            {
-                again = false;
-                foreach (Coroutine c in World.coroutines.ToArray())
-                    if (c.Ready(endOfFrame)) { c.Step(); again |= c.done && !endOfFrame; }
-                World.coroutines.RemoveAll(c => c.done);
-            }
         }
 
         public static void RunFrames(float seconds)
@@ -80,19 +61,18 @@ namespace UnityEngine
 
         public static GameObject Find(string path) => World.Find(path);
 
-        /// <summary>An active interactable Button: onClick; else an EventTrigger: its PointerDown, PointerUp
-        /// and PointerClick entries with the object's screen point.</summary>
+        /// <summary>An active enabled Button: onClick; else an EventTrigger: its PointerDown and PointerUp
+        /// entries with the object's screen point.</summary>
         public static bool Click(string path)
         {
             GameObject go = Find(path);
             if (!go) return false;
             Button b = go.GetComponent<Button>();
-            if (b && b.enabled && b.interactable) { b.onClick.Invoke(); return true; }
+            if (b && b.enabled) { b.onClick.Invoke(); return true; }
             EventTrigger et = go.GetComponent<EventTrigger>();
             if (!et || !et.enabled) return false;
-            var data = new PointerEventData(null) { position = go.transform.ScreenPoint() };
-            return Dispatch(et, EventTriggerType.PointerDown, data) | Dispatch(et, EventTriggerType.PointerUp, data)
-                | Dispatch(et, EventTriggerType.PointerClick, data);
+            var data = new PointerEventData { position = go.transform.ScreenPoint() };
+            return Dispatch(et, EventTriggerType.PointerDown, data) | Dispatch(et, EventTriggerType.PointerUp, data);
         }
 
         /// <summary>A press on a world object: PointerDown at its screen point to the topmost active
@@ -107,7 +87,7 @@ namespace UnityEngine
                 .LastOrDefault(t => t && t.enabled && Covers(t.transform as RectTransform, point)
                     && t.triggers.Any(e => e.eventID == EventTriggerType.PointerDown || e.eventID == EventTriggerType.PointerUp));
             if (!et) return false;
-            var data = new PointerEventData(null) { position = point };
+            var data = new PointerEventData { position = point };
             Dispatch(et, EventTriggerType.PointerDown, data);
             Frame(FrameLength);
             Dispatch(et, EventTriggerType.PointerUp, data);

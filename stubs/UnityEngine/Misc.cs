@@ -14,7 +14,6 @@ namespace UnityEngine
         public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogError(object message) => Host.ReportError(message?.ToString() ?? "Null");
         public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
-        public static void LogException(Exception exception) => Host.ReportException(exception);
     }
 
     public static class Application
@@ -22,7 +21,6 @@ namespace UnityEngine
         /// <summary>GAME_DATA_PATH, else idle-game-data in the temp folder.</summary>
         public static string persistentDataPath
             => Environment.GetEnvironmentVariable("GAME_DATA_PATH") is string p && p != "" ? p : Path.Combine(Path.GetTempPath(), "idle-game-data");
-        public static bool isPlaying => true;
         public static void OpenURL(string url) => Host.Record("OpenURL " + url);
     }
 
@@ -48,8 +46,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class HeaderAttribute : Attribute
     {
-        public readonly string header;
-        public HeaderAttribute(string header) { this.header = header; }
+        public HeaderAttribute(string header) { }
     }
 
     /// <summary>AddComponent adds the required component first when the object lacks it.</summary>

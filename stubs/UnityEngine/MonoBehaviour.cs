@@ -28,53 +28,42 @@ namespace UnityEngine
             return c;
         }
         public void StopCoroutine(Coroutine routine) => routine?.Stop();
-        public void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in routines.ToArray()) if (c.routine == routine) c.Stop(); }
         public void StopAllCoroutines() { foreach (Coroutine c in routines.ToArray()) c.Stop(); }
     }
 
-    public class YieldInstruction { }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
         internal Func<bool> done = () => true;
         public bool isDone => done();
     }
 
     /// <summary>A running routine: a stack of nested iterators and what the top one waits for.</summary>
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         readonly MonoBehaviour owner;
-        internal readonly IEnumerator routine;
         readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-        internal bool done, endOfFrame;
+        internal bool done;
         float resumeAt;
         int lastFrame;
         Func<bool> until;
 
-        internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; this.routine = routine; stack.Push(routine); }
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; stack.Push(routine); }
 
         internal void Stop() { done = true; owner.routines.Remove(this); }
 
-        /// <summary>Whether it resumes now: at the end-of-frame pass for WaitForEndOfFrame, else not in the
-        /// frame it yielded in, and once its time has come or what it waits on is done.</summary>
-        internal bool Ready(bool endOfFramePass)
-        {
-            if (done || endOfFrame != endOfFramePass) return false;
-            return endOfFramePass || lastFrame != Time.frameCount && Time.time >= resumeAt && (until == null || until());
-        }
+        /// <summary>Whether it resumes now: not in the frame it yielded in, and once its time has come or
+        /// the web request it waits on is done.</summary>
+        internal bool Ready() => !done && lastFrame != Time.frameCount && Time.time >= resumeAt && (until == null || until());
 
         internal void Step()
         {
             lastFrame = Time.frameCount;
-            endOfFrame = false;
             until = null;
             try
             {
@@ -91,8 +80,6 @@ namespace UnityEngine
                     {
                         case IEnumerator nested: stack.Push(nested); continue;
                         case WaitForSeconds w: resumeAt = Time.time + w.seconds; return;
-                        case WaitForEndOfFrame _: endOfFrame = true; return;
-                        case Coroutine c: until = () => c.done; return;
                         case AsyncOperation op: until = () => op.isDone; return;
                         default: return;
                     }
@@ -111,8 +98,8 @@ namespace UnityEngine
     {
         static readonly Dictionary<(Type, string, int), MethodInfo> cache = new Dictionary<(Type, string, int), MethodInfo>();
 
-        /// <summary>Calls the message (argc: its parameter count, -1 = 0 or 1); an exception is reported and
-        /// swallowed. A Start that returns IEnumerator runs as a coroutine. False if the type lacks it.</summary>
+        /// <summary>Calls the message that takes argc parameters (0, or 1 given arg); an exception is reported
+        /// and swallowed. False if the type lacks it.</summary>
         internal static bool Call(MonoBehaviour mb, string name, int argc = 0, object arg = null)
         {
             Type type = mb.GetType();
@@ -120,16 +107,11 @@ namespace UnityEngine
             {
                 for (Type t = type; m == null && t != typeof(MonoBehaviour) && t != null; t = t.BaseType)
                     m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                        .FirstOrDefault(x => x.Name == name && !x.IsGenericMethodDefinition &&
-                            (argc < 0 ? x.GetParameters().Length <= 1 : x.GetParameters().Length == argc));
+                        .FirstOrDefault(x => x.Name == name && x.GetParameters().Length == argc);
                 cache[(type, name, argc)] = m;
             }
             if (m == null) return false;
-            try
-            {
-                object r = m.Invoke(mb, m.GetParameters().Length == 1 ? new[] { arg } : null);
-                if (r is IEnumerator e && mb.gameObject.activeInHierarchy) mb.StartCoroutine(e);
-            }
+            try { m.Invoke(mb, argc == 1 ? new[] { arg } : null); }
             catch (Exception e) { Host.ReportException(e is TargetInvocationException t ? t.InnerException : e); }
             return true;
         }

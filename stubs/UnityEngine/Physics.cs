@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Physics, Ray, RaycastHit, Collider and BoxCollider (Unity engine, not on this
-// machine): a ray against the enabled BoxColliders of active scene objects, tested as oriented boxes.
+// Stand-in for UnityEngine.Physics, Ray, RaycastHit and BoxCollider (Unity engine, not on this machine): a
+// ray against the enabled BoxColliders of active scene objects, tested as oriented boxes centred on the object.
 using System;
 using System.Linq;
 
@@ -13,20 +13,13 @@ namespace UnityEngine
 
     public struct RaycastHit
     {
-        public Collider collider;
-        public Vector3 point;
-        public float distance;
+        internal BoxCollider collider;
         public Transform transform => collider ? collider.transform : null;
     }
 
-    public class Collider : Component
+    public class BoxCollider : Component
     {
         public bool enabled { get; set; } = true;
-    }
-
-    public class BoxCollider : Collider
-    {
-        public Vector3 center { get; set; }
         public Vector3 size { get; set; } = Vector3.one;
     }
 
@@ -43,13 +36,13 @@ namespace UnityEngine
                 // In the box's local space the unit world direction maps to d, so t stays a world distance.
                 Transform tr = box.transform;
                 Vector3 o = tr.InverseTransformPoint(ray.origin), d = tr.InverseTransformPoint(ray.origin + ray.direction) - o;
-                Vector3 min = box.center - box.size / 2, max = box.center + box.size / 2;
+                Vector3 h = box.size / 2;
                 float near = 0, far = best;
-                if (Slab(o.x, d.x, min.x, max.x, ref near, ref far) && Slab(o.y, d.y, min.y, max.y, ref near, ref far)
-                    && Slab(o.z, d.z, min.z, max.z, ref near, ref far) && near <= best)
+                if (Slab(o.x, d.x, -h.x, h.x, ref near, ref far) && Slab(o.y, d.y, -h.y, h.y, ref near, ref far)
+                    && Slab(o.z, d.z, -h.z, h.z, ref near, ref far) && near <= best)
                 {
                     best = near;
-                    hitInfo = new RaycastHit { collider = box, distance = near, point = ray.origin + ray.direction * near };
+                    hitInfo = new RaycastHit { collider = box };
                 }
             }
             return hitInfo.collider != null;

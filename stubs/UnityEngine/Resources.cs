@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -19,7 +18,7 @@ namespace UnityEngine
         static string Root => Path.Combine(AppContext.BaseDirectory, "Resources");
 
         /// <summary>GameObject: path.prefab through the view loader (an asset, not in the scene); TextAsset:
-        /// path.json/.txt/.bytes; both null when missing. Any other type: a placeholder, never null.
+        /// path.json (the config tables); both null when missing. Any other type: a placeholder, never null.
         /// The same path gives the same object.</summary>
         public static T Load<T>(string path) where T : Object
         {
@@ -27,20 +26,14 @@ namespace UnityEngine
             string file = Path.Combine(Root, path);
             if (typeof(T) == typeof(GameObject)) o = File.Exists(file + ".prefab") ? ViewLoader.Load(file + ".prefab") : null;
             else if (typeof(T) == typeof(TextAsset))
+                o = File.Exists(file + ".json") ? new TextAsset(File.ReadAllText(file + ".json")) { name = Path.GetFileName(path) } : null;
+            else
             {
-                string f = new[] { ".json", ".txt", ".bytes" }.Select(e => file + e).FirstOrDefault(File.Exists);
-                o = f == null ? null : new TextAsset(File.ReadAllText(f)) { name = Path.GetFileName(path) };
+                o = (Object)Activator.CreateInstance(typeof(T));
+                o.name = Path.GetFileName(path);
             }
-            else o = Placeholder(typeof(T), Path.GetFileName(path));
             if (o != null) cache[(typeof(T), path)] = o;
             return (T)o;
-        }
-
-        internal static Object Placeholder(Type t, string name)
-        {
-            var o = (Object)Activator.CreateInstance(t);
-            o.name = name;
-            return o;
         }
     }
 }

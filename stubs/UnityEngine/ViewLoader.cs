@@ -4,21 +4,19 @@
 // Notation: one object a line, two spaces of indent a level, the first line is the root.
 //   Name[ : Comp Comp(field=value; field=value) ...][ attr ...]
 // - Name may be quoted ("Main Camera"). Lines starting with # are comments; blank lines are skipped.
-// - A component is a type's simple (or full) name, searched in the loaded assemblies: the game's first,
+// - A component is a type's simple name, searched in the loaded assemblies: the game's first,
 //   then UnityEngine.*, then the others. A type the object already has (e.g. added by RequireComponent)
 //   is not added twice; its fields are set.
-// - Attributes: inactive | pos=x,y,z | rot=x,y,z (euler) | scale=x,y,z | tag=T | layer=L (name or number)
+// - Attributes: inactive | pos=x,y,z | rot=x,y,z (euler) | scale=x,y,z | tag=T | layer=L (a layer name)
 //   | size=w,h (RectTransform.sizeDelta). pos sets the local position (for a RectTransform, x,y are its
 //   anchored position).
 // - An object is a RectTransform if it lists RectTransform or a UnityEngine.UI / EventSystems component, or
 //   its parent is one.
-// - Field values, by the field's type: int/long/float/double/bool/string ("quoted" keeps spaces and ;),
-//   enum member name, Vector2/Vector3 "x,y[,z]", Color "#RRGGBB[AA]" or "r,g,b,a", GameObject/Transform/
-//   Component: the path of an object in this file relative to the root ("" or "." = the root; a component
-//   type takes that object's component), Sprite/Material/...: a placeholder of that name, List<T>/T[]: items
-//   separated by "|", UnityEvent (e.g. Button.onClick): persistent calls "[path/]Component.Method" separated by
-//   "|" (path as above, default the object itself). The field is an instance field (any visibility, base
-//   classes too), else a property (settable, or an event's getter).
+// - Field values, by the field's type: bool and other primitives, enum member name, Vector2/Vector3 "x,y"/
+//   "x,y,z", Color "#RRGGBB", GameObject/Component: the path of an object in this file relative to the root
+//   (a component type takes that object's component), List<T>: items separated by "|", UnityEvent (e.g.
+//   Button.onClick): persistent calls "Component.Method" on the object itself, separated by "|". The field is
+//   an instance field (any visibility, base classes too), else a property (settable, or an event's getter).
 // Mistakes are reported with Debug.LogError("file:line: ...") and the rest of the view still loads.
 using System;
 using System.Collections;
@@ -82,12 +80,12 @@ namespace UnityEngine
                     {
                         int eq = a.IndexOf('=');
                         if (eq < 0) Error("expected field=value: " + a);
-                        else fields.Add((c, a.Substring(0, eq).Trim(), Unquote(a.Substring(eq + 1).Trim()), i + 1));
+                        else fields.Add((c, a.Substring(0, eq).Trim(), a.Substring(eq + 1).Trim(), i + 1));
                     }
                 }
                 foreach (string a in attrs)
                 {
-                    string key = a.Split('=')[0], v = Unquote(a.Substring(key.Length).TrimStart('='));
+                    string key = a.Split('=')[0], v = a.Substring(key.Length).TrimStart('=');
                     try
                     {
                         switch (key)
@@ -97,7 +95,7 @@ namespace UnityEngine
                             case "rot": go.transform.localEulerAngles = (Vector3)Convert(v, typeof(Vector3), null); break;
                             case "scale": go.transform.localScale = (Vector3)Convert(v, typeof(Vector3), null); break;
                             case "tag": go.tag = v; break;
-                            case "layer": go.layer = int.TryParse(v, out int n) ? n : LayerMask.NameToLayer(v) is int l && l >= 0 ? l : throw new FormatException("unknown layer " + v); break;
+                            case "layer": go.layer = LayerMask.NameToLayer(v) is int l && l >= 0 ? l : throw new FormatException("unknown layer " + v); break;
                             case "size": ((RectTransform)go.transform).sizeDelta = (Vector2)Convert(v, typeof(Vector2), null); break;
                             default: Error("unknown attribute " + a); break;
                         }
@@ -113,19 +111,17 @@ namespace UnityEngine
             return root;
         }
 
-        /// <summary>Splits on sep outside quotes and parentheses.</summary>
+        /// <summary>Splits on sep outside parentheses.</summary>
         static List<string> Split(string s, char sep)
         {
             var parts = new List<string>();
             int depth = 0, start = 0;
-            bool quoted = false;
             for (int i = 0; i <= s.Length; i++)
             {
                 char ch = i < s.Length ? s[i] : sep;
-                if (ch == '"') quoted = !quoted;
-                else if (!quoted && ch == '(') depth++;
-                else if (!quoted && ch == ')') depth--;
-                else if (!quoted && depth == 0 && ch == sep)
+                if (ch == '(') depth++;
+                else if (ch == ')') depth--;
+                else if (depth == 0 && ch == sep)
                 {
                     string part = s.Substring(start, i - start).Trim();
                     if (part != "") parts.Add(part);
@@ -135,8 +131,6 @@ namespace UnityEngine
             return parts;
         }
 
-        static string Unquote(string v) => v.Length >= 2 && v[0] == '"' && v[v.Length - 1] == '"' ? v.Substring(1, v.Length - 2) : v;
-
         static Type FindType(string name)
         {
             if (types.TryGetValue(name, out Type found)) return found;
@@ -145,7 +139,7 @@ namespace UnityEngine
                     try { return a.GetTypes(); }
                     catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); }
                 })
-                .Where(t => typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && (t.Name == name || t.FullName == name))
+                .Where(t => typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && t.Name == name)
                 .OrderBy(t => t.Namespace == null ? 0 : t.Namespace.StartsWith("UnityEngine") ? 1 : 2).FirstOrDefault();
             if (found != null) types[name] = found;
             return found;
@@ -165,9 +159,8 @@ namespace UnityEngine
                 {
                     foreach (string call in value.Split('|'))
                     {
-                        int slash = call.LastIndexOf('/'), dot = call.LastIndexOf('.');
-                        Transform tr = slash < 0 ? c.transform : root.transform.Find(call.Substring(0, slash));
-                        Component target = tr?.gameObject.GetComponent(FindType(call.Substring(slash + 1, dot - slash - 1)));
+                        int dot = call.LastIndexOf('.');
+                        Component target = c.gameObject.GetComponent(FindType(call.Substring(0, dot)));
                         ev.persistentCalls.Add((target ?? throw new ArgumentException("no target " + call), call.Substring(dot + 1)));
                     }
                     return;
@@ -180,32 +173,26 @@ namespace UnityEngine
         static object Convert(string v, Type t, GameObject root)
         {
             CultureInfo inv = CultureInfo.InvariantCulture;
-            if (t == typeof(string)) return v;
             if (t.IsEnum) return Enum.Parse(t, v);
             if (t.IsPrimitive) return System.Convert.ChangeType(v, t, inv);
             float[] Floats() => v.Split(',').Select(s => float.Parse(s, inv)).ToArray();
             if (t == typeof(Vector2)) { float[] f = Floats(); return new Vector2(f[0], f[1]); }
-            if (t == typeof(Vector3)) { float[] f = Floats(); return new Vector3(f[0], f[1], f.Length > 2 ? f[2] : 0); }
+            if (t == typeof(Vector3)) { float[] f = Floats(); return new Vector3(f[0], f[1], f[2]); }
             if (t == typeof(Color))
             {
-                if (!v.StartsWith("#")) { float[] f = Floats(); return new Color(f[0], f[1], f[2], f.Length > 3 ? f[3] : 1); }
-                float H(int i) => i + 2 <= v.Length ? System.Convert.ToInt32(v.Substring(i, 2), 16) / 255f : 1f;
-                return new Color(H(1), H(3), H(5), H(7));
+                float H(int i) => System.Convert.ToInt32(v.Substring(i, 2), 16) / 255f;
+                return new Color(H(1), H(3), H(5), 1);
             }
             if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
             {
-                Transform tr = v == "" || v == "." ? root.transform : root.transform.Find(v);
+                Transform tr = root.transform.Find(v);
                 if (tr is null) throw new ArgumentException("no object at path " + v);
                 if (t == typeof(GameObject)) return tr.gameObject;
                 return tr.gameObject.GetComponent(t) ?? throw new ArgumentException(v + " has no " + t.Name);
             }
-            if (typeof(Object).IsAssignableFrom(t)) return Resources.Placeholder(t, v);
-            Type item = t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
-            if (item == null) throw new NotSupportedException("cannot read a " + t.Name);
-            object[] items = v == "" ? new object[0] : v.Split('|').Select(s => Convert(Unquote(s.Trim()), item, root)).ToArray();
-            if (t.IsArray) { Array a = Array.CreateInstance(item, items.Length); items.CopyTo(a, 0); return a; }
+            if (!t.IsGenericType || t.GetGenericTypeDefinition() != typeof(List<>)) throw new NotSupportedException("cannot read a " + t.Name);
             var list = (IList)Activator.CreateInstance(t);
-            foreach (object o in items) list.Add(o);
+            foreach (string s in v.Split('|')) list.Add(Convert(s.Trim(), t.GetGenericArguments()[0], root));
             return list;
         }
     }

@@ -1,6 +1,5 @@
 // Part of the Unity engine stand-in (Unity is not on this machine): the scene's root objects and the
 // lifecycle bookkeeping behind GameObject/MonoBehaviour (Awake, OnEnable/OnDisable, OnDestroy, destroy queue).
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;

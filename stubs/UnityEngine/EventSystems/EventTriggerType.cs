@@ -6,7 +6,6 @@ namespace UnityEngine.EventSystems
     {
         PointerDown = 2,
         PointerUp = 3,
-        PointerClick = 4,
         Drag = 5,
     }
 }

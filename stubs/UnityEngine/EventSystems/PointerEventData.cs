@@ -5,9 +5,5 @@ namespace UnityEngine.EventSystems
     public class PointerEventData : BaseEventData
     {
         public Vector2 position { get; set; }
-
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem)
-        {
-        }
     }
 }

@@ -11,7 +11,7 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
-            InvokePersistent(new object[0]);
+            InvokePersistent();
             foreach (var call in GetCalls())
                 ((UnityAction)call)();
         }

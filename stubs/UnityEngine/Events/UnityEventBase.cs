@@ -24,15 +24,10 @@ namespace UnityEngine.Events
             calls.RemoveAll(c => c.Equals(call));
         }
 
-        public void RemoveAllListeners()
-        {
-            calls.Clear();
-        }
-
-        protected void InvokePersistent(object[] args)
+        protected void InvokePersistent()
         {
             foreach (var (target, method) in persistentCalls.ToArray())
-                if (target) target.GetType().GetMethod(method, args.Length == 0 ? Type.EmptyTypes : new[] { args[0].GetType() })?.Invoke(target, args);
+                if (target) target.GetType().GetMethod(method, Type.EmptyTypes)?.Invoke(target, null);
         }
 
         // A snapshot, so listeners added or removed while invoking take effect on the next Invoke.

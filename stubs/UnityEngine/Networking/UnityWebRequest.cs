@@ -2,7 +2,6 @@
 // file:// is read from disk, http(s) goes through HttpClient. Failures set error, never throw.
 using System;
 using System.IO;
-using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 
@@ -13,13 +12,11 @@ namespace UnityEngine.Networking
         public string text { get; internal set; }
     }
 
-    public class UnityWebRequestAsyncOperation : AsyncOperation { }
-
     public class UnityWebRequest
     {
         static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         volatile bool done;
-        public string url { get; private set; }
+        string url;
         public string error { get; private set; }
         public bool isDone => done;
         public DownloadHandler downloadHandler { get; } = new DownloadHandler();
@@ -27,7 +24,7 @@ namespace UnityEngine.Networking
         public static UnityWebRequest Get(string uri) => new UnityWebRequest { url = uri };
 
         /// <summary>A file:// request is read at once (a local read takes no frames); http(s) runs on a Task.</summary>
-        public UnityWebRequestAsyncOperation SendWebRequest()
+        public AsyncOperation SendWebRequest()
         {
             string u = Map(url);
             if (u.StartsWith("file://"))
@@ -47,7 +44,7 @@ namespace UnityEngine.Networking
                 catch (Exception e) { error = e.Message; }
                 finally { done = true; }
             });
-            return new UnityWebRequestAsyncOperation { done = () => isDone };
+            return new AsyncOperation { done = () => isDone };
         }
 
         static string Map(string url)

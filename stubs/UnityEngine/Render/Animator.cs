@@ -21,7 +21,7 @@ namespace UnityEngine
             set { m_Speed = value; }
         }
 
-        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
+        public void Play(string stateName, int layer, float normalizedTime)
         {
             m_State = stateName;
         }

@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.ParticleSystem (Unity engine, not on this machine): keeps its main settings and
-// the particle array that scripts read and write back; Play runs it for `duration` seconds of game time, or
-// for good when it loops (Unity's defaults: 5 s, looping; views may set `duration` and `loop`). Nothing is
-// emitted or drawn.
+// the particle array that scripts read and write back; Play starts it for good (Unity's default is a looping
+// system, and no view nests one system under another). Nothing is emitted or drawn.
 using System;
 
 namespace UnityEngine
@@ -23,11 +22,7 @@ namespace UnityEngine
                 this.system = system;
             }
 
-            public int maxParticles
-            {
-                get { return system.maxParticles; }
-                set { system.maxParticles = value; }
-            }
+            public int maxParticles => system.maxParticles;
 
             public ParticleSystemSimulationSpace simulationSpace
             {
@@ -42,30 +37,21 @@ namespace UnityEngine
             }
         }
 
-        [SerializeField] private float duration = 5f;
-        [SerializeField] private bool loop = true;
         [SerializeField] private int maxParticles = 1000;
         [SerializeField] private ParticleSystemSimulationSpace simulationSpace = ParticleSystemSimulationSpace.Local;
         [SerializeField] private Transform customSimulationSpace;
         [NonSerialized] private bool playing;
-        [NonSerialized] private float playStart;
         [NonSerialized] private Particle[] particles = new Particle[0];
 
         public MainModule main => new MainModule(this);
 
-        public bool isPlaying => playing && (loop || Time.time - playStart < duration);
+        public bool isPlaying => playing;
 
-        public bool isStopped => !isPlaying;
+        public bool isStopped => !playing;
 
-        public void Play(bool withChildren = true)
+        public void Play(bool withChildren)
         {
-            if (!isPlaying)
-            {
-                playing = true;
-                playStart = Time.time;
-            }
-            if (withChildren)
-                ForChildren(transform, ps => ps.Play(true));
+            playing = true;
         }
 
         public int GetParticles(Particle[] buffer)
@@ -79,18 +65,6 @@ namespace UnityEngine
         {
             particles = new Particle[Math.Min(Math.Min(size, buffer.Length), maxParticles)];
             Array.Copy(buffer, particles, particles.Length);
-        }
-
-        private static void ForChildren(Transform parent, Action<ParticleSystem> action)
-        {
-            for (int i = 0; i < parent.childCount; i++)
-            {
-                var ps = parent.GetChild(i).GetComponent<ParticleSystem>();
-                if (ps != null)
-                    action(ps);
-                else
-                    ForChildren(parent.GetChild(i), action);
-            }
         }
     }
 }

@@ -5,7 +5,6 @@ namespace UnityEngine
     public enum ParticleSystemSimulationSpace
     {
         Local,
-        World,
         Custom,
     }
 }

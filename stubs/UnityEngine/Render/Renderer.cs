@@ -15,11 +15,7 @@ namespace UnityEngine
             set { m_Enabled = value; }
         }
 
-        public Material sharedMaterial
-        {
-            get { return m_Material; }
-            set { m_Material = value; }
-        }
+        public Material sharedMaterial => m_Material;
 
         // Unity hands out a private copy when `material` is read; the scripts only assign it.
         public Material material

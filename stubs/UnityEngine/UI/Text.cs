@@ -7,7 +7,7 @@ namespace UnityEngine.UI
         [SerializeField]
         protected string m_Text = "";
 
-        public virtual string text
+        public string text
         {
             get { return m_Text; }
             set { m_Text = value ?? ""; }
