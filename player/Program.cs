@@ -16,7 +16,7 @@ public static class Program
         }
         Boot.Start();
         Host.RunFrames(1f);
-        Console.WriteLine("Game started. Commands: wait SECONDS, click PATH, tap PATH, show [PATH], quit");
+        Console.WriteLine("Game started. Commands: wait SECONDS, click PATH, tap PATH, show [PATH], focus on|off, quit");
         string line;
         while ((line = Console.ReadLine()) != null)
         {
@@ -41,6 +41,10 @@ public static class Program
                     var texts = Host.Texts(arg);
                     if (texts.Count == 0) Console.WriteLine("error: nothing shown at " + arg);
                     foreach (string text in texts) Console.WriteLine(text);
+                    break;
+                case "focus":
+                    if (arg == "on" || arg == "off") Host.Focus(arg == "on");
+                    else Console.WriteLine("error: focus needs on or off");
                     break;
                 case "quit":
                     Host.Quit();

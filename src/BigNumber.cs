@@ -148,7 +148,7 @@ public class BigNumber
             decimals = abs >= 100 ? 0 : abs >= 10 ? 1 : 2;
         }
         double scale = Math.Pow(10, decimals);
-        double cut = Math.Floor(abs * scale + 1e-6) / scale;
+        double cut = Math.Floor(abs * scale * (1 + 1e-6)) / scale;
         string number = cut.ToString("0." + new string('#', Math.Max(decimals, 1)), CultureInfo.InvariantCulture);
         return (value < 0 && cut > 0 ? "-" : "") + number + UnitName(unit);
     }

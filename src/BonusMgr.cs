@@ -576,6 +576,7 @@ public class BonusMgr : Singleton<BonusMgr>
 	private void BoostReward()
 	{
 		BoostInfo.Reward();
+		BoostCount++;
 
 		Singleton<WindowMgr>.Instance.OpenWindow<RewardTipWindow>();
 		BaseWindowWrapper<RewardTipWindow>.Instance.SetData("icon_moregold", "Boost Up!", 1);

@@ -1,7 +1,7 @@
 using UnityEngine.UI;
 
 /// <summary>
-/// 加速窗口：显示加速剩余时间；看广告（ShowBoostAD，由 BonusMgr 处理）增加时间，并计入 BoostCount（满 6 次奖励钻石）。
+/// 加速窗口：显示加速剩余时间；看广告（ShowBoostAD，由 BonusMgr 处理）；广告付奖后增加时间，并计入 BoostCount（满 6 次奖励钻石）。
 /// </summary>
 public class BonusWindow : BaseWindowWrapper<BonusWindow>
 {
@@ -53,7 +53,6 @@ public class BonusWindow : BaseWindowWrapper<BonusWindow>
     private void OnBtnADClick()
     {
         Singleton<SettingsMgr>.Instance.PlaySound(SoundType.Click);
-        Singleton<BonusMgr>.Instance.BoostCount++;
         Send.SendMsg(SendType.ShowBoostAD);
     }
 

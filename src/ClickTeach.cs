@@ -97,6 +97,7 @@ public class ClickTeach : MonoBehaviour
             if (IsShowHumanTeach())
             {
                 teachHuman.SetHasTeach(true);
+                HasTeachHuman = true;
                 handRT.gameObject.SetActive(false);
                 Send.SendMsg(SendType.HideClickHand);
             }
@@ -105,6 +106,18 @@ public class ClickTeach : MonoBehaviour
 
     private void Refresh()
     {
+        if (IsShowCarTeach())
+        {
+            ShowTeach(handPos, strRight, ClickType.Right);
+        }
+        else if (IsShowHumanTeach())
+        {
+            ShowTeach(-handPos, strLeft, ClickType.Left);
+        }
+        else
+        {
+            handRT.gameObject.SetActive(false);
+        }
     }
 
     /// <summary>

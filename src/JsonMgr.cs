@@ -125,6 +125,10 @@ public class JsonMgr : Singleton<JsonMgr>
         InitData("DefaultValues.ultra_time");
         InitData("DefaultValues.ultra_cost");
         InitData("DefaultValues.sign_enable");
+        InitData("DefaultValues.world_cost_multiplier");
+        InitData("DefaultValues.super_manager_free_time");
+        InitData("DefaultValues.ultra_free_time");
+        InitData("DefaultValues.super_upgrade_enable");
         
         // down load Json
         DownLoadJsonUrl();

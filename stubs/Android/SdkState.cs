@@ -1,8 +1,11 @@
 // Stand-in for the server side of the native ad and red-packet SDK (com.dorbero.android.xsbusi):
-// the small state the three SDK classes share, and the answers they send back to the game.
+// the small state the three SDK classes share, and the answers they send back to the game. The balance,
+// the WeChat binding, the withdrawal options and records outlive a restart, as on the SDK's server: they are
+// kept in sdk.json beside the prefs (Application.persistentDataPath), read at the first call.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -36,6 +39,30 @@ namespace com.dorbero.android.xsbusi
             Withdrawal(1, 0.3, 1, 1), Withdrawal(2, 1, 0, 3), Withdrawal(3, 5, 0, 5), Withdrawal(4, 20, 0, 10),
         };
         public static readonly List<JObject> Records = new List<JObject>();
+
+        static string FilePath => Path.Combine(UnityEngine.Application.persistentDataPath, "sdk.json");
+
+        static SdkState()
+        {
+            if (!File.Exists(FilePath)) return;
+            var saved = JObject.Parse(File.ReadAllText(FilePath));
+            Beans = (int)saved["beans"];
+            WxBound = (bool)saved["wxBound"];
+            Withdrawals.Clear();
+            Withdrawals.AddRange(saved["withdrawals"].Children<JObject>());
+            Records.AddRange(saved["records"].Children<JObject>());
+            recordSeq = Records.Count == 0 ? 0 : Records.Max(r => (int)r["id"]);
+        }
+
+        /// <summary>Writes the lasting state to sdk.json.</summary>
+        public static void Save()
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
+            File.WriteAllText(FilePath, new JObject
+            {
+                ["beans"] = Beans, ["wxBound"] = WxBound, ["withdrawals"] = new JArray(Withdrawals), ["records"] = new JArray(Records),
+            }.ToString());
+        }
 
         static JObject Withdrawal(int id, double yuan, int type, int residue) =>
             new JObject { ["id"] = id, ["balance"] = yuan, ["type"] = type, ["residue"] = residue, ["daysUp"] = 0 };
@@ -72,6 +99,7 @@ namespace com.dorbero.android.xsbusi
         public static void Pay(int amount)
         {
             Beans += amount;
+            Save();
             Answer("beans_add_sync", new JObject { ["addAmount"] = amount, ["userAmount"] = Beans });
             if (RedotShow() != redotShown)
             {

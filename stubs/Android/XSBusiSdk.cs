@@ -75,6 +75,7 @@ namespace com.dorbero.android.xsbusi
             bool was = SdkState.WxBound;
             if (!was) Host.Record("wxBind");
             SdkState.WxBound = true;
+            SdkState.Save();
             SdkState.Answer("wxbind", new JObject { ["code"] = was ? 1 : 0, ["msg"] = was ? "WeChat is already bound" : "WeChat bound" });
         }
 

@@ -35,9 +35,18 @@ namespace UnityEngine
         }
 
         internal static string PathOf(GameObject go)
-            => go.transform.parentT is null ? go.name : PathOf(go.transform.parentT.gameObject) + "/" + go.name;
+            => go.transform.parentT is null ? NameOf(go) : PathOf(go.transform.parentT.gameObject) + "/" + NameOf(go);
 
-        /// <summary>First active object whose hierarchy path ends with the path segment-wise ("/A" = a root).</summary>
+        /// <summary>The name, with "[N]" (from 1) after it where the parent holds more than one child of that name.</summary>
+        static string NameOf(GameObject go)
+        {
+            var same = (go.transform.parentT is null ? roots : go.transform.parentT.children.Select(t => t.gameObject))
+                .Where(g => g.name == go.name).ToList();
+            return same.Count > 1 ? go.name + "[" + (same.IndexOf(go) + 1) + "]" : go.name;
+        }
+
+        /// <summary>First active object whose hierarchy path ends with the path segment-wise ("/A" = a root);
+        /// a segment is a name, or a name with its "[N]" as PathOf gives it.</summary>
         internal static GameObject Find(string path, IEnumerable<GameObject> from = null)
         {
             string[] segs = path.Trim('/').Split('/');
@@ -45,7 +54,7 @@ namespace UnityEngine
             {
                 Transform t = go.transform;
                 for (int i = segs.Length - 1; i >= 0; i--, t = t.parentT)
-                    if (t is null || t.name != segs[i]) return false;
+                    if (t is null || t.name != segs[i] && (!segs[i].StartsWith(t.name + "[") || NameOf(t.gameObject) != segs[i])) return false;
                 return !path.StartsWith("/") || t is null;
             });
         }

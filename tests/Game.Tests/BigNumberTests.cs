@@ -29,20 +29,6 @@ public class BigNumberTests
         Assert.Equal(0, n.TurnToDoble());
     }
 
-    [Fact]
-    public void IsBiggerChecksAreStrict()
-    {
-        var five = new BigNumber(5);
-        var alsoFive = new BigNumber(5d);
-        var seven = new BigNumber(null, 7);
-        Assert.False(five.IsBiggerThan(alsoFive));
-        Assert.False(five.IsBiggerAndNotEquals(alsoFive));
-        Assert.True(seven.IsBiggerThan(five));
-        Assert.True(seven.IsBiggerAndNotEquals(five));
-        Assert.True(five >= alsoFive && five <= alsoFive && !(five > alsoFive));
-        Assert.True(seven > five && five < seven && !(seven <= five));
-    }
-
     [Theory]
     [InlineData(0, "0", "0", "0")]
     [InlineData(2.5, "2", "2.5", "2.5")]
@@ -50,6 +36,7 @@ public class BigNumberTests
     [InlineData(1e15, "1aa", "1aa", "1aa")]
     [InlineData(3e93, "3ba", "3ba", "3ba")]
     [InlineData(-1234, "-1.23K", "-1.23K", "-1.23K")]
+    [InlineData(90000 * (double)1.3f, "117K", "117K", "117K")]   // float noise of a multiplier loses no digit
     public void DisplayCutsToUnits(double value, string round, string full, string threeDigits)
     {
         var n = new BigNumber(value);

@@ -70,11 +70,18 @@ public class BonusTests
         double earn = Earn;
         Play.Click("Boost/btnBoost");
         Assert.Contains("BonusWindow/Root/txtTime: 00:00", Play.Show("BonusWindow"));
+        // An ad that fails pays nothing and does not count toward the sixth boost's diamonds.
+        com.dorbero.android.xsbusi.XSAdSdk.NoFill = true;
+        Play.Click("BonusWindow/Root/btnAD");
+        Host.RunFrames(Host.FrameLength);
+        Assert.Equal((0, 0f), (Bonus.BoostCount, Bonus.BoostInfo.BonusTime));
+        com.dorbero.android.xsbusi.XSAdSdk.NoFill = false;
         Play.Click("BonusWindow/Root/btnAD");
         Host.RunFrames(Host.FrameLength);
         Assert.Equal(1, AdCount("102"));
         Assert.Contains("Boost Up!", Play.Show("RewardTipWindow"));
         Assert.InRange(Bonus.BoostInfo.BonusTime, 119f, 120f);
+        Assert.Equal(1, Bonus.BoostCount);
         Assert.Equal(2 * earn, Earn, 3);
         Host.RunFrames(10f);
         Assert.Contains("btnBoost/txtTime: 01:49", Play.Show("Boost/btnBoost"));

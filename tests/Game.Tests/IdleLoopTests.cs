@@ -90,6 +90,18 @@ public class IdleLoopTests
         Assert.Empty(Host.Errors);
     }
 
+    [Fact] public void TheTapLessonShowsItsHandUntilTheRightHalfIsTapped() => Sandbox.Run(typeof(IdleLoopTests), nameof(TapLessonBody));
+    static void TapLessonBody()
+    {
+        // No gold for the Cars tile: the tutorial stays on its first step, the tap lesson.
+        LocalSave.SetString("CURRENT_NAME", "0");
+        Play.Start(3f);
+        Assert.Contains("ClickTeach/Hand/Text: Speed up the cars", Play.Show("ClickTeach"));
+        Play.Click("imgCtrl");      // the middle of the screen counts as the right half
+        Assert.Null(Host.Find("ClickTeach/Hand"));
+        Assert.Empty(Host.Errors);
+    }
+
     [Fact] public void TheCameraTakesEachWorldsPlace() => Sandbox.Run(typeof(IdleLoopTests), nameof(CameraBody));
     static void CameraBody()
     {

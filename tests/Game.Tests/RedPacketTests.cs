@@ -86,6 +86,28 @@ public class RedPacketTests
         Assert.Empty(Host.Errors);
     }
 
+    [Fact]
+    public void TheBalanceShowsOnTheDailyEntryAfterARestart()
+    {
+        string dir = Sandbox.NewDataPath();
+        Sandbox.Run(typeof(RedPacketTests), nameof(EarnBody), dir);
+        Sandbox.Run(typeof(RedPacketTests), nameof(RestartBody), dir);
+    }
+    static void EarnBody()
+    {
+        Play.Start();
+        Play.Click("HBLuckEnter/Button");
+        Take("btnVideo", "btnVideo/txtVideoValue");
+        Environment.SetEnvironmentVariable("TEST_BEANS", Sdk.GetBonusAmount());
+        Host.Quit();
+    }
+    static void RestartBody()
+    {
+        Play.Start(0.1f);
+        Assert.NotEqual("0.00", Environment.GetEnvironmentVariable("TEST_BEANS"));
+        Assert.Contains("HBDailyEnter/button/txtCount: " + Environment.GetEnvironmentVariable("TEST_BEANS"), Play.Show("HBDailyEnter"));
+    }
+
     [Fact] public void WithdrawalIsPaidOrRefusedByTheBalanceWithAToast() => Sandbox.Run(typeof(RedPacketTests), nameof(WithdrawBody));
     static void WithdrawBody()
     {

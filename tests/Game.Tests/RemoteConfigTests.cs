@@ -36,7 +36,9 @@ public class RemoteConfigTests
     {
         // No mapping: the request goes to the real server and fails, as on a machine without network.
         Environment.SetEnvironmentVariable("GAME_URL_MAP", null);
+        LocalSave.SetString("JSON_SAVE_KEY_DefaultValues.world_cost_multiplier", "0.5");   // as an A/B test cached it
         Play.Start(6f);
+        Assert.Equal(0.5f, Config.world_cost_multiplier);
         Assert.True(Config.order_enable);
         Assert.True(Config.sign_enable);
         Assert.Equal(100f, Config.AB_test_users);

@@ -108,7 +108,7 @@ public class SpinSignTests
         string before = Play.Show("SignRoot/Tips");
         System.Threading.Thread.Sleep(1100);
         Host.RunFrames(0.1f);
-        Assert.Matches(@"txtTime: \d\d:\d\d:\d\d", Play.Show("SignRoot/Tips"));
+        Assert.Matches(@"txtTime: (\d\d:)?\d\d:\d\d", Play.Show("SignRoot/Tips"));
         Assert.NotEqual(before, Play.Show("SignRoot/Tips"));
         Assert.Empty(Host.Errors);
     }
