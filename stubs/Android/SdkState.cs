@@ -51,7 +51,7 @@ namespace com.dorbero.android.xsbusi
             Withdrawals.Clear();
             Withdrawals.AddRange(saved["withdrawals"].Children<JObject>());
             Records.AddRange(saved["records"].Children<JObject>());
-            recordSeq = Records.Count == 0 ? 0 : Records.Max(r => (int)r["id"]);
+            recordSeq = Records.Count;   // records are numbered from 1 and never dropped
         }
 
         /// <summary>Writes the lasting state to sdk.json.</summary>
