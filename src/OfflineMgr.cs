@@ -136,7 +136,7 @@ public class OfflineMgr : Singleton<OfflineMgr>
         }
 
         // Hours past 8 are all paid at row 8, with the excess as the factor, then the walk
-        // continues from 8.
+        // continues from row 7.
         int maxtime = 8;
         BigNumber invalidMoney = new(200);
 
@@ -150,7 +150,7 @@ public class OfflineMgr : Singleton<OfflineMgr>
             {
                 int value = maxtime;
                 TotalMoney.Add(GetOfflineMoney(value,time- value));
-                time = maxtime;
+                time = maxtime - 1;
             }
             else
             {

@@ -151,11 +151,13 @@ public class RefitMgr : Singleton<RefitMgr>
         }
         else if (x.GetUnlcokLevel() == y.GetUnlcokLevel())
         {
-            // Equal IDs return -1 rather than 0, so an element compared with itself is not
-            // reported as equal.
-            if (x.refRefit.RefitID <= y.refRefit.RefitID)
+            if (x.refRefit.RefitID < y.refRefit.RefitID)
             {
                 return -1;
+            }
+            else if (x.refRefit.RefitID == y.refRefit.RefitID)
+            {
+                return 0;
             }
             else
             {

@@ -21,7 +21,6 @@ public class SpeedDataInfo : BottomDataInfo
     }
     public override string GetAttributeDes()
     {
-        // Shows the level + 1, while the real attribute grows by only 0.05 per level.
-        return "x" + (DataLevel + 1).ToString();
+        return "x" + GetAttribute().ToString("0.##");
     }
 }

@@ -125,8 +125,8 @@ public class WaitingMgr : Singleton<WaitingMgr>
         {
             WaitData data = new WaitData();
             data = datasDic[worldID];
-            // True when any one of the three upgrades is at its maximum.
-            if (data.capacityInfo.IsMax() || data.QueueInfo.IsMax() || data.customersInfo.IsMax())
+            // True when any one of the three upgrades is below its maximum.
+            if (!data.capacityInfo.IsMax() || !data.QueueInfo.IsMax() || !data.customersInfo.IsMax())
             {
                 return true;
             }

@@ -83,9 +83,9 @@ public class OfflineTests
         Away(9000);
         Assert.Equal(Unit * (Rows(0, 1) + 0.5 * Rows(2, 2)), Total, 0.002 * Total);
         Away(10 * 3600);
-        Assert.Equal(Unit * (Rows(0, 7) + 3 * Rows(8, 8)), Total, 0.002 * Total);
+        Assert.Equal(Unit * (Rows(0, 7) + 2 * Rows(8, 8)), Total, 0.002 * Total);
         Away(20 * 3600);
-        Assert.Equal(Unit * (Rows(0, 7) + 13 * Rows(8, 8)), Total, 0.002 * Total);
+        Assert.Equal(Unit * (Rows(0, 7) + 12 * Rows(8, 8)), Total, 0.002 * Total);
 
         // Closing pays x1, with no ad, and saves the time.
         double total = Total, gold = Gold;
