@@ -177,8 +177,8 @@ public class BottomDataMgr : Singleton<BottomDataMgr>
         {
             BottomDatas datas = new BottomDatas();
             datas = datasDic[worldID];
-            // True when any track is maxed, even though the name says "not max".
-            if (datas.speedData.IsMax() || datas.priceData.IsMax() || datas.carData.IsMax())
+            // True when any track is below its maximum.
+            if (!datas.speedData.IsMax() || !datas.priceData.IsMax() || !datas.carData.IsMax())
                 return true;
         }
 

@@ -228,8 +228,8 @@ public class UpgradeTests
         Assert.False(TapTile("Cars"));
         Assert.Equal("Max", wait.GetWaitData(0).capacityInfo.GetCostDes());
         Assert.False(wait.GetWaitData(0).capacityInfo.CanUpgrade());
-        // A world with upgrades still below their maximum reports so, whether one is maxed (0) or none (1).
-        Assert.True(wait.IsNotMaxUpgrade(0) && wait.IsNotMaxUpgrade(1));
+        // A world with upgrades still below their maximum reports so, whether some are maxed (0) or none (1).
+        Assert.True(wait.IsNotMaxUpgrade(0) && wait.IsNotMaxUpgrade(1) && bottom.IsNotMaxUpgrade(0) && bottom.IsNotMaxUpgrade(1));
         Assert.True(Refit(0, "Trees").IsMax() && Refit(0, "Speed Up").IsMax());
         Assert.False(Refit(0, "Trees").CanBuy());
         Assert.Equal((2.5f, 24f, 24f, 30f), (bottom.GetDatas(2).speedData.GetMaxValue(), bottom.GetDatas(2).carData.GetMaxValue(),
