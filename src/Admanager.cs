@@ -146,7 +146,7 @@ public class Admanager : Singleton<Admanager>
 
     void OnRVRewardUser()
     {
-        CoDelegator.Coroutine(CoDelay());
+        CoDelegator.Coroutine(CoDelay(rewardDoneCallBack));
     }
 
     /// <summary>
@@ -154,12 +154,11 @@ public class Admanager : Singleton<Admanager>
     /// timer restarts. Only the done callback is cleared, so the cancel callback stays stored until
     /// the next ShowReward.
     /// </summary>
-    IEnumerator CoDelay()
+    IEnumerator CoDelay(System.Action doneCallBack)
     {
         yield return new WaitForSeconds(0.1f);
-        // A second call within the delay overwrites the callbacks, so both coroutines invoke the
-        // later callback, and the second finds it already null.
-        rewardDoneCallBack?.Invoke();
+        // Each call keeps its own callback, so a second call within the delay loses neither reward.
+        doneCallBack?.Invoke();
         LogBonusEvent();
         Send.SendMsg(SendType.RewardADClose);
         ResetShowInter();

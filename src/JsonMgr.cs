@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -153,7 +154,7 @@ public class JsonMgr : Singleton<JsonMgr>
         }
 
         // Booleans give "True" or "False" here, which bool.TryParse accepts when cached.
-        string oldValue = filedInfo.GetValue(CurJsonInfo).ToString();
+        string oldValue = System.Convert.ToString(filedInfo.GetValue(CurJsonInfo), CultureInfo.InvariantCulture);
         
         string defaulValue = LocalSave.GetString(GetSaveKey(key), oldValue);
 
@@ -183,7 +184,7 @@ public class JsonMgr : Singleton<JsonMgr>
         if (type == typeof(float))
         {
             float newValue = 0;
-            if (float.TryParse(value, out newValue))
+            if (float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out newValue))
             {
                 filedInfo.SetValue(CurJsonInfo, newValue);
                 LocalSave.SetString(GetSaveKey(key), value);
@@ -315,7 +316,7 @@ public class JsonMgr : Singleton<JsonMgr>
         {
             var path = value.Path;
 
-            var curValue = value.First.ToString();
+            var curValue = System.Convert.ToString(value.First, CultureInfo.InvariantCulture);
 
             CoverData(path, curValue);
         }
@@ -328,7 +329,7 @@ public class JsonMgr : Singleton<JsonMgr>
             // Rewrites "ABtests.X.key" to "DefaultValues.key" so test values override the same
             // fields.
             var path = value.Path.Replace(jToken.Path, "DefaultValues");
-            var curValue = value.First.ToString();
+            var curValue = System.Convert.ToString(value.First, CultureInfo.InvariantCulture);
             CoverData(path, curValue);
         }
     }
@@ -351,18 +352,18 @@ public class JsonMgr : Singleton<JsonMgr>
             }
         }
 
-        // The upper bound is exclusive, so randomRate runs from 0 to totalRate inclusive; with
-        // weights 50 and 50, 0 to 50 picks the first.
-        int randomRate = Random.Range(0, totalRate + 1);
+        // The upper bound is exclusive, so randomRate runs from 0 to totalRate - 1; with
+        // weights 50 and 50, 0 to 49 picks the first, and a test of weight 0 is never picked.
+        int randomRate = Random.Range(0, totalRate);
 
         JToken ret = null;
         int curRate = 0;
         for (int i = 0; i < rateLst.Count; i++)
         {
             curRate += rateLst[i];
-            if (randomRate > curRate)
+            if (randomRate >= curRate)
             {
-                ret = lst[i + 1];
+                ret = null;
             }
             else
             {
@@ -383,7 +384,7 @@ public class JsonMgr : Singleton<JsonMgr>
 
     private IEnumerator Download(string url, System.Action<UnityWebRequest> successHandle, System.Action failHandle)
     {
-        var www = UnityWebRequest.Get(url);
+        using var www = UnityWebRequest.Get(url);
         Debug.Log("【JsonMgr】Download Start :" + url);
         yield return www.SendWebRequest();
         // After the yield the request is normally done, so the result is checked below.

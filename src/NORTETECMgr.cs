@@ -81,7 +81,7 @@ public class NORTETECMgr : Singleton<NORTETECMgr>
         // containing a quote would break it.
         var data = $"'ad_id':'{adId}','ad_type':'reward_video','ad_source':'{adId}'";
         data = "{" + data + "}";
-        AndroidJavaClass jo = new AndroidJavaClass(AD_Class);
+        using AndroidJavaClass jo = new AndroidJavaClass(AD_Class);
         if (jo != null)
             jo.CallStatic("showAd", data);
         SendEvent("ShowAD", "{'source':'" + adId + "'}");
@@ -104,13 +104,13 @@ public class NORTETECMgr : Singleton<NORTETECMgr>
     public void ShowBanner(int source, int mode)
     {
         SendEvent("ShowBanner", "{'source':'" + source + "'}");
-        AndroidJavaClass jo = new AndroidJavaClass(AD_Class);
+        using AndroidJavaClass jo = new AndroidJavaClass(AD_Class);
         if (jo != null) jo.CallStatic("onGameWindowShow", source, mode);
     }
 
     public void HideBanner(int source, int mode)
     {
-        AndroidJavaClass jo = new AndroidJavaClass(AD_Class);
+        using AndroidJavaClass jo = new AndroidJavaClass(AD_Class);
         if (jo != null) jo.CallStatic("onGameWindowClose", source, mode);
     }
 
@@ -145,7 +145,7 @@ public class NORTETECMgr : Singleton<NORTETECMgr>
     private string GetUserInfoJson(string userId)
     {
         string json = "";
-        AndroidJavaClass jo = new AndroidJavaClass(Base_Class);
+        using AndroidJavaClass jo = new AndroidJavaClass(Base_Class);
         if (jo != null) json = jo.CallStatic<string>("bindUserInfo", userId);
         return json;
     }
@@ -157,7 +157,7 @@ public class NORTETECMgr : Singleton<NORTETECMgr>
     /// <param name="jsonData"></param>
     public void SendEvent(string eventId, string jsonData = "")
     {
-        AndroidJavaClass jo = new AndroidJavaClass(Base_Class);
+        using AndroidJavaClass jo = new AndroidJavaClass(Base_Class);
         if (jo != null)
         {
             if (string.IsNullOrEmpty(jsonData)) jo.CallStatic("onEvent", eventId);
@@ -171,7 +171,7 @@ public class NORTETECMgr : Singleton<NORTETECMgr>
     /// <param name="pageName"></param>
     public void StartLocalPage(string pageName)
     {
-        AndroidJavaClass jo = new AndroidJavaClass(Base_Class);
+        using AndroidJavaClass jo = new AndroidJavaClass(Base_Class);
         if (jo != null) jo.CallStatic("startLocalPage", pageName);
     }
     #endregion
@@ -223,7 +223,7 @@ public class NORTETECMgr : Singleton<NORTETECMgr>
     /// <param name="level"></param>
     public void reportLevel(int level)
     {
-        AndroidJavaClass jo = new AndroidJavaClass(HB_Class);
+        using AndroidJavaClass jo = new AndroidJavaClass(HB_Class);
         if (jo != null) jo.CallStatic("reportLevel", level);
     }
 
@@ -329,7 +329,7 @@ public class NORTETECMgr : Singleton<NORTETECMgr>
     public int GetBeansAmount()
     {
         int value = 0;
-        AndroidJavaClass jo = new AndroidJavaClass(HB_Class);
+        using AndroidJavaClass jo = new AndroidJavaClass(HB_Class);
         if (jo != null) value = jo.CallStatic<int>("getBeansAmount");
         return value;
     }
@@ -354,7 +354,7 @@ public class NORTETECMgr : Singleton<NORTETECMgr>
     private string GetHBConfigJson(int rewardID)
     {
         string json = "";
-        AndroidJavaClass jo = new AndroidJavaClass(HB_Class);
+        using AndroidJavaClass jo = new AndroidJavaClass(HB_Class);
         if (jo != null)
             json = jo.CallStatic<string>("getRedPacketRewardConfig", rewardID);
         return json;
@@ -368,14 +368,14 @@ public class NORTETECMgr : Singleton<NORTETECMgr>
     public void GetHBReward(string configId, bool playvideo, Action<HBGetResult> action)
     {
         hbResultAction = action;
-        AndroidJavaClass jo = new AndroidJavaClass(HB_Class);
+        using AndroidJavaClass jo = new AndroidJavaClass(HB_Class);
         if (jo != null)
             jo.CallStatic("getRedPacketReward", configId, playvideo);
     }
 
     public void CloseHBWindow(string configId)
     {
-        AndroidJavaClass jo = new AndroidJavaClass(HB_Class);
+        using AndroidJavaClass jo = new AndroidJavaClass(HB_Class);
         if (jo != null)
             jo.CallStatic("onRedPacketClosed", configId);
     }
@@ -389,7 +389,7 @@ public class NORTETECMgr : Singleton<NORTETECMgr>
     {
         // Falls back to 60 seconds only if the native class is unavailable.
         long second = 60;
-        AndroidJavaClass jo = new AndroidJavaClass(HB_Class);
+        using AndroidJavaClass jo = new AndroidJavaClass(HB_Class);
         if (jo != null)
         {
             switch (type)
@@ -420,7 +420,7 @@ public class NORTETECMgr : Singleton<NORTETECMgr>
     /// <param name="level"></param>
     public void GetLvRewardConfig(int level)
     {
-        AndroidJavaClass jo = new AndroidJavaClass(HB_Class);
+        using AndroidJavaClass jo = new AndroidJavaClass(HB_Class);
         if (jo != null)
             jo.CallStatic("getGameLevelRewardConfig", level);
     }
@@ -428,7 +428,7 @@ public class NORTETECMgr : Singleton<NORTETECMgr>
     public int GetCircleReward(int mapId)
     {
         int val = 0;
-        AndroidJavaClass jo = new AndroidJavaClass(HB_Class);
+        using AndroidJavaClass jo = new AndroidJavaClass(HB_Class);
         if (jo != null) val = jo.CallStatic<int>("onCircleReward", mapId);
         return val;
     }
@@ -436,7 +436,7 @@ public class NORTETECMgr : Singleton<NORTETECMgr>
     public int GetClickReward(int mapId)
     {
         int val = 0;
-        AndroidJavaClass jo = new AndroidJavaClass(HB_Class);
+        using AndroidJavaClass jo = new AndroidJavaClass(HB_Class);
         if (jo != null) val = jo.CallStatic<int>("getClickReward", mapId);
         return val;
     }
@@ -470,7 +470,7 @@ public class NORTETECMgr : Singleton<NORTETECMgr>
     public string GetAnnouncement()
     {
         string json = "";
-        AndroidJavaClass jo = new AndroidJavaClass(HB_Class);
+        using AndroidJavaClass jo = new AndroidJavaClass(HB_Class);
         if (jo != null)
             json = jo.CallStatic<string>("getAnnouncement");
         return json;
@@ -479,7 +479,7 @@ public class NORTETECMgr : Singleton<NORTETECMgr>
     public bool IsWXBind()
     {
         bool isBindWX = false;
-        AndroidJavaClass jo = new AndroidJavaClass(HB_Class);
+        using AndroidJavaClass jo = new AndroidJavaClass(HB_Class);
         if (jo != null)
             isBindWX = jo.CallStatic<bool>("isWXBind");
         return isBindWX;
@@ -487,14 +487,14 @@ public class NORTETECMgr : Singleton<NORTETECMgr>
 
     public void WXBind()
     {
-        AndroidJavaClass jo = new AndroidJavaClass(HB_Class);
+        using AndroidJavaClass jo = new AndroidJavaClass(HB_Class);
         if (jo != null)
             jo.CallStatic("wxBind");
     }
 
     public void WithDraw(int id)
     {
-        AndroidJavaClass jo = new AndroidJavaClass(HB_Class);
+        using AndroidJavaClass jo = new AndroidJavaClass(HB_Class);
         if (jo != null)
             jo.CallStatic("withdraw", id);
     }
@@ -532,7 +532,7 @@ public class NORTETECMgr : Singleton<NORTETECMgr>
     private string GetWithDrawConfig()
     {
         string json = "";
-        AndroidJavaClass jo = new AndroidJavaClass(HB_Class);
+        using AndroidJavaClass jo = new AndroidJavaClass(HB_Class);
         if (jo != null)
             json = jo.CallStatic<string>("getNewWithdrawConfig");
         return json;
@@ -542,7 +542,7 @@ public class NORTETECMgr : Singleton<NORTETECMgr>
     {
         // Only the first page is requested; results arrive through the WithDraw_Record callback.
         int page = 0;
-        AndroidJavaClass jo = new AndroidJavaClass(HB_Class);
+        using AndroidJavaClass jo = new AndroidJavaClass(HB_Class);
         if (jo != null)
             jo.CallStatic("getWithdrawRecord", page);
     }
@@ -550,7 +550,7 @@ public class NORTETECMgr : Singleton<NORTETECMgr>
     public bool IsWithdrawRedotShow()
     {
         bool isShowRedot = false;
-        AndroidJavaClass jo = new AndroidJavaClass(HB_Class);
+        using AndroidJavaClass jo = new AndroidJavaClass(HB_Class);
         if (jo != null)
             isShowRedot = jo.CallStatic<bool>("isWithdrawRedotShow");
         return isShowRedot;
@@ -566,7 +566,7 @@ public class NORTETECMgr : Singleton<NORTETECMgr>
     /// <param name="configId"></param>
     public void OnRedPacketOpen(string configId)
     {
-        AndroidJavaClass jo = new AndroidJavaClass(HB_Class);
+        using AndroidJavaClass jo = new AndroidJavaClass(HB_Class);
         if (jo != null) jo.CallStatic("onRedPacketOpen", configId);
     }
 
@@ -577,7 +577,7 @@ public class NORTETECMgr : Singleton<NORTETECMgr>
     public bool IsBonusShow()
     {
         var value = false;
-        AndroidJavaClass jo = new AndroidJavaClass(HB_Class);
+        using AndroidJavaClass jo = new AndroidJavaClass(HB_Class);
         if (jo != null) value = jo.CallStatic<bool>("isBonusShow");
         return value;
     }
@@ -589,7 +589,7 @@ public class NORTETECMgr : Singleton<NORTETECMgr>
     public string GetBonusAmount()
     {
         var value = "";
-        AndroidJavaClass jo = new AndroidJavaClass(HB_Class);
+        using AndroidJavaClass jo = new AndroidJavaClass(HB_Class);
         if (jo != null) value = jo.CallStatic<string>("getBonusAmount");
         return value;
     }

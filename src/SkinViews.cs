@@ -163,7 +163,7 @@ public class SkinViews : SingletonMonoBehavior<SkinViews>
     }
 
     /// <summary>
-    /// A new delivery interrupts any running one: the in-flight copy is hidden and the interrupted
+    /// A new delivery interrupts any running one: the in-flight copy is destroyed and the interrupted
     /// item is refreshed so its level still appears.
     /// </summary>
     private void ShowHelicoper(SkinInfo skinInfo)
@@ -173,7 +173,7 @@ public class SkinViews : SingletonMonoBehavior<SkinViews>
             putTW.Kill(false);
             if (showCarGO != null)
             {
-                showCarGO.gameObject.SetActive(false);
+                DestroyImmediate(showCarGO);
             }
         }
         if (moveTW != null)
@@ -277,6 +277,10 @@ public class SkinViews : SingletonMonoBehavior<SkinViews>
         if(resetTW != null)
         {
             resetTW.Kill(false);
+        }
+        if (coMove != null)
+        {
+            CoDelegator.StopCoroutineEx(coMove);
         }
         CanMove = false;
         skinCameraTR.DOLookAt(carTR.transform.position, 0.5f, AxisConstraint.None);

@@ -140,6 +140,7 @@ public class TimeMgr : Singleton<TimeMgr>
     {
         Send.UnregisterMsg(SendType.FocusOut, OnFocusOut);
         Send.UnregisterMsg(SendType.FocusOn, OnFocusOn);
+        checkTimer.Stop();
     }
 
     public void StartBattle()

@@ -12,9 +12,12 @@ namespace UnityEngine
         public AndroidJavaException(string message) : base(message) { }
     }
 
-    public class AndroidJavaObject
+    public class AndroidJavaObject : IDisposable
     {
         internal Type type;
+
+        /// <summary>Holds no native reference here, so there is nothing to release.</summary>
+        public void Dispose() { }
 
         public void CallStatic(string methodName, params object[] args) => Invoke(methodName, args);
         public T CallStatic<T>(string methodName, params object[] args)

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Runtime.CompilerServices;
 using UnityEngine;
@@ -53,6 +54,7 @@ public class RemoteConfigTests
     {
         Sandbox.Run(typeof(RemoteConfigTests), nameof(JoinBody));
         Sandbox.Run(typeof(RemoteConfigTests), nameof(LeftOutBody));
+        Sandbox.Run(typeof(RemoteConfigTests), nameof(ZeroWeightBody));
     }
 
     static void JoinBody()
@@ -76,6 +78,40 @@ public class RemoteConfigTests
         Assert.Equal("Null", LocalSave.GetString("JoinABName"));
         Assert.True(Config.order_enable);
         Assert.Equal(120f, Config.interstitials_time);
+    }
+
+    static void ZeroWeightBody()
+    {
+        // The only test has panel_size 0, so it takes no one.
+        Serve("{'DefaultValues': {'AB_test_users': 100}, 'ABtests': {'panel_a': {'panel_size': 0, 'interstitials_time': 150}}}");
+        Play.Start();
+        Assert.Equal("", LocalSave.GetString("JoinABName"));
+        Assert.Equal(120f, Config.interstitials_time);
+    }
+
+    [Fact]
+    public void DecimalsReadTheSameInACommaLocale()
+    {
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try { Sandbox.Run(typeof(RemoteConfigTests), nameof(CommaLocaleBody)); }
+        finally { CultureInfo.CurrentCulture = culture; }
+    }
+
+    static void CommaLocaleBody()
+    {
+        // Served as text or as a number, a fraction stays that fraction.
+        Serve("{'DefaultValues': {'world_cost_multiplier': '0.5', 'free_fly_multiplier': 0.25}}");
+        Play.Start();
+        Assert.Equal(0.5f, Config.world_cost_multiplier);
+        Assert.Equal(0.25f, Config.free_fly_multiplier);
+    }
+
+    static void Serve(string json)
+    {
+        string file = Path.Combine(Sandbox.NewDataPath(), "config.json");
+        File.WriteAllText(file, json);
+        Environment.SetEnvironmentVariable("GAME_URL_MAP", Url + "=file://" + file);
     }
 
     static string Here([CallerFilePath] string file = "") => Path.GetDirectoryName(file);

@@ -12,7 +12,7 @@ namespace UnityEngine.Networking
         public string text { get; internal set; }
     }
 
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         volatile bool done;
@@ -22,6 +22,9 @@ namespace UnityEngine.Networking
         public DownloadHandler downloadHandler { get; } = new DownloadHandler();
 
         public static UnityWebRequest Get(string uri) => new UnityWebRequest { url = uri };
+
+        /// <summary>Holds no native buffers here, so there is nothing to release.</summary>
+        public void Dispose() { }
 
         /// <summary>A file:// request is read at once (a local read takes no frames); http(s) runs on a Task.</summary>
         public AsyncOperation SendWebRequest()
