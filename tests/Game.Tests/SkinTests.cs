@@ -89,6 +89,7 @@ public class SkinTests
         Assert.Null(Host.Find("SkinTipWindow"));
         Assert.Empty(Host.Errors);
     }
+
     [Fact] public void ANewCarCutsTheLastDeliveryShortCleanly() => Sandbox.Run(typeof(SkinTests), nameof(CutShortBody));
 
     /// <summary>Two ads take the two-hour cool-down off, then the free new car comes.</summary>
