@@ -109,6 +109,7 @@ public class CollectWindow : BaseWindowWrapper<CollectWindow>
                 break;
             case CollectType.NewWorld:
                 {
+                    isFree = false;
                     msg = "新世界奖励";
                     btnLanStr = "Collect";
                 }

@@ -179,9 +179,9 @@ public class MainWindow : BaseWindowWrapper<MainWindow>
             Singleton<WindowMgr>.Instance.OpenWindow<CollectWindow>();
         }
 
-        // clickCount is never negative, so only the cooldown decides this branch, and the count
-        // resets here as well.
-        if(clickCount >= 0 && curClickTime <= 0)
+        // Every fifth counted tap, once the cooldown has run down, shows the ad and click reward,
+        // and the count restarts.
+        if(clickCount >= 5 && curClickTime <= 0)
         {
             curClickTime = coolDownTime;
             clickCount = 0;

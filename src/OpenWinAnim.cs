@@ -17,6 +17,8 @@ public class OpenWinAnim : MonoBehaviour
 
     private List<Tweener> openTW = new List<Tweener>();
 
+    private Tweener fadeTW;
+
     private bool isComplete = false;
 
     private float animTime = 0.2f;
@@ -51,21 +53,22 @@ public class OpenWinAnim : MonoBehaviour
             go.transform.localScale = Vector3.zero;
         }
         float bgTime = 0.2f;
-        canvasGroup.DOFade(1.0f, bgTime).SetEase(Ease.InQuart).OnComplete(ShowAnim);
+        fadeTW = canvasGroup.DOFade(1.0f, bgTime).SetEase(Ease.InQuart).OnComplete(ShowAnim);
     }
 
     private void ShowAnim()
     {
         // The fade can finish after the object is hidden, and StartCoroutine cannot run on an
         // inactive object.
-        if (!this.gameObject.activeSelf)
+        if (!this.gameObject.activeInHierarchy)
             return;
         StartCoroutine(CoOpenAnim());
     }
 
     private void StopAnim()
     {
-        // Only the scale tweens are killed here; the fade tween is left running.
+        // The fade is killed too, so a stale fade cannot start a second open animation.
+        fadeTW.Kill();
         foreach (var tw in openTW)
         {
             tw.Kill();

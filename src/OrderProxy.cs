@@ -80,7 +80,7 @@ public class OrderProxy : MonoBehaviour
         // The first argument must be a boxed float; any other type throws on unboxing.
         float time = (float)_objs[0];
 
-        txtTime.text = ToolMgr.Format3LengthTime(time) ?? "";
+        txtTime.text = "Time left: " + ToolMgr.Format3LengthTime(time);
     }
 
     private void OnOrderTaskCountChange(params object[] _objs)
@@ -165,7 +165,7 @@ public class OrderProxy : MonoBehaviour
 
     private void HideOrder()
     {
-        if (btnOrder.enabled == true)
+        if (btnOrder.enabled == true || moveTW != null)
         {
             // Killing the slide stops its OnComplete from turning the button back on after the
             // hide.

@@ -104,6 +104,10 @@ public class OrderSelectItemView
             }
             itemProxy.SetData(orderTaskDatas[n]);
         }
+        for (int n = orderTaskDatas.Count; n < itemProxyList.Count; ++n)
+        {
+            itemProxyList[n].ClearData();
+        }
     }
 
     void OnBtnUpgradeClick()

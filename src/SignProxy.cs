@@ -137,7 +137,8 @@ public class SignProxy : MonoBehaviour
     {
         foreach (var signView in signProxyList)
         {
-            signView.Refresh();
+            if (signView.CurSignInfo != null)
+                signView.Refresh();
         }
 
         // After the last day both Collect and the tip are hidden and canSignView keeps its old
@@ -191,6 +192,6 @@ public class SignProxy : MonoBehaviour
     private SignItemView GetCanSignView()
     {
         // The first claimable day in list order, or null when none can be claimed.
-        return signProxyList.Where(x => x.IsCanSigned()).FirstOrDefault();
+        return signProxyList.Where(x => x.CurSignInfo != null && x.IsCanSigned()).FirstOrDefault();
     }
 }

@@ -58,8 +58,8 @@ public class UnlockWindow : BaseWindowWrapper<UnlockWindow>
             imgIcon.sprite = spRoad;
         }
 
-        Util.SetActiveExten(imgNew.gameObject, false);
-        Util.SetActiveExten(imgSuper.gameObject, true);
+        Util.SetActiveExten(imgNew.gameObject, true);
+        Util.SetActiveExten(imgSuper.gameObject, false);
     }
 
     /// <summary>

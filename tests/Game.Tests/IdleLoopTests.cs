@@ -241,4 +241,30 @@ public class IdleLoopTests
         Assert.Equal(2, sent.Count);
         Assert.Empty(Host.Errors);
     }
+
+    [Fact] public void EveryFifthTapOffersTheNewWorldRewardWithItsAd() => Sandbox.Run(typeof(IdleLoopTests), nameof(FifthTapBody));
+    static void FifthTapBody()
+    {
+        // France chosen with its reward unused; back after 3 h with Ultra on, the welcome-back triple is free.
+        LocalSave.SetBool("UnlockStationId1", true);
+        LocalSave.SetInt("Station_Index", 1);
+        LocalSave.SetString("Last_Save_Time", (DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 3 * 3600).ToString());
+        LocalSave.SetFloat("ULTRA_TIME", 100f);
+        Play.Start();
+        Host.RunFrames(1f);
+        Play.Click("CollectWindow/Root/btnCollect");
+        Assert.Null(Host.Find("CollectWindow"));
+        // Taps at a normal pace: four bring no packet, the fifth offers France's reward, through an ad.
+        for (int i = 0; i < 4; i++)
+        {
+            Play.Click("imgCtrl");
+            Host.RunFrames(0.6f);
+        }
+        Assert.DoesNotContain("HBRewardWindow", Play.Show());
+        Play.Click("imgCtrl");
+        Host.RunFrames(1f);
+        Assert.Contains("txtTitle: New World Reward", Play.Show("CollectWindow"));
+        Assert.NotNull(Host.Find("CollectWindow/Root/btnCollect/imgAD"));
+        Assert.Empty(Host.Errors);
+    }
 }

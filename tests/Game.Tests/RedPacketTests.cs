@@ -27,8 +27,8 @@ public class RedPacketTests
     static void SourcesBody()
     {
         Play.Start();
-        // Screen tap: a click reward flashes "+N" and a packet opens; open it plainly.
-        Play.Click("imgCtrl");
+        // Every fifth screen tap: a click reward flashes "+N" and a packet opens; open it plainly.
+        for (int i = 0; i < 5; i++) Play.Click("imgCtrl");
         Assert.Matches(@"FxHB\(Clone\)/Text: \+[1-9]", Play.Show("ModalCanvas"));
         Take("btnOpen", "txtValue");
         // Luck entry, taken with the video for the video value.
