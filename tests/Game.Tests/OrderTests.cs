@@ -64,7 +64,7 @@ public class OrderTests
         Assert.Matches(@"^[1-9]\d*/", Orders.CurOrderInfo.taskInfoList[0].GetDes());
         float played = Orders.CurOrderShowInfo.GetOrderTime() - Orders.OrderTime;
         Assert.InRange(played, 630f, 640f);
-        Assert.Matches(@"orderBG/txtTime: \d\d:\d\d:\d\d", Play.Show("TopPanel/Order"));
+        Assert.Matches(@"orderBG/txtTime: Time left: \d\d:\d\d:\d\d", Play.Show("TopPanel/Order"));
         Assert.Empty(Host.Errors);
     }
 
