@@ -38,7 +38,7 @@ public class OrderProxy : MonoBehaviour
         doneGO = Util.GetChildControl<RectTransform>(this.gameObject, "getReward").gameObject;
         outTimeGO = Util.GetChildControl<RectTransform>(this.gameObject, "addTime").gameObject;
         // Begins hidden with the button disabled. ShowOrder and HideOrder use the button's enabled
-        // flag to tell whether the panel is shown.
+        // flag to tell whether the panel is shown; HideOrder also stops a slide still running.
         Util.SetRectPosY(rt, HIDE_POS);
         btnOrder.enabled = false;
     }
