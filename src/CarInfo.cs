@@ -247,8 +247,8 @@ public class CarInfo
             // 刷新排队人
             Send.SendMsg(SendType.RefreshHumanQueue, WorldID);
         });
-        // Cleared at once, while the park slot itself is released only when the move to the path
-        // start finishes.
+        // Cleared at once: ParkMgr.DriveCar has already released the park slot, and another car
+        // may take it before the move to the path start finishes.
         CurParkInfo = null;
     }
     // 车驶向起点动画

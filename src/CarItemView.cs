@@ -92,6 +92,7 @@ public class CarItemView : MonoBehaviour
         skinGO = null;
         SaveKey = "";
         ResetData();
+        spawnAnim.gameObject.SetActive(false);
         if (carTrail != null)
         {
             ClearTrail(isStationChange);

@@ -131,8 +131,8 @@ public class CarMgr : Singleton<CarMgr>
                     return 1;
                 }
             }
-            // Cars without a park slot compare equal, so their relative order is not defined.
-            return 0;
+            // Cars without a park slot sort after those with one.
+            return (a.CurParkInfo == null ? 1 : 0) - (b.CurParkInfo == null ? 1 : 0);
         });
         foreach (var park in exitList)
         {

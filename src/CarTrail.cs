@@ -38,7 +38,8 @@ public class CarTrail : MonoBehaviour
 
     public void ClearTrail(bool isStationChange)
     {
-        ClearTrail();
+        if (isStationChange)
+            ClearTrail();
         // Reparenting to the pool first stops the trail following the car while it fades.
         transform.SetParent(Singleton<ObjectPool>.Instance.PoolTrans);
         if (gameObject.activeSelf)

@@ -79,7 +79,7 @@ public class HumanItemView : MonoBehaviour
             return;
         }
         // An empty key means HumanInfo.ClearData ran, so the view returns itself to the pool.
-        if (SearchKey == "" && humanInfo != null)
+        if (humanInfo.SearchKey == "" && humanInfo != null)
         {
             ClearData();
             return;

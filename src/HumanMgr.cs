@@ -311,6 +311,7 @@ public class HumanMgr : Singleton<HumanMgr>
                 {
                     list[i].TargetTime = MOVE_END_TIME;
                     bFirst = false;
+                    count++;
                 }
                 else
                 {

@@ -15,8 +15,6 @@ public class ParkMgr : Singleton<ParkMgr>
     private Dictionary<int, Coroutine> CreateDic = new Dictionary<int, Coroutine>();
     private Dictionary<int, int> DriveCountDic = new Dictionary<int, int>();
 
-    private float curIntervalTime;
-
     public const float DRIVE_ANIM_TIME = 0.75f;
 
     public const float ONE_CIRCLE_TIME = 15f;
@@ -146,15 +144,14 @@ public class ParkMgr : Singleton<ParkMgr>
     /// </summary>
     private IEnumerator CoCheckCreate(int worldID)
     {
-        // curIntervalTime is shared across worlds, so coroutines for two worlds reset each other's
-        // wait.
-        this.curIntervalTime = 0f;
+        // Each world's coroutine keeps its own wait.
+        float curIntervalTime = 0f;
         while (this.DriveCountDic[worldID] > 0)
         {
-            while (this.curIntervalTime > 0f)
+            while (curIntervalTime > 0f)
             {
                 yield return null;
-                this.curIntervalTime -= Time.deltaTime * CarMgr.Instance.GetSpeedMul(worldID);
+                curIntervalTime -= Time.deltaTime * CarMgr.Instance.GetSpeedMul(worldID);
             }
             // The count only drops after a successful drive. With no parked car left, the loop
             // keeps retrying every interval.
@@ -171,7 +168,7 @@ public class ParkMgr : Singleton<ParkMgr>
             {
                 Debug.LogError("DriveCar is fail!");
             }
-            this.curIntervalTime = 0.65f;
+            curIntervalTime = 0.65f;
         }
         // Waits one frame before reporting the change.
         yield return null;

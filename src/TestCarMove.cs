@@ -191,11 +191,18 @@ public class TestCarMove : MonoBehaviour
         }
     }
 
+    void OnDestroy()
+    {
+        if (pathCreator != null)
+        {
+            pathCreator.pathUpdated -= OnPathChanged;
+        }
+    }
+
     void OnPathChanged()
     {
-        // Keeps the car at the same spot if the path is edited while running; Update moves by
-        // MoveTime, not this value.
-        distanceTravelled = pathCreator.path.GetClosestDistanceAlongPath(transform.position);
+        // Keeps the car at the same spot if the path is edited while running.
+        MoveTime = pathCreator.path.GetClosestDistanceAlongPath(transform.position);
     }
     float driveAngle = 40f; // 拐弯角度
     const float SPEED_UP_VALUE = 1.5f;  // 加速倍速
