@@ -229,7 +229,7 @@ public class BonusPanelProxy : MonoBehaviour
     }
 
     /// <summary>
-    /// Killed tweens stay in the list; killing them again is harmless, but the list grows with each
+    /// Kills the running show or hide tween and empties the list, so it does not grow with each
     /// show and hide.
     /// </summary>
     private void StopTW()
@@ -238,6 +238,7 @@ public class BonusPanelProxy : MonoBehaviour
         {
             tw.Kill();
         }
+        TWList.Clear();
     }
 
     private void Load_SP(string str)

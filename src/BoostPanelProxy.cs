@@ -200,6 +200,7 @@ public class BoostPanelProxy : MonoBehaviour
         {
             tw.Kill();
         }
+        moveTW.Clear();
     }
     #endregion Tween
     

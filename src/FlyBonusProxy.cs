@@ -158,7 +158,7 @@ public class FlyBonusProxy : MonoBehaviour
         isRecycle = false;
         transform.position = spawnPos;
         startTime = Time.time;
-        txtTime.text = ToolMgr.FormatTime(startTime);
+        txtTime.text = ToolMgr.FormatTime(REWARD_DISAPPEAR_TIME);
         dir = 1;
         SetRotation(dir);
         // Stops a leftover swing coroutine from an earlier showing.
@@ -172,7 +172,7 @@ public class FlyBonusProxy : MonoBehaviour
 
     /// <summary>
     /// Each swing flips dir to mirror the target to the other side and lasts 4 s. The coroutine
-    /// starts the next swing after 7 s, which leaves a 3 s hover.
+    /// starts the next swing after 7 s out of an advert, which leaves a 3 s hover.
     /// </summary>
     private void RepeMove()
     {
@@ -206,7 +206,11 @@ public class FlyBonusProxy : MonoBehaviour
 
     IEnumerator CoRepeMove()
     {
-        yield return new WaitForSeconds(7);
+        // Only unpaused time counts, so no swing starts while an advert runs.
+        for (float time = 0; time < 7; time += pause ? 0 : Time.deltaTime)
+        {
+            yield return null;
+        }
         RepeMove();
     }
 

@@ -78,6 +78,8 @@ public class HBDropProxy: MonoBehaviour
       // Tilts against the current side, alternating between -20 and 20 degrees; the completion
       // callback passes the new angle so the next leg flips back.
       float angleZ = x > 0 ? -rotZ : rotZ;
+      // MoveX starts a leg here too, so the earlier leg is killed and only one chain runs.
+      rotZT?.Kill();
       rotZT = transform.DOLocalRotate(new Vector3(0, 0, angleZ), offsetTime, RotateMode.Fast)
          .SetEase(Ease.InOutSine)
          .OnComplete((() =>
@@ -88,10 +90,10 @@ public class HBDropProxy: MonoBehaviour
 
    private void EndFly()
    {
-      // The rotation tween is left running here; the 0.25 second rotate to zero below overrides it
-      // visually, and StopAnim kills it later.
+      // The sway chains are killed so the 0.25 second rotate to zero below leaves the packet upright.
       moveXT?.Kill();
       moveYT?.Kill();
+      rotZT?.Kill();
       transform.DOLocalRotate(Vector3.zero, 0.25f);
       transform.DOLocalMove(Vector3.zero, 0.25f).OnComplete((() =>
       {

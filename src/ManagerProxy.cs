@@ -49,6 +49,7 @@ public class ManagerProxy : FacilityProxy
     void OnBtnDiamondClick()
     {
         Singleton<SuperManagerMgr>.Instance.TryBuy();
+        SetDes();
         // Switches to the cost look at once, whatever TryBuy returns; a later Refresh reapplies
         // the state from SuperManagerMgr.
         Util.SetActiveExten(costGO, true);

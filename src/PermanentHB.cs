@@ -70,6 +70,7 @@ public class PermanentHB : SingletonMonoBehavior<PermanentHB>
         pause = false;
         if (success)
         {
+            curTime = 0;
             HideBtn();
         }
     }

@@ -525,9 +525,11 @@ public class TopPanelProxy : MonoBehaviour
         float scaleTime = 0.1f;
         // totalTime is shared out: 0.1 s scale in, the flight, then 0.1 s scale out; for 1.0 s the
         // flight is 0.8 s.
-        float animTime = totalTime - scaleTime;
-        // Every tip is recorded so a world change can recycle the ones still showing.
+        float animTime = totalTime - scaleTime * 2;
+        // Every tip is recorded, with the tween of its running step, so a world change can stop and
+        // recycle the ones still showing.
         tipRTList.Add(refitRT);
+        Tweener tw = null;
 
         // Only refit tips take the passed sprite; drive tips keep their pooled image.
         if (imgName == "imgRefit")
@@ -547,31 +549,41 @@ public class TopPanelProxy : MonoBehaviour
         void RecycleFunc()
         {
             // Returns the tip to the pool once it has shrunk back to nothing.
+            refitTWList.Remove(tw);
+            tipRTList.Remove(refitRT);
             Singleton<ObjectPool>.Instance.Recycle(refitRT.gameObject);
         }
 
         void EndFunc()
         {
-            refitRT.DOScale(0, scaleTime).OnComplete(RecycleFunc);
+            refitTWList.Remove(tw);
+            refitTWList.Add(tw = refitRT.DOScale(0, scaleTime).OnComplete(RecycleFunc));
         }
 
         void ScaleFunc()
         {
-            refitRT.DOAnchorPos(anchorPos, animTime).OnComplete(EndFunc);
+            refitTWList.Remove(tw);
+            refitTWList.Add(tw = refitRT.DOAnchorPos(anchorPos, animTime).OnComplete(EndFunc));
         }
 
-        refitRT.DOScale(1, scaleTime).OnComplete(ScaleFunc);
+        refitTWList.Add(tw = refitRT.DOScale(1, scaleTime).OnComplete(ScaleFunc));
     }
 
     private void ClearTip()
     {
-        // Only tips still active are recycled, so ones already returned by their own tween are
-        // left alone.
+        // The tips still showing are recycled and their tweens killed, so none of them recycles its
+        // tip again later.
         var list = tipRTList.Where(x => x.gameObject.activeSelf).ToList();
         foreach(var tipRT in list)
         {
             Singleton<ObjectPool>.Instance.Recycle(tipRT.gameObject);
         }
+        tipRTList.Clear();
+        foreach (var tw in refitTWList)
+        {
+            tw.Kill();
+        }
+        refitTWList.Clear();
     }
 
     private void RefreshBtn()

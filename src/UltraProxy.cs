@@ -57,6 +57,7 @@ public class UltraProxy : FacilityProxy
     private void OnBtnDiamondClick()
     {
         Singleton<UltraMgr>.Instance.TryBuy();
+        SetDes();
         Util.SetActiveExten(costGO, true);
         Util.SetActiveExten(freeGO, false);
     }

@@ -43,8 +43,9 @@ public class RedPacketTests
         Play.Click(Window + "btnClose");
         Assert.DoesNotContain("HBRewardWindow", Play.Show());
         Assert.InRange(Sdk.GetBeansAmount() - beans, 0, 2);
-        // The falling packet comes after the float cool-down (30 s), lands in the first slot and goes once taken.
+        // The falling packet comes after the float cool-down (30 s), lands upright in the first slot and goes once taken.
         Host.RunFrames(32f);
+        Assert.Equal(0f, Host.Find("slot0/HBDrop(Clone)").transform.localEulerAngles.z, 3);
         Play.Click("slot0/HBDrop(Clone)");
         Take("btnOpen", "txtValue");
         Assert.DoesNotContain("slot0/HBDrop(Clone)", Play.Show());
