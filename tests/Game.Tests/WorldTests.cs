@@ -196,4 +196,20 @@ public class WorldTests
         Assert.Equal((1e4, 1e10), (worlds[1].GetCost().TurnToDoble(), worlds[3].GetCost().TurnToDoble()));
         Assert.Empty(Host.Errors);
     }
+
+    [Fact] public void AWorldChangeStopsTheTipsInFlight() => Sandbox.Run(typeof(WorldTests), nameof(TipsBody));
+    static void TipsBody()
+    {
+        Play.Start();
+        // A refit tip still flying when the world changes is recycled; the next tip reuses it and lasts its own time.
+        Vector3 at = Host.Find("Station").transform.position;
+        Send.SendMsg(SendType.CreateRefitTip, at, "icon_human", 0.75f);
+        Host.RunFrames(0.2f);
+        Singleton<WorldMgr>.Instance.WorldID = 0;
+        Assert.Null(Host.Find("TopPanel/imgRefit(Clone)"));
+        Send.SendMsg(SendType.CreateRefitTip, at, "icon_human", 2f);
+        Host.RunFrames(1f);
+        Assert.NotNull(Host.Find("TopPanel/imgRefit(Clone)"));
+        Assert.Empty(Host.Errors);
+    }
 }
