@@ -59,6 +59,7 @@ public class PermanentHB : SingletonMonoBehavior<PermanentHB>
     {
         SingletonMonoBehavior<SoundMgr>.Instance.PlaySound("click");
         pause = true;
+        SingletonMonoBehavior<HBMgr>.Instance.ShowHBInterAD(NORTETECMgr.REWARD_ID_UPLEFTER, true, CallBack);
     }
     
     /// <summary>

@@ -58,6 +58,18 @@ public class RedPacketTests
         Assert.Empty(Host.Errors);
     }
 
+    [Fact] public void ThePermanentPacketOpensAndHides() => Sandbox.Run(typeof(RedPacketTests), nameof(PermanentBody));
+    static void PermanentBody()
+    {
+        Play.Start();
+        Host.RunFrames(Singleton<NORTETECMgr>.Instance.GetHBCD(HBCDType.UpLeft));
+        Play.Click("PermanentHB/Button");
+        Take("btnOpen", "txtValue");
+        Host.RunFrames(1f);
+        Assert.Null(Host.Find("PermanentHB/Button"));
+        Assert.Empty(Host.Errors);
+    }
+
     [Fact] public void BonusOfferAdPaysThroughAdOverAndHandsOnAPacket() => Sandbox.Run(typeof(RedPacketTests), nameof(BonusOfferBody));
     static void BonusOfferBody()
     {
