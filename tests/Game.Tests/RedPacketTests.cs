@@ -43,8 +43,9 @@ public class RedPacketTests
         Play.Click(Window + "btnClose");
         Assert.DoesNotContain("HBRewardWindow", Play.Show());
         Assert.InRange(Sdk.GetBeansAmount() - beans, 0, 2);
-        // The falling packet comes after the float cool-down (30 s), lands in the first slot and goes once taken.
+        // The falling packet comes after the float cool-down (30 s), lands upright in the first slot and goes once taken.
         Host.RunFrames(32f);
+        Assert.Equal(0f, Host.Find("slot0/HBDrop(Clone)").transform.localEulerAngles.z, 3);
         Play.Click("slot0/HBDrop(Clone)");
         Take("btnOpen", "txtValue");
         Assert.DoesNotContain("slot0/HBDrop(Clone)", Play.Show());
@@ -54,6 +55,18 @@ public class RedPacketTests
         Host.RunFrames(60f);
         Assert.True(Sdk.GetBeansAmount() > beans);
         Assert.True(Sdk.curHBCount > count && Sdk.curHBCount <= Sdk.GetBeansAmount());
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact] public void ThePermanentPacketOpensAndHides() => Sandbox.Run(typeof(RedPacketTests), nameof(PermanentBody));
+    static void PermanentBody()
+    {
+        Play.Start();
+        Host.RunFrames(Singleton<NORTETECMgr>.Instance.GetHBCD(HBCDType.UpLeft));
+        Play.Click("PermanentHB/Button");
+        Take("btnOpen", "txtValue");
+        Host.RunFrames(1f);
+        Assert.Null(Host.Find("PermanentHB/Button"));
         Assert.Empty(Host.Errors);
     }
 
