@@ -494,8 +494,7 @@ public class TopPanelProxy : MonoBehaviour
         Send.SendMsg(SendType.OpenLevelCollect);
         Singleton<GradeMgr>.Instance.LvUpTeach = true;
         fingerLevelRT.gameObject.SetActive(false);
-        // DelayHide() makes a new iterator here, so this call is given a different instance from
-        // the running one.
+        // DelayHide() makes a new iterator here; CoDelegator stops the running one by its type.
         CoDelegator.StopCoroutineEx(DelayHide());
     }
 
