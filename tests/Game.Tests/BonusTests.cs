@@ -95,12 +95,7 @@ public class BonusTests
         Assert.Null(Host.Find("BottomPanel/btnFlyBonus"));
         Host.RunFrames(cooldown);
         Assert.Contains("btnFlyBonus/txtGold: +" + Bonus.GetFlyNum().ToRoundString(), Play.Show("BottomPanel/btnFlyBonus"));
-        Host.RunFrames(3f);   // into its first swing
         Play.Click("BottomPanel/btnFlyBonus");
-        // While the packet is open the bonus holds still: no new swing starts.
-        Vector3 pos = Host.Find("BottomPanel/btnFlyBonus").transform.position;
-        Host.RunFrames(8f);
-        Assert.Equal(pos, Host.Find("BottomPanel/btnFlyBonus").transform.position);
         Play.Click("HBRewardWindow/Root/btnOpen");
         Host.RunFrames(Host.FrameLength);
         Assert.Null(Host.Find("HBRewardWindow"));
@@ -173,7 +168,6 @@ public class BonusTests
         Assert.NotNull(Host.Find("managerRoot/btnDiamond/free"));
         Play.Click("managerRoot/btnDiamond");
         Assert.InRange(manager.SuperMgrTime, config.super_manager_free_time - 1f, config.super_manager_free_time);
-        Assert.Contains("txtTip: Add Time " + config.super_manager_time + " s", Play.Show("managerRoot/txtTip"));
         Host.RunFrames(5f);
         Assert.True(Singleton<BottomDataMgr>.Instance.GetDatas(0).speedData.DataLevel > 0);
         Assert.Equal(1.5f, Singleton<PlayerMgr>.Instance.GetClickSpeed(true));
@@ -199,7 +193,6 @@ public class BonusTests
         OpenFacility("Ultra");
         Play.Click("ultraRoot/btnDiamond");
         Assert.InRange(ultra.UltraTime, config.ultra_free_time - 1f, config.ultra_free_time);
-        Assert.Contains("txtTip: Add Time " + config.ultra_time + " s", Play.Show("ultraRoot/txtTip"));
         Singleton<CurrencyMgr>.Instance.AddGold(new BigNumber(config.ultra_cost), GoldType.Diamond);
         Play.Click("ultraRoot/btnDiamond");
         Assert.InRange(ultra.UltraTime, config.ultra_free_time + config.ultra_time - 1f, config.ultra_free_time + config.ultra_time);

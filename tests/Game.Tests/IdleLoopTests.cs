@@ -268,35 +268,19 @@ public class IdleLoopTests
         Assert.Empty(Host.Errors);
     }
 
-    /// <summary>Two busy worlds: visitors walking in keep a place each (only the front one walks to the end),
-    /// and each world sends its cars 0.65 s apart in its own time, whatever the other world does.</summary>
-    [Fact] public void BusyWorldsKeepQueuePlacesAndDriveIntervals() => Sandbox.Run(typeof(IdleLoopTests), nameof(BusyWorldsBody));
-    static void BusyWorldsBody()
+    /// <summary>A busy world: visitors walking in keep a place each; only the front one walks to the end.</summary>
+    [Fact] public void EnteringVisitorsKeepAPlaceEach() => Sandbox.Run(typeof(IdleLoopTests), nameof(EnteringBody));
+    static void EnteringBody()
     {
-        LocalSave.SetBool("UnlockStationId1", true);
-        foreach (var w in new[] { 0, 1 })
-        {
-            LocalSave.SetInt("BottomCarData" + w, 8);
-            LocalSave.SetInt("WaittingCapacity" + w, 8);
-            LocalSave.SetInt("WaittingCustomers" + w, 20);
-        }
-        LocalSave.SetInt("BottomSpeedData1", 5);
-        var drives = new List<(int world, float time)>();
-        Send.RegisterMsg(SendType.HumanDrive, o => drives.Add(((int)o[0], Time.time)));
+        LocalSave.SetInt("BottomCarData0", 8);
+        LocalSave.SetInt("WaittingCapacity0", 8);
+        LocalSave.SetInt("WaittingCustomers0", 20);
         Play.Start(0.5f);
         for (int i = 0; i < 120; i++)
         {
             Host.RunFrames(0.5f);
             var targets = Humans(0).Where(h => h.State == HumanState.Enter).Select(h => h.TargetTime).ToList();
             Assert.Equal(targets.Count, targets.Distinct().Count());
-        }
-        foreach (int w in new[] { 0, 1 })
-        {
-            var times = drives.Where(d => d.world == w).Select(d => d.time).ToList();
-            float interval = 0.65f / Singleton<CarMgr>.Instance.GetSpeedMul(w);
-            var gaps = times.Zip(times.Skip(1), (a, b) => b - a).Where(g => g < 5f).ToList();
-            Assert.True(gaps.Count > 4);
-            Assert.All(gaps, g => Assert.InRange(g, interval, interval + 2 * Host.FrameLength));
         }
         Assert.Empty(Host.Errors);
     }

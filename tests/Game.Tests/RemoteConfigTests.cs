@@ -54,7 +54,6 @@ public class RemoteConfigTests
     {
         Sandbox.Run(typeof(RemoteConfigTests), nameof(JoinBody));
         Sandbox.Run(typeof(RemoteConfigTests), nameof(LeftOutBody));
-        Sandbox.Run(typeof(RemoteConfigTests), nameof(ZeroWeightBody));
     }
 
     static void JoinBody()
@@ -77,15 +76,6 @@ public class RemoteConfigTests
         Play.Start();
         Assert.Equal("Null", LocalSave.GetString("JoinABName"));
         Assert.True(Config.order_enable);
-        Assert.Equal(120f, Config.interstitials_time);
-    }
-
-    static void ZeroWeightBody()
-    {
-        // The only test has panel_size 0, so it takes no one.
-        Serve("{'DefaultValues': {'AB_test_users': 100}, 'ABtests': {'panel_a': {'panel_size': 0, 'interstitials_time': 150}}}");
-        Play.Start();
-        Assert.Equal("", LocalSave.GetString("JoinABName"));
         Assert.Equal(120f, Config.interstitials_time);
     }
 

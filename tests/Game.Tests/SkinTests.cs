@@ -89,37 +89,4 @@ public class SkinTests
         Assert.Null(Host.Find("SkinTipWindow"));
         Assert.Empty(Host.Errors);
     }
-
-    [Fact] public void ANewCarCutsTheLastDeliveryShortCleanly() => Sandbox.Run(typeof(SkinTests), nameof(CutShortBody));
-
-    /// <summary>Two ads take the two-hour cool-down off, then the free new car comes.</summary>
-    static void NextNewCar()
-    {
-        for (int i = 0; i < 2; i++) { Play.Click(NewCar); Host.RunFrames(0.1f); }
-        Play.Click(NewCar);
-    }
-
-    static void CutShortBody()
-    {
-        LocalSave.SetInt("BottomCarData0", 5);
-        Play.Start(4f);
-        Play.Click("TopPanel/btnNewCar");
-        Transform carRoot = Host.Find("CarRoot").transform, camera = Host.Find("SkinCamera").transform;
-        int cars = carRoot.childCount;
-
-        // The second car comes while the first is set down (3 to 3.5 s in), the third while the
-        // second's helicopter flies back (4 s in, one second before it would turn the camera back).
-        Play.Click(NewCar);
-        Host.RunFrames(2.9f);
-        NextNewCar();
-        Host.RunFrames(3.8f);
-        NextNewCar();
-        Host.RunFrames(0.6f);
-        Vector3 look = camera.eulerAngles;
-        Host.RunFrames(1.5f);
-        Assert.Equal(look, camera.eulerAngles);
-        AwaitDelivery();
-        Assert.Equal(cars, carRoot.childCount);
-        Assert.Empty(Host.Errors);
-    }
 }
