@@ -172,7 +172,7 @@ public class FlyBonusProxy : MonoBehaviour
 
     /// <summary>
     /// Each swing flips dir to mirror the target to the other side and lasts 4 s. The coroutine
-    /// starts the next swing after 7 s out of an advert, which leaves a 3 s hover.
+    /// starts the next swing after 7 s, not counting time paused for an advert, which leaves a 3 s hover.
     /// </summary>
     private void RepeMove()
     {
