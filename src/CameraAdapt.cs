@@ -35,7 +35,7 @@ public class CameraAdapt : MonoBehaviour
         new Vector3(43.4f,114.8f,107.9f),
         };
 
-    private CALNELIA.Glow.Legacy.MKGlow effect;
+    private MK.Glow.Legacy.MKGlow effect;
     private Camera mainCamera;
 
     private float iphone6View = 60f;
@@ -46,7 +46,7 @@ public class CameraAdapt : MonoBehaviour
     public void Init()
     {
         mainCamera = GetComponent<Camera>();
-        effect = GetComponent<CALNELIA.Glow.Legacy.MKGlow>();
+        effect = GetComponent<MK.Glow.Legacy.MKGlow>();
 
         // Glow starts off; RefreshEffect decides when it is shown.
         effect.enabled = false;

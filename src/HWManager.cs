@@ -1,5 +1,5 @@
 using DG.Tweening;
-using CALNELIA.Glow;
+using MK.Glow;
 using UnityEngine;
 
 public class HWManager : SingletonMonoBehavior<HWManager>

@@ -1,6 +1,6 @@
-// Stand-in for CALNELIA.Glow.Legacy.MKGlow (MK Glow package, not on this machine): the camera's glow
+// Stand-in for MK.Glow.Legacy.MKGlow (MK Glow package, not on this machine): the camera's glow
 // effect, inert here as nothing is drawn; scripts switch it with Behaviour.enabled.
-namespace CALNELIA.Glow.Legacy
+namespace MK.Glow.Legacy
 {
     public class MKGlow : UnityEngine.MonoBehaviour
     {

@@ -47,7 +47,7 @@ namespace UnityEngine
             => World.Objects(true).SelectMany(g => g.comps).OfType<T>().FirstOrDefault();
 
         // ---- cloning ----
-        static readonly string[] engineSpaces = { "UnityEngine", "TMPro", "PathCreation", "CALNELIA" };
+        static readonly string[] engineSpaces = { "UnityEngine", "TMPro", "PathCreation", "MK" };
 
         static T Clone<T>(T original, Transform parent, bool stays, Action<Transform> place = null) where T : Object
         {

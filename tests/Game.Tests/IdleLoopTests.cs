@@ -108,7 +108,7 @@ public class IdleLoopTests
         foreach (int w in new[] { 1, 2, 5 }) LocalSave.SetBool("UnlockStationId" + w, true);
         Play.Start();
         var cam = Camera.main;
-        var glow = cam.GetComponent<CALNELIA.Glow.Legacy.MKGlow>();
+        var glow = cam.GetComponent<MK.Glow.Legacy.MKGlow>();
         AssertAt(new Vector3(50.6f, 90f, 96.8f), cam.transform.position);
         Assert.Equal(55f, cam.fieldOfView);
         var expected = new Dictionary<int, Vector3> { [1] = new(43.5f, 108.5f, 112.7f), [2] = new(47.1f, 129.2f, 105.5f), [5] = new(43.4f, 114.8f, 107.9f) };

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace CALNELIA.Glow
+namespace MK.Glow
 {
     public struct RenderDimension : IDimension
     {

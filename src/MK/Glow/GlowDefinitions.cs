@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.Rendering;
 
-namespace CALNELIA.Glow
+namespace MK.Glow
 {
     internal interface IDimension
     {

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace CALNELIA.Glow
+namespace MK.Glow
 {
     /// <summary>
     /// Compatibility utils in order to use this library in older versions of Unity

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.Rendering;
 
-namespace CALNELIA.Glow
+namespace MK.Glow
 {
     /// <summary>
     /// Luminance is 0, so it is used when no workflow is set.
