@@ -19,8 +19,8 @@ public class RefitMgr : Singleton<RefitMgr>
     #region init
     public void Init()
     {
-        // Tutorial step 8 gates AutoRunData; Init must run after TeachMgr can serve it.
-        teachInfo = Singleton<TeachMgr>.Instance.GetTeachInfo(8);
+        // The refit tutorial step gates AutoRunData; Init must run after TeachMgr can serve it.
+        teachInfo = Singleton<TeachMgr>.Instance.GetTeachInfo(TeachMgr.TEACH_REFIT);
         InitList();
         InitMsg();
     }

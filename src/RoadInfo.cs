@@ -38,7 +38,7 @@ public class RoadInfo
 		// Each station starts gaining levels 50 grades after the previous one, one level per 10
 		// grades, capped at +2. Example: station 1 at grade 75 gives (75 - 50) / 10 = 2, so level
 		// 3.
-		int addLevel = (GradeMgr.Instance.CurGrade - 50 * StationID) / ROAD_UPGRADE_LEVEL;
+		int addLevel = (GradeMgr.Instance.CurGrade - WorldMgr.WORLD_LEVEL * StationID) / ROAD_UPGRADE_LEVEL;
 		addLevel = (addLevel > MAX_ADD_LEVLE)? MAX_ADD_LEVLE : (addLevel < 0) ? 0 : addLevel;
 		int newLevel = defaultLevel + addLevel;
 		// Saving and the UnlockRoad message happen only when the level rises, so repeated calls

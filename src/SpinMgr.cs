@@ -235,17 +235,17 @@ public class SpinInfo
                 iconName = "BonusSpeedBig";
                 // The 30-second bonus length here is only display text; the actual duration is set
                 // wherever RewardBonus is handled.
-                numStr = string.Format("+ {0}s", 30f);
+                numStr = string.Format("+ {0}s", BonusMgr.TOTAL_BONUS_TIME);
                 break;
             case RewardType.DoubleGold:
                 str = "Double Gold";
                 iconName = "BonusGoldBig";
-                numStr = string.Format("+ {0}s", 30f);
+                numStr = string.Format("+ {0}s", BonusMgr.TOTAL_BONUS_TIME);
                 break;
             case RewardType.Exp:
                 str = "Double Exp";
                 iconName = "BonusEXPBig";
-                numStr = string.Format("+ {0}s", 30f);
+                numStr = string.Format("+ {0}s", BonusMgr.TOTAL_BONUS_TIME);
                 break;
             case RewardType.Gold:
                 str = "Earning";
