@@ -102,13 +102,13 @@ public class RoadChangeColor : MonoBehaviour
 				colorTW.Kill();
 			}
 
-			string des = IsWorld3() ? WORLD3_COLOR_PROPERTY : COLOR_PROPERTY;
+			string colorProperty = IsWorld3() ? WORLD3_COLOR_PROPERTY : COLOR_PROPERTY;
 			// The tween changes sharedMaterial, so every renderer using this material flashes
 			// together; each flash goes out to the warning colour and back to roadColor, 0.1 s per
 			// leg.
-			colorTW = mr.sharedMaterial.DOColor(changeColor, des, animTime).OnComplete(() =>
+			colorTW = mr.sharedMaterial.DOColor(changeColor, colorProperty, animTime).OnComplete(() =>
 			{
-				colorTW = mr.sharedMaterial.DOColor(roadColor, des, animTime).OnComplete(() =>
+				colorTW = mr.sharedMaterial.DOColor(roadColor, colorProperty, animTime).OnComplete(() =>
 				{
 					curTime = 0;
 				});
@@ -121,8 +121,8 @@ public class RoadChangeColor : MonoBehaviour
 		// Resetting curTime restarts the interval, so the next flash comes a full interval after a
 		// clear.
 		curTime = 0;
-		string des = IsWorld3() ? WORLD3_COLOR_PROPERTY : COLOR_PROPERTY;
-		mr.sharedMaterial.SetColor(des, roadColor);
+		string colorProperty = IsWorld3() ? WORLD3_COLOR_PROPERTY : COLOR_PROPERTY;
+		mr.sharedMaterial.SetColor(colorProperty, roadColor);
 	}
 
 	private bool IsWorld3()

@@ -95,24 +95,24 @@ public class RoadMgr : Singleton<RoadMgr>
 	/// </summary>
 	public RoadInfo GetRoadInfo(int stationID)
 	{
-		RoadInfo timefabicInfo = null;
+		RoadInfo roadInfo = null;
 		if (roadInfoDic.ContainsKey(stationID))
 		{
-			timefabicInfo = roadInfoDic[stationID];
+			roadInfo = roadInfoDic[stationID];
 		}
 
-		return timefabicInfo;
+		return roadInfo;
 	}
 
 	private bool TryOpenUnlockWin(int stationID)
 	{
-		bool con = (stationID == WorldMgr.Instance.WorldID);
-		if (con)
+		bool isCurStation = (stationID == WorldMgr.Instance.WorldID);
+		if (isCurStation)
 		{
 			OpenUnlcokWin();
 		}
 
-		return con;
+		return isCurStation;
 	}
 
 	private void OpenUnlcokWin()

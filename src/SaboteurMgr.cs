@@ -46,8 +46,8 @@ public class SaboteurMgr : Singleton<SaboteurMgr>
 
 		// Seconds until the next saboteur appears; reset from config when it loads.
 		curShowTime = Singleton<JsonMgr>.Instance.CurJsonInfo.saboteur_frequency;
-		GameObject sabreturPath = Singleton<ObjectPool>.Instance.Get("Road", "SaboreturPath");
-		pathCreator = sabreturPath.GetComponent<PathCreator>();
+		GameObject saboteurPath = Singleton<ObjectPool>.Instance.Get("Road", "SaboreturPath");
+		pathCreator = saboteurPath.GetComponent<PathCreator>();
 		if (pathCreator == null)
 		{
 			Debug.LogError("saboteur Path is null!");

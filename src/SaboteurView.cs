@@ -12,9 +12,9 @@ public class SaboteurView : Singleton<SaboteurView>
 
 	public void Init()
 	{
-		GameObject saboreturGo = Singleton<ObjectPool>.Instance.Get("Human", "Saboteur");
+		GameObject saboteurGo = Singleton<ObjectPool>.Instance.Get("Human", "Saboteur");
 		// The view component is added at runtime if the pooled object lacks it.
-		itemView = Util.AddMissingComponent<SaboteurItemView>(saboreturGo);
+		itemView = Util.AddMissingComponent<SaboteurItemView>(saboteurGo);
 		itemView.Init();
 
 		InitMsg();

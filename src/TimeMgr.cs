@@ -172,13 +172,13 @@ public class TimeMgr : Singleton<TimeMgr>
         isFocusOut = true;
     }
 
-    public long GetTimeStamp(bool bflag = true)
+    public long GetTimeStamp(bool inSeconds = true)
     {
-        // Time since the Unix epoch in UTC; bflag true gives seconds, false milliseconds, rounded
-        // to the nearest whole unit.
+        // Time since the Unix epoch in UTC; inSeconds true gives seconds, false milliseconds,
+        // rounded to the nearest whole unit.
         TimeSpan ts = DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, 0);
         long ret;
-        if (bflag)
+        if (inSeconds)
             ret = Convert.ToInt64(ts.TotalSeconds);
         else
             ret = Convert.ToInt64(ts.TotalMilliseconds);
