@@ -98,10 +98,10 @@ public class TestCarMove : MonoBehaviour
     }
     void SetDrift()
     {
-        bool raltTrailEnable = DriftTime > 0;
+        bool trailEnabled = DriftTime > 0;
         foreach (var item in trailList)
         {
-            item.enabled = raltTrailEnable;
+            item.enabled = trailEnabled;
         }
     }
 
@@ -112,17 +112,17 @@ public class TestCarMove : MonoBehaviour
     void CheckDrift(Vector3 pos)
     {
         /*检测当前所处于哪个路点，如果是点变化，才组织下一个*/
-        int t = pathCreator.bezierPath.GetClosestRootPoint(pos, lastDriftIndex);
+        int curIndex = pathCreator.bezierPath.GetClosestRootPoint(pos, lastDriftIndex);
         // -1 means no new root point since lastDriftIndex, so the current drift state is kept
         // unchanged.
-        if (t == -1)
+        if (curIndex == -1)
         {
             return;
         }
-        lastDriftIndex = t;
+        lastDriftIndex = curIndex;
         // 根据点数据执行操作
-        Vector2 temp = pathCreator.bezierPath.GetDriftData(lastDriftIndex);
-        SetPointData(temp.x, temp.y);
+        Vector2 driftData = pathCreator.bezierPath.GetDriftData(lastDriftIndex);
+        SetPointData(driftData.x, driftData.y);
     }
     //设置点的数据
     void SetPointData(float dataIndex, float dataValue)
@@ -171,13 +171,13 @@ public class TestCarMove : MonoBehaviour
         float drifAngleSpeedTime = 0.3f;
 
         // With driveAngle 40 a direction of 1 tilts to 40 degrees, -1 to -40, 0 back to straight.
-        float angl = driveAngle * dir;
+        float angle = driveAngle * dir;
 
-        float sp = dir == 0 ? 1 : 0.75f;
+        float targetSpeed = dir == 0 ? 1 : 0.75f;
         // Killing the running tweens first keeps two tweens from writing the same angle at once.
         StopDriftTw();
-        driftTW = DOTween.To(() => DriftAngel, (x) => DriftAngel = x, angl, drifAngleTime).SetEase(Ease.OutCubic);
-        speedTW = DOTween.To(() => driftSpeed, (x) => driftSpeed = x, sp, drifAngleSpeedTime).SetEase(Ease.OutCubic);
+        driftTW = DOTween.To(() => DriftAngel, (x) => DriftAngel = x, angle, drifAngleTime).SetEase(Ease.OutCubic);
+        speedTW = DOTween.To(() => driftSpeed, (x) => driftSpeed = x, targetSpeed, drifAngleSpeedTime).SetEase(Ease.OutCubic);
     }
     void StopDriftTw()
     {
