@@ -79,11 +79,10 @@ public class SkinMgr : Singleton<SkinMgr>
         costDiamondNum = new BigNumber(DIAMOND_UNLOCK);
         // Indices drawn from during the first RANDOM_COUNT rewards; each must stay below
         // SKIN_COUNT.
-        var tempList = new List<int>
+        randomList = new List<int>
         {
             6, 7, 8, 9, 12, 14, 15, 16, 17
         };
-        randomList = tempList;
     }
 
     public void Init()

@@ -293,8 +293,7 @@ public class SkinViews : SingletonMonoBehavior<SkinViews>
         RaycastHit hit;
         // Only colliders on the "Skin" layer within 300 units count as taps on a car.
         LayerMask layer = 1 << LayerMask.NameToLayer("Skin");
-        bool ret = Physics.Raycast(inputRay, out hit, maxDistance, layer);
-        if (!ret) return null;
+        if (!Physics.Raycast(inputRay, out hit, maxDistance, layer)) return null;
         return hit.transform.gameObject;
     }
 

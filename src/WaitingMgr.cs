@@ -110,8 +110,7 @@ public class WaitingMgr : Singleton<WaitingMgr>
     {
         if (datasDic.ContainsKey(worldID))
         {
-            WaitData data = new WaitData();
-            data = datasDic[worldID];
+            WaitData data = datasDic[worldID];
             if (data.customersInfo.CanUpgrade() || data.capacityInfo.CanUpgrade() || data.QueueInfo.CanUpgrade())
             {
                 return true;
@@ -123,8 +122,7 @@ public class WaitingMgr : Singleton<WaitingMgr>
     {
         if (datasDic.ContainsKey(worldID))
         {
-            WaitData data = new WaitData();
-            data = datasDic[worldID];
+            WaitData data = datasDic[worldID];
             // True when any one of the three upgrades is below its maximum.
             if (!data.capacityInfo.IsMax() || !data.QueueInfo.IsMax() || !data.customersInfo.IsMax())
             {

@@ -653,17 +653,16 @@ public class WorldInfo
 
     public long GetCarMinCount()
     {
-        BottomDatas waitData = Singleton<BottomDataMgr>.Instance.GetDatas(WorldID);
-        float peopleTime = waitData.speedData.GetAttribute();
-        float carMin = waitData.carData.GetAttribute();
+        BottomDatas bottomDatas = Singleton<BottomDataMgr>.Instance.GetDatas(WorldID);
+        float speed = bottomDatas.speedData.GetAttribute();
+        float capacity = bottomDatas.carData.GetAttribute();
         // Same formula as the spawn time without the random drift: e.g. a speed of 3 gives one
         // passenger every 5 seconds, 12 per minute, times bus capacity.
-        float timeMin = TOTAL_CREATE_HUMAN_TIME / peopleTime;
+        float timeMin = TOTAL_CREATE_HUMAN_TIME / speed;
         double peoplePerMin = 60 / timeMin;
         // At least one passenger per minute is always counted.
         peoplePerMin = peoplePerMin < 1 ? 1 : peoplePerMin;
-        double countResult = carMin * peoplePerMin;
-        return (long)(countResult);
+        return (long)(capacity * peoplePerMin);
     }
 
     #region 公式-计算盈利
@@ -698,8 +697,7 @@ public class WorldInfo
         // meaning.
         float unlockGrade = GetUnlockLevel() - 1;
         curGrade -= 1;
-        var progress = curGrade / unlockGrade;
-        return progress;
+        return curGrade / unlockGrade;
     }
 
     public string GetUnlockProgressDes()
@@ -720,9 +718,9 @@ public class WorldInfo
         return ParkRewardCount < maxRewardCount;
     }
 
-    public void HasShowReward(bool @get)
+    public void HasShowReward(bool get)
     {
-        if (@get)
+        if (get)
         {
             // Collecting the reward uses up all remaining uses at once; declining uses up only
             // one.
