@@ -11,7 +11,7 @@ public class BonusEarnInfo : BonusInfo
 		BonusType = BonusType.DoubleGold;
 		saveKey = "BonusEarn";
 		IconName = "icon_Price";
-		TotalUpTime = 30f;
+		TotalUpTime = BonusMgr.TOTAL_BONUS_TIME;
 		// Restores the saved remaining time. Any value above zero resumes the bonus at once on
 		// load.
 		m_bonusTime = LocalSave.GetFloat(saveKey, 0);

@@ -13,7 +13,7 @@ public class BonusExpInfo : BonusInfo
 		BonusType = BonusType.DoubleExp;
 		saveKey = "BonusExp";
 		IconName = "bonus_exp";
-		TotalUpTime = 30f;
+		TotalUpTime = BonusMgr.TOTAL_BONUS_TIME;
 		// Restores the saved remaining time. Any value above zero resumes the bonus at once on
 		// load.
 		m_bonusTime = LocalSave.GetFloat(saveKey, 0);

@@ -304,18 +304,18 @@ public class BonusMgr : Singleton<BonusMgr>
 	/// </summary>
 	public BonusInfo GetBonusInfo(BonusType type)
 	{
-		BonusInfo rs = null;
+		BonusInfo result = null;
 
 		foreach (var info in bonusInfoList.Where(x => x.BonusType == type))
 		{
-			rs = info;
+			result = info;
 			break;
 		}
 
-		if (rs == null)
+		if (result == null)
 			Debug.LogError("BonusInfo is null!");
 
-		return rs;
+		return result;
 	}
 
 	#endregion
@@ -337,15 +337,11 @@ public class BonusMgr : Singleton<BonusMgr>
 		isShow = true;
 	}
 	/// <summary>
-	/// The interval comes from the SDK cooldown. The free-fly min and max read from the config are
-	/// not used here.
+	/// The interval comes from the SDK cooldown.
 	/// </summary>
 	void ResetFlyTime()
 	{
-		var jsonInfo = Singleton<JsonMgr>.Instance.CurJsonInfo;
-		float min = jsonInfo.free_fly_min_frequency;
-		float max = jsonInfo.free_fly_max_frequency;
-		curFlyBonusTime = curFlyBonusTime = Singleton<NORTETECMgr>.Instance.GetHBCD(HBCDType.FlyHB);
+		curFlyBonusTime = Singleton<NORTETECMgr>.Instance.GetHBCD(HBCDType.FlyHB);
 		isShowFlyBonus = true;
 	}
 	#endregion
@@ -703,7 +699,7 @@ public class BonusMgr : Singleton<BonusMgr>
 
 	void RewardSuperGold()
     {
-		BigNumber rewardGold = new BigNumber(100f);
+		BigNumber rewardGold = new BigNumber(BOOST_SUPER_COUNT);
 		Singleton<CurrencyMgr>.Instance.AddGold(rewardGold, GoldType.Diamond);
 		Singleton<ParticleMgr>.Instance.CreateParticle(ParticleType.CollectSuper, new Vector3(0f, 0f, 100f));
 	}

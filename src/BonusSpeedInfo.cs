@@ -12,7 +12,7 @@ public class BonusSpeedInfo : BonusInfo
 		BonusType = BonusType.DoubleSpeed;
 		saveKey = "BonusSpeed";
 		IconName = "icon_Speed";
-		TotalUpTime = 30f;
+		TotalUpTime = BonusMgr.TOTAL_BONUS_TIME;
 		// Restores the saved remaining time. Any value above zero resumes the bonus at once on
 		// load.
 		m_bonusTime = LocalSave.GetFloat(saveKey, 0);
