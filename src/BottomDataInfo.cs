@@ -130,7 +130,7 @@ public abstract class BottomDataInfo
         if (!IsMax())
             return "$" + GetCost().ToRoundString();
 
-        return RefLanguage.GetValue("Max"); ;
+        return RefLanguage.GetValue("Max");
     }
 
     /// <summary>
@@ -140,19 +140,19 @@ public abstract class BottomDataInfo
     public virtual BigNumber GetCost()
     {
         // Cubic growth in level, for example level 2 gives (2 + 1)^3 = 27 times the base cost.
-        double worldMul = Mathf.Pow((DataLevel + 1), costMul);
+        double levelMul = Mathf.Pow((DataLevel + 1), costMul);
 
         // Each world multiplies the cost by 1000, so world 2 costs 1,000,000 times more than world
         // 0 at the same level.
-        double wourStationMul = ToolMgr.Pow(STATION_COST_MUL, WorldID);
+        double stationMul = ToolMgr.Pow(STATION_COST_MUL, WorldID);
 
-        float cutMul = Singleton<WorldMgr>.Instance.GetWorldCostMul(WorldID);
+        float worldCostMul = Singleton<WorldMgr>.Instance.GetWorldCostMul(WorldID);
 
-        BigNumber a = new BigNumber(defaultCost);
+        BigNumber cost = new BigNumber(defaultCost);
         // With car base cost 90 in world 0 at level 0, and assuming a world multiplier of 1, the
         // cost is 90.
-        a.Times(worldMul * wourStationMul * cutMul);
-        return a;
+        cost.Times(levelMul * stationMul * worldCostMul);
+        return cost;
     }
 
     #region 双倍升级
@@ -239,8 +239,7 @@ public abstract class BottomDataInfo
     /// <returns></returns>
     public float GetMaxValue()
     {
-        float value = defaultAttribute + maxLevel * addAttribute;
-        return value;
+        return defaultAttribute + maxLevel * addAttribute;
     }
 
     /// <summary>
@@ -249,8 +248,7 @@ public abstract class BottomDataInfo
     /// <returns></returns>
     public string GetIntroduceDes()
     {
-        string value = RefLanguage.GetValue(strIntroduce);
-        return value;
+        return RefLanguage.GetValue(strIntroduce);
     }
 
     /// <summary>

@@ -109,12 +109,9 @@ public class BottomDataMgr : Singleton<BottomDataMgr>
         for (int i = 0; i < Singleton<WorldMgr>.Instance.WorldCount(); i++)
         {
             BottomDatas bottomData = new BottomDatas();
-            var BottomSpeedData = new SpeedDataInfoFactory();
-            bottomData.speedData = BottomSpeedData.CreateBottomDataInfo(i);
-            var BottomPriceData = new PriceDataInfoFactory();
-            bottomData.priceData = BottomPriceData.CreateBottomDataInfo(i);
-            var BottomCarData = new CarDataInfoFactory();
-            bottomData.carData = BottomCarData.CreateBottomDataInfo(i);
+            bottomData.speedData = new SpeedDataInfoFactory().CreateBottomDataInfo(i);
+            bottomData.priceData = new PriceDataInfoFactory().CreateBottomDataInfo(i);
+            bottomData.carData = new CarDataInfoFactory().CreateBottomDataInfo(i);
 
             datasDic[i] = bottomData;
         }
@@ -157,8 +154,7 @@ public class BottomDataMgr : Singleton<BottomDataMgr>
     {
         if (datasDic.ContainsKey(worldID))
         {
-            BottomDatas datas = new BottomDatas();
-            datas = datasDic[worldID];
+            BottomDatas datas = datasDic[worldID];
             if (datas.speedData.CanUpgrade() || datas.priceData.CanUpgrade() || datas.carData.CanUpgrade())
                 return true;
         }
@@ -175,8 +171,7 @@ public class BottomDataMgr : Singleton<BottomDataMgr>
     {
         if (datasDic.ContainsKey(worldID))
         {
-            BottomDatas datas = new BottomDatas();
-            datas = datasDic[worldID];
+            BottomDatas datas = datasDic[worldID];
             // True when any track is below its maximum.
             if (!datas.speedData.IsMax() || !datas.priceData.IsMax() || !datas.carData.IsMax())
                 return true;
