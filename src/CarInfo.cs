@@ -13,7 +13,6 @@ public class CarInfo
     #region 成员变量
     /// <summary>
     /// Path drift-data codes: 101 pays money, 102 is a speed cube, 104 is a speed-up machine.
-    /// SetPointData uses these same numbers written out as literals.
     /// </summary>
     private const int REWARD_POINT = 101;
     private const int SPEED_CUBE_POINT = 102;
@@ -338,8 +337,8 @@ public class CarInfo
         carInfoGo.transform.localEulerAngles = localEulerAngles;
 
         Tweener rotateAngle = carInfoGo.transform.DORotate(rotateVal, ROTATE_TIME);
-        // This is a duration, not a speed: distance / 20, so 40 units take 2 s.
-        float moveTime = GetDriveSpeed(targetPos, carInfoGo.transform.position);
+        // Distance / 20, so 40 units take 2 s.
+        float moveTime = GetDriveTime(targetPos, carInfoGo.transform.position);
         Coroutine CoRotate = CoDelegator.Coroutine(CoDealyRotate(moveTime));
 
         Tweener moveTW = carInfoGo.transform.DOMove(targetPos, moveTime).SetEase(Ease.Linear).
@@ -405,7 +404,7 @@ public class CarInfo
             EndDrift();
         }
         // 情况2，打钱点类型
-        else if (dataIndex == 101)
+        else if (dataIndex == REWARD_POINT)
         {
             // 发送收益 Debug.Log赏钱点
             Send.SendMsg(SendType.AddEarn, this);
@@ -414,14 +413,14 @@ public class CarInfo
                 Send.SendMsg(SendType.TryAddOrderCount, WorldID);
         }
         // 情况3，方块
-        else if (dataIndex == 102)
+        else if (dataIndex == SPEED_CUBE_POINT)
         {
             // 如果车是该速度可加速速度，则触发加速，加速度为1.5f
             if (dataValue <= Singleton<RefitMgr>.Instance.GetRefitLevel(m_worldID, RefitType.SpeedUp))
                 SpeedUpTime += Singleton<RefitMgr>.Instance.IsSuperSpeedUp(WorldID) ? SPEED_UP_SUPER_TIME : SPEED_UP_DURATION_TIME;
         }
         // 情况4，加速的泡泡机
-        else if (dataIndex == 104)
+        else if (dataIndex == SPEED_UP_POINT)
         {
             speedUp = 1.5f;
         }
@@ -483,11 +482,10 @@ public class CarInfo
         return Singleton<CarMgr>.Instance.GetGlobalSpeed(WorldID) * drifSpeed * spped * speedUp;
     }
 
-    // 驶向进场点的速度
-    private float GetDriveSpeed(Vector3 a, Vector3 b)
+    // 驶向进场点的时间
+    private float GetDriveTime(Vector3 a, Vector3 b)
     {
-        float moveTime = Mathf.Abs(Vector3.Distance(a, b)) / DRIVE_SPEED;
-        return moveTime;
+        return Mathf.Abs(Vector3.Distance(a, b)) / DRIVE_SPEED;
     }
 
 
