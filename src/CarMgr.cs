@@ -53,8 +53,7 @@ public class CarMgr : Singleton<CarMgr>
         {
             foreach (var info in item.Value)
             {
-                var egg = info;
-                egg.Update();
+                info.Update();
             }
 
         }
@@ -134,9 +133,9 @@ public class CarMgr : Singleton<CarMgr>
             // Cars without a park slot sort after those with one.
             return (a.CurParkInfo == null ? 1 : 0) - (b.CurParkInfo == null ? 1 : 0);
         });
-        foreach (var park in exitList)
+        foreach (var carInfo in exitList)
         {
-            park.SupplementCar();
+            carInfo.SupplementCar();
         }
     }
 
@@ -163,10 +162,10 @@ public class CarMgr : Singleton<CarMgr>
         // When no car is waiting to park, every car in that world is made transparent.
         if (IsEmptyParkCar(worldID))
         {
-            var exitList = GetCarInfoList(worldID);
-            foreach (var parkInfo in exitList)
+            var carList = GetCarInfoList(worldID);
+            foreach (var carInfo in carList)
             {
-                parkInfo.SetTransparent();
+                carInfo.SetTransparent();
             }
         }
     }
@@ -228,14 +227,14 @@ public class CarMgr : Singleton<CarMgr>
     /// </summary>
     private void CreateCar(ParkInfo parkInfo, bool isNew)
     {
-        List<CarInfo> exitList = new List<CarInfo>();
+        List<CarInfo> carList = new List<CarInfo>();
         var worldID = parkInfo.WorldID;
         if (carInfoDic.ContainsKey(worldID))
         {
-            exitList = GetCarInfoList(worldID);
+            carList = GetCarInfoList(worldID);
         }
         CarInfo info = null;
-        foreach (var emptyInfo in exitList.Where(x => x.CurCarState ==CarState.None))
+        foreach (var emptyInfo in carList.Where(x => x.CurCarState ==CarState.None))
         {
             info = emptyInfo;
             break;
@@ -243,20 +242,20 @@ public class CarMgr : Singleton<CarMgr>
         if (info == null)
         {
             info = new CarInfo(worldID, createIndex);
-            exitList.Add(info);
+            carList.Add(info);
             createIndex++;
         }
         PathCreator path = Singleton<PathMgr>.Instance.GetCarPath(worldID);
         // Without a path the new info is neither stored nor set up, and the car is dropped.
         if (path != null)
         {
-            carInfoDic[worldID] = exitList;
+            carInfoDic[worldID] = carList;
             var isPark = !IsEmptyParkCar(worldID);
             info.SetData(path, parkInfo, isPark, isNew);
             // Skins are reassigned on every creation so a newly created car can take an unclaimed
             // unlocked skin.
             List<SkinInfo> unlockList = new List<SkinInfo>(Singleton<SkinMgr>.Instance.GetUnlockNewSkinList());
-            SetNewSkin(exitList, unlockList);
+            SetNewSkin(carList, unlockList);
             parkInfo.AddCar(info);
             CoDelegator.Coroutine(CoDelaySupplementCar(info, worldID));
         }
@@ -320,9 +319,9 @@ public class CarMgr : Singleton<CarMgr>
         {
             return 0;
         }
-        List<CarInfo> exitList = carInfoDic[stationID];
+        List<CarInfo> carList = carInfoDic[stationID];
         int count = 0;
-        foreach (var carInfo in exitList)
+        foreach (var carInfo in carList)
         {
             if (carInfo.CurCarState != CarState.None)
             {
@@ -388,8 +387,7 @@ public class CarMgr : Singleton<CarMgr>
 
     public float GetDefaultSpeed(int stationID)
     {
-        var speed = Singleton<BottomDataMgr>.Instance.GetDatas(stationID).speedData.GetDefaultAttribute();
-        return speed;
+        return Singleton<BottomDataMgr>.Instance.GetDatas(stationID).speedData.GetDefaultAttribute();
     }
 
     public float GetCarCountMul(int stationID)
@@ -410,11 +408,11 @@ public class CarMgr : Singleton<CarMgr>
 
     private void RefreshCarTWSpeed()
     {
-        foreach (var _pOS in carInfoDic)
+        foreach (var item in carInfoDic)
         {
-            foreach (var parkInfo in _pOS.Value)
+            foreach (var carInfo in item.Value)
             {
-                parkInfo.SetTWSpeed();
+                carInfo.SetTWSpeed();
             }
         }
     }

@@ -82,10 +82,9 @@ public class CarViews : Singleton<CarViews>
         if (curInfoList == null)
             return;
         int length = curInfoList.Count;
-        var sortList = curInfoList;
         for (int i = 0; i < length; i++)
         {
-            var info = sortList[i];
+            var info = curInfoList[i];
             if (info.CurCarState == CarState.None)
                 continue;
             CarItemView itemView = null;
