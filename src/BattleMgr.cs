@@ -76,7 +76,7 @@ public class BattleMgr : Singleton<BattleMgr>
 	/// </summary>
 	void GetDeviceType()
     {
-		float asceptRatio = (float)Screen.width / (float)Screen.height;
+		float asceptRatio = (float)Screen.width / Screen.height;
 
 		if (asceptRatio > 0.7)
 		{

@@ -116,10 +116,10 @@ public class CameraAdapt : MonoBehaviour
             switch (Singleton<BattleMgr>.Instance.deviceType)
             {
                 case DeviceType.Phone:
-                    mainCamera.fieldOfView = 60;
+                    mainCamera.fieldOfView = iphone6View;
                     break;
                 case DeviceType.PhoneX:
-                    mainCamera.fieldOfView = 66;
+                    mainCamera.fieldOfView = iphoneXView;
                     break;
                 case DeviceType.Ipad:
                     mainCamera.fieldOfView = 58;
@@ -134,7 +134,7 @@ public class CameraAdapt : MonoBehaviour
         // (55).
         if (Singleton<BattleMgr>.Instance.deviceType == DeviceType.PhoneX)
         {
-            mainCamera.fieldOfView = 66;
+            mainCamera.fieldOfView = iphoneXView;
         }
         else
         {
@@ -187,7 +187,7 @@ public class CameraAdapt : MonoBehaviour
     {
         if (Singleton<WorldMgr>.Instance.WorldID == 2)
         {
-            if (index >= world4PosList.Count)
+            if (index >= world3PosList.Count)
             {
                 Debug.LogError("Out world3PosList list count");
                 return Vector3.zero;
