@@ -72,18 +72,18 @@ public class ClickGold
         isShow = false;
         curTime = 0;
 
-        var data = Singleton<BonusMgr>.Instance.GetFlyNum();
-        // Times scales data in place, so the multiplier is applied to the value returned by
+        var gold = Singleton<BonusMgr>.Instance.GetFlyNum();
+        // Times scales gold in place, so the multiplier is applied to the value returned by
         // GetFlyNum.
-        data.Times(Singleton<JsonMgr>.Instance.CurJsonInfo.station_money_multiplier);
+        gold.Times(Singleton<JsonMgr>.Instance.CurJsonInfo.station_money_multiplier);
 
         Singleton<ParticleMgr>.Instance.CreateParticle(ParticleType.coinMore, txtSpawnPos + new Vector3(0, 0, -5));
 
-        Singleton<CurrencyMgr>.Instance.AddGold(data, GoldType.Gold);
+        Singleton<CurrencyMgr>.Instance.AddGold(gold, GoldType.Gold);
 
         var go = Singleton<ObjectPool>.Instance.Get("Env", "txtEarn");
         var earnProxy = go.GetComponent<EarnProxy>();
-        earnProxy.SetData(data, txtSpawnPos);
+        earnProxy.SetData(gold, txtSpawnPos);
     }
     void SetActiveShow()
     {
@@ -106,7 +106,7 @@ public class ClickGold
         boxCollider.enabled = false;
         effectGO.SetActive(false);
 
-        float height = 10;
+        float segmentNum = 10;
 
         rootGO.transform.position = ballonTr.transform.position;
         Util.SetActiveExten(rootGO, true);
@@ -116,7 +116,7 @@ public class ClickGold
         // The control point sits midway, raised by heighOffset (50), which arcs the path upward.
         Vector3 controlPos = (endPos + startPos) / 2 + new Vector3(0, heighOffset);
 
-        Vector3[] paths = ToolMgr.Bezier(startPos, controlPos, endPos, height).ToArray();
+        Vector3[] paths = ToolMgr.Bezier(startPos, controlPos, endPos, segmentNum).ToArray();
 
         moveTW = rootGO.transform.DOPath(paths, 1, PathType.Linear, PathMode.Full3D, 10).SetEase(Ease.Linear).OnComplete(()=> {
             boxCollider.enabled = true;

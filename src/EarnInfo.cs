@@ -24,15 +24,15 @@ public class EarnInfo
     /// </summary>
     public BigNumber GetEarn()
     {
-        float catchMul = Singleton<BottomDataMgr>.Instance.GetDatas(StationID).priceData.GetAttribute();
+        float priceMul = Singleton<BottomDataMgr>.Instance.GetDatas(StationID).priceData.GetAttribute();
         float doubleGoldMul = Singleton<BonusMgr>.Instance.GetGlobalValue(BonusType.DoubleGold);
         float worldBoostMul = Singleton<BonusMgr>.Instance.BoostInfo.GetGlobalValue();
 
-        BigNumber data = new BigNumber(BASE_EARN);
-        data.Times(ToolMgr.Pow(STATION_COST_MUL, StationID));
-        data.Times(doubleGoldMul* worldBoostMul * catchMul);
+        BigNumber earn = new BigNumber(BASE_EARN);
+        earn.Times(ToolMgr.Pow(STATION_COST_MUL, StationID));
+        earn.Times(doubleGoldMul* worldBoostMul * priceMul);
 
-        return data;
+        return earn;
     }
 
     /// <summary>
@@ -40,34 +40,34 @@ public class EarnInfo
     /// </summary>
     public BigNumber GetBaseEarn()
     {
-        var baseProductionLevel = (Singleton<BottomDataMgr>.Instance.GetDatas(StationID).priceData.GetAttribute());
-        return new BigNumber(baseProductionLevel * BASE_EARN * ToolMgr.Pow(STATION_COST_MUL, StationID));
+        var priceMul = Singleton<BottomDataMgr>.Instance.GetDatas(StationID).priceData.GetAttribute();
+        return new BigNumber(priceMul * BASE_EARN * ToolMgr.Pow(STATION_COST_MUL, StationID));
     }
 
 
     public void AddEarn(CarInfo _carInfo)
     {
         carInfo = _carInfo;
-        BigNumber data;
+        BigNumber earn;
         Vector3 effectSpwanPos = carInfo.carInfoGo.transform.position + new Vector3(0, 8);
 
         // While DoubleGold is active, special cars lose their x2, so the two bonuses never stack.
         if (Singleton<BonusMgr>.Instance.IsGlobalUp(BonusType.DoubleGold))
         {
-            data = GetEarn();
+            earn = GetEarn();
         }
         else
         {
-            data = carInfo.CurCarType == CarType.Special ? GetEarn().Times(SPECIAL_CAR_MUL) : GetEarn();
+            earn = carInfo.CurCarType == CarType.Special ? GetEarn().Times(SPECIAL_CAR_MUL) : GetEarn();
         }
        
         if(carInfo!=null)
-            data.Times(carInfo.GetNewSkinMul());
+            earn.Times(carInfo.GetNewSkinMul());
 
-        Singleton<CurrencyMgr>.Instance.AddGold(data, GoldType.Gold);
+        Singleton<CurrencyMgr>.Instance.AddGold(earn, GoldType.Gold);
 
         // Experience equals the gold amount, raised by 1.5x outside world 0.
-        Send.SendMsg(SendType.AddExp, new object[] { data * (carInfo.WorldID == 0? 1 : 1.5f) });
+        Send.SendMsg(SendType.AddExp, new object[] { earn * (carInfo.WorldID == 0? 1 : 1.5f) });
 
         // Vibration, particles and the floating text happen only for the world on screen; gold and
         // experience are credited for every world.
@@ -93,7 +93,7 @@ public class EarnInfo
 
             GameObject go = Singleton<ObjectPool>.Instance.Get("Env", "txtEarn");
             EarnProxy earnProxy = go.GetComponent<EarnProxy>();
-            earnProxy.SetData(data);
+            earnProxy.SetData(earn);
         }
 
         // Cash rewards only come from the last usable world. If the camera is inactive, the reward

@@ -64,13 +64,13 @@ public class EarnMgr : Singleton<EarnMgr>
     /// </summary>
     public BigNumber GetTimesEarn(int stationID)
     {
-        var _data = new BigNumber();
+        var earn = new BigNumber();
         if (earnInfoDic.ContainsKey(stationID))
         {
-            _data = earnInfoDic[stationID].GetBaseEarn();
+            earn = earnInfoDic[stationID].GetBaseEarn();
         }
 
-        return _data;
+        return earn;
 
     }
 }
