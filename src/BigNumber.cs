@@ -137,7 +137,7 @@ public class BigNumber
     {
         double abs = Math.Abs(value);
         int unit = 0;
-        while (abs >= 1000 && unit < 5 + 26 * 26)
+        while (abs >= 1000 && unit < UNITS.Length + 26 * 26)
         {
             abs /= 1000;
             unit++;

@@ -48,7 +48,7 @@ public class CurrencyMgr : Singleton<CurrencyMgr>
     /// Zero or negative amounts are ignored and send no update message.
     /// </summary>
     public void AddGold (BigNumber addGold, GoldType type = GoldType.Gold) {
-        BigNumber tmpZeroNum = new BigNumber((string)null, 0);
+        BigNumber tmpZeroNum = new BigNumber(null, 0);
         BigNumber tmpGold = type == GoldType.Gold ? CurrentGold : SuperGold;
         // Compares against a new zero so only strictly positive amounts are added.
         if (addGold.IsBiggerAndNotEquals(tmpZeroNum))
