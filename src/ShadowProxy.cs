@@ -23,8 +23,8 @@ public class ShadowProxy : MonoBehaviour
 
     private void OnEnable()
     {
-        int wolrdId = Singleton<WorldMgr>.Instance.WorldID;
-        sr.color = colorList[wolrdId];
+        int worldId = Singleton<WorldMgr>.Instance.WorldID;
+        sr.color = colorList[worldId];
     }
 
     private void OnDisable()

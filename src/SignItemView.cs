@@ -30,7 +30,7 @@ public class SignItemView
     // 特殊天数位置偏移
     private const float HIGHER_POS_X = 62.5f;
     // 正常尺寸
-    private const float SIZE_NORAML_X = 110f;
+    private const float SIZE_NORMAL_X = 110f;
     // 特殊尺寸
     private const float SIZE_HIGHER_X = 236.6f;
 
@@ -99,7 +99,7 @@ public class SignItemView
 
         // 天数
         // 不同天数的尺寸不一样
-        float sizeX = signInfo.refSign.Level == HIGHER_LEVEL ? SIZE_HIGHER_X : SIZE_NORAML_X;
+        float sizeX = signInfo.refSign.Level == HIGHER_LEVEL ? SIZE_HIGHER_X : SIZE_NORMAL_X;
         Util.SetActiveExten(imgLight.gameObject, isHigher);
         imgTitle.rectTransform.sizeDelta = new Vector2(sizeX, imgTitle.rectTransform.sizeDelta.y);
 

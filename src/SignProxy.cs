@@ -10,7 +10,7 @@ using UnityEngine.UI;
 /// </summary>
 public class SignProxy : MonoBehaviour
 {
-    private GameObject itmPrefab;
+    private GameObject itemPrefab;
     private Transform transListParent;
     private GameObject collectGO;
     private GameObject tipGO;
@@ -19,12 +19,12 @@ public class SignProxy : MonoBehaviour
     private Button btnCollectDouble;
     private Image imgDouble;
 
-    private List<SignItemView> signProxyList = new List<SignItemView>();
+    private List<SignItemView> signViewList = new List<SignItemView>();
     private SignItemView canSignView = null;
 
     public void Init()
     {
-        itmPrefab = Util.GetChildControl<RectTransform>(this.gameObject, "Days/item").gameObject;
+        itemPrefab = Util.GetChildControl<RectTransform>(this.gameObject, "Days/item").gameObject;
         collectGO = Util.GetChildControl<RectTransform>(this.gameObject, "Collect").gameObject;
         tipGO = Util.GetChildControl<RectTransform>(this.gameObject, "Tips").gameObject;
         transListParent = Util.GetChildControl<RectTransform>(this.gameObject, "Days");
@@ -32,7 +32,7 @@ public class SignProxy : MonoBehaviour
         imgDouble = Util.GetChildControl<Image>(this.gameObject, "Collect/btnCollectDouble");
         btnCollectDouble = Util.GetChildControl<Button>(this.gameObject, "Collect/btnCollectDouble");
         btnCollect = Util.GetChildControl<Button>(this.gameObject, "Collect/btnCollect");
-        itmPrefab.SetActive(false);
+        itemPrefab.SetActive(false);
     }
 
     public void OnOpen()
@@ -135,7 +135,7 @@ public class SignProxy : MonoBehaviour
 
     private void Refresh()
     {
-        foreach (var signView in signProxyList)
+        foreach (var signView in signViewList)
         {
             if (signView.CurSignInfo != null)
                 signView.Refresh();
@@ -169,22 +169,22 @@ public class SignProxy : MonoBehaviour
         {
             var signInfo = Singleton<SignMgr>.Instance.signInfoList[i];
             SignItemView signView = null;
-            if (signProxyList.Count <= i)
+            if (signViewList.Count <= i)
             {
-                GameObject itemGo = Instantiate(itmPrefab, transListParent, false);
+                GameObject itemGo = Instantiate(itemPrefab, transListParent, false);
                 signView = new SignItemView(itemGo);
-                signProxyList.Add(signView);
+                signViewList.Add(signView);
             }
 
             else
             {
-                signView = signProxyList[i];
+                signView = signViewList[i];
             }
             signView.SetData(signInfo);
         }
-        for (int i = count; i < signProxyList.Count; i++)
+        for (int i = count; i < signViewList.Count; i++)
         {
-            var signView = signProxyList[i];
+            var signView = signViewList[i];
             signView.ClearData();
         }
     }
@@ -192,6 +192,6 @@ public class SignProxy : MonoBehaviour
     private SignItemView GetCanSignView()
     {
         // The first claimable day in list order, or null when none can be claimed.
-        return signProxyList.Where(x => x.CurSignInfo != null && x.IsCanSigned()).FirstOrDefault();
+        return signViewList.Where(x => x.CurSignInfo != null && x.IsCanSigned()).FirstOrDefault();
     }
 }

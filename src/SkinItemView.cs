@@ -15,13 +15,13 @@ public class SkinItemView
     private GameObject levelGO;
     private TextMeshPro txtLevel;
     private TextMeshPro txtDes;
-    private Animator animtorLevel;
+    private Animator animatorLevel;
 
     public SkinItemView(GameObject _carGO, GameObject _levelGO)
     {
         carGO = _carGO;
         levelGO = _levelGO;
-        animtorLevel = levelGO.GetComponent<Animator>();
+        animatorLevel = levelGO.GetComponent<Animator>();
         txtLevel = Util.GetChildControl<TextMeshPro>(levelGO, "txtRoot/level");
         txtDes = Util.GetChildControl<TextMeshPro>(levelGO, "txtRoot/des");
         fxHB = Util.GetChildControl<Transform>(levelGO, "HBCarFx").gameObject;
@@ -69,7 +69,7 @@ public class SkinItemView
         }
         if (!isSkipAnim)
         {
-            animtorLevel.SetTrigger("Show");
+            animatorLevel.SetTrigger("Show");
         }
         txtLevel.text = skinInfo.GetLevelDes();
         txtDes.text = skinInfo.GetFactorDes();

@@ -17,7 +17,7 @@ public class SkinWindow : BaseWindowWrapper<SkinWindow>
     private Text txtDes;
     private Text txtTip;
     private Image imgCollect;
-    private Image imgDiamod;
+    private Image imgDiamond;
     private Animator backAnim;
     private RectTransform coldRT;
     private RectTransform handRT;
@@ -42,7 +42,7 @@ public class SkinWindow : BaseWindowWrapper<SkinWindow>
         txtDes = Util.GetChildControl<Text>(gameObject, "Root/btnRoot/btnNewCar/txtDes");
         txtTime = Util.GetChildControl<Text>(gameObject, "Root/btnRoot/btnNewCar/Cold/txtTime");
         imgCollect = Util.GetChildControl<Image>(gameObject, "Root/btnRoot/btnNewCar");
-        imgDiamod = Util.GetChildControl<Image>(gameObject, "Root/btnRoot/btnDiamond");
+        imgDiamond = Util.GetChildControl<Image>(gameObject, "Root/btnRoot/btnDiamond");
         backAnim = Util.GetChildControl<Animator>(gameObject, "Root/btnBack");
         coldRT = Util.GetChildControl<RectTransform>(gameObject, "Root/btnRoot/btnNewCar/Cold");
         handRT = Util.GetChildControl<RectTransform>(gameObject, "Root/btnRoot/btnNewCar/hand");
@@ -83,7 +83,7 @@ public class SkinWindow : BaseWindowWrapper<SkinWindow>
         Send.RegisterMsg(SendType.DiamondChange, OnSuperChange);
         Send.RegisterMsg(SendType.NewSkinChange, OnNewSkinChange);
         Send.RegisterMsg(SendType.ShowNewCarAnimOver, OnShowNewCarAnimOver);
-        Send.RegisterMsg(SendType.GetNewSkinTimeChange, OnGetNewSKinTimeChange);
+        Send.RegisterMsg(SendType.GetNewSkinTimeChange, OnGetNewSkinTimeChange);
     }
     protected override void ClearMsg()
     {
@@ -98,7 +98,7 @@ public class SkinWindow : BaseWindowWrapper<SkinWindow>
         Send.UnregisterMsg(SendType.DiamondChange, OnSuperChange);
         Send.UnregisterMsg(SendType.NewSkinChange, OnNewSkinChange);
         Send.UnregisterMsg(SendType.ShowNewCarAnimOver, OnShowNewCarAnimOver);
-        Send.UnregisterMsg(SendType.GetNewSkinTimeChange, OnGetNewSKinTimeChange);
+        Send.UnregisterMsg(SendType.GetNewSkinTimeChange, OnGetNewSkinTimeChange);
     }
     private void OnSuperChange(params object[] _objs)
     {
@@ -130,7 +130,7 @@ public class SkinWindow : BaseWindowWrapper<SkinWindow>
     {
         Send.SendMsg(SendType.CtrlUp, arg0);
     }
-    private void OnGetNewSKinTimeChange(params object[] _objs)
+    private void OnGetNewSkinTimeChange(params object[] _objs)
     {
         // The payload must be a boxed float with the remaining cooldown; any other type throws at
         // this cast.
@@ -146,7 +146,7 @@ public class SkinWindow : BaseWindowWrapper<SkinWindow>
         bool enoughDiamond = SkinMgr.Instance.IsEnoughDiamond();
         string spStr = enoughDiamond ? "btnSure" : "btnCollectLock";
         btnDiamond.enabled = enoughDiamond;
-        ToolMgr.SetSprite(imgDiamod, spStr);
+        ToolMgr.SetSprite(imgDiamond, spStr);
     }
     private void OnBtnBackClick()
     {

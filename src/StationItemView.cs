@@ -4,7 +4,7 @@ using UnityEngine.UI;
 public class StationItemView
 {
     private Image imgIcon;
-    private Image imgUnlcok;
+    private Image imgUnlock;
     private Image imgChoose;
     private Image imgFill;
     
@@ -22,7 +22,7 @@ public class StationItemView
     private GameObject unlockGO;
 
     private WorldInfo stationInfo;
-    private Sprite spUnlcok;
+    private Sprite spUnlock;
     private Sprite spLock;
     private Sprite spStationUnlock;
 
@@ -43,7 +43,7 @@ public class StationItemView
         btnChoose = itemGO.GetComponent<Button>();
         imgIcon = Util.GetChildControl<Image>(itemGO, "imgIcon");
         imgFill = Util.GetChildControl<Image>(itemGO, "lock/imgProgress/imgFill");
-        imgUnlcok = Util.GetChildControl<Image>(itemGO, "unlock/btnUnlock");
+        imgUnlock = Util.GetChildControl<Image>(itemGO, "unlock/btnUnlock");
         imgChoose = Util.GetChildControl<Image>(itemGO, "unlock/imgChoose");
 
         txtDes = Util.GetChildControl<Text>(itemGO, "unlock/txtDes");
@@ -56,7 +56,7 @@ public class StationItemView
         lockGO = Util.GetChildControl<RectTransform>(itemGO, "lock").gameObject;
         unlockGO = Util.GetChildControl<RectTransform>(itemGO, "unlock").gameObject;
 
-        spUnlcok = Singleton<LocalAssetMgr>.Instance.Load_UISprite("UI", "btnUnlock");
+        spUnlock = Singleton<LocalAssetMgr>.Instance.Load_UISprite("UI", "btnUnlock");
         spLock = Singleton<LocalAssetMgr>.Instance.Load_UISprite("UI", "btnLock");
 
         btnUnlock.onClick.AddListener(OnBtnUnlockClick);
@@ -80,7 +80,7 @@ public class StationItemView
         spStationUnlock = Singleton<LocalAssetMgr>.Instance.Load_UISprite("UI", stationInfo.GetIconName(false));
         // Resets the unlock button sprite, since Refresh may have left the locked sprite from an
         // earlier binding.
-        imgUnlcok.sprite = spUnlcok;
+        imgUnlock.sprite = spUnlock;
         itemGO.SetActive(true);
         Refresh();
     }
@@ -137,7 +137,7 @@ public class StationItemView
             txtCost.text = stationInfo.GetCostDes();
             txtCost.gameObject.SetActive(true);
 
-            imgUnlcok.sprite = stationInfo.CanUnlock() ? spUnlcok : spLock;
+            imgUnlock.sprite = stationInfo.CanUnlock() ? spUnlock : spLock;
 
             btnChoose.image.color = ToolMgr.HexToColor(strUnlock);
         }

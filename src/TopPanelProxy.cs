@@ -188,7 +188,7 @@ public class TopPanelProxy : MonoBehaviour
         Send.RegisterMsg(SendType.CreateDriveTip, OnCreateDriveTip);
         Send.RegisterMsg(SendType.CreateExpEffect, OnCreateExpEffect);
         Send.RegisterMsg(SendType.OnBtnNewCarClick, OnBtnNewCarClick);
-        Send.RegisterMsg(SendType.RefreshDaily, OnRefreshDailyDaily);
+        Send.RegisterMsg(SendType.RefreshDaily, OnRefreshDaily);
         Send.RegisterMsg(SendType.SignDayChange, OnSignDayChange);
         Send.RegisterMsg(SendType.JsonFinish, OnJsonFinish);
 
@@ -220,7 +220,7 @@ public class TopPanelProxy : MonoBehaviour
         Send.UnregisterMsg(SendType.CreateDriveTip, OnCreateDriveTip);
         Send.UnregisterMsg(SendType.CreateExpEffect, OnCreateExpEffect);
         Send.UnregisterMsg(SendType.OnBtnNewCarClick, OnBtnNewCarClick);
-        Send.UnregisterMsg(SendType.RefreshDaily, OnRefreshDailyDaily);
+        Send.UnregisterMsg(SendType.RefreshDaily, OnRefreshDaily);
         Send.UnregisterMsg(SendType.SignDayChange, OnSignDayChange);
         Send.UnregisterMsg(SendType.JsonFinish, OnJsonFinish);
 
@@ -241,7 +241,7 @@ public class TopPanelProxy : MonoBehaviour
         CheckSignAnim();
     }
 
-    private void OnRefreshDailyDaily(params object[] _objs)
+    private void OnRefreshDaily(params object[] _objs)
     {
         CheckSignAnim();
     }

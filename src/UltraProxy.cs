@@ -11,7 +11,7 @@ public class UltraProxy : FacilityProxy
     private Text txtTime;
     private Text txtDiamond;
     private Button btnDiamond;
-    private Image igmDiamond;
+    private Image imgDiamond;
 
     private GameObject freeGO;
     private GameObject costGO;
@@ -24,7 +24,7 @@ public class UltraProxy : FacilityProxy
         txtDiamond = Util.GetChildControl<Text>(gameObject, "btnDiamond/cost/txtDiamond");
 
         btnDiamond = Util.GetChildControl<Button>(gameObject, "btnDiamond");
-        igmDiamond = Util.GetChildControl<Image>(gameObject, "btnDiamond");
+        imgDiamond = Util.GetChildControl<Image>(gameObject, "btnDiamond");
 
         freeGO = Util.GetChildControl<RectTransform>(gameObject, "btnDiamond/free").gameObject;
         costGO = Util.GetChildControl<RectTransform>(gameObject, "btnDiamond/cost").gameObject;
@@ -40,7 +40,7 @@ public class UltraProxy : FacilityProxy
         btnDiamond.onClick.AddListener(OnBtnDiamondClick);
         Send.RegisterMsg(SendType.JsonFinish, OnJsonFinish);
         Send.RegisterMsg(SendType.DiamondChange, OnDiamondChange);
-        Send.RegisterMsg(SendType.UltraTimeChange, OnUltraTimeChangeChange);
+        Send.RegisterMsg(SendType.UltraTimeChange, OnUltraTimeChange);
     }
 
     public override void OnClose()
@@ -48,7 +48,7 @@ public class UltraProxy : FacilityProxy
         btnDiamond.onClick.RemoveListener(OnBtnDiamondClick);
         Send.UnregisterMsg(SendType.JsonFinish, OnJsonFinish);
         Send.UnregisterMsg(SendType.DiamondChange, OnDiamondChange);
-        Send.UnregisterMsg(SendType.UltraTimeChange, OnUltraTimeChangeChange);
+        Send.UnregisterMsg(SendType.UltraTimeChange, OnUltraTimeChange);
     }
 
     /// <summary>
@@ -67,7 +67,7 @@ public class UltraProxy : FacilityProxy
         SetDes();
     }
 
-    private void OnUltraTimeChangeChange(params object[] _objs)
+    private void OnUltraTimeChange(params object[] _objs)
     {
         Refresh();
     }
@@ -90,7 +90,7 @@ public class UltraProxy : FacilityProxy
         
         var canBuy= Singleton<UltraMgr>.Instance.CanBuy();
         btnDiamond.enabled = canBuy;
-        ToolMgr.SetSprite(igmDiamond, canBuy ? "btnCollect" : "btnCollectLock", "UI");
+        ToolMgr.SetSprite(imgDiamond, canBuy ? "btnCollect" : "btnCollectLock", "UI");
     }
 
     private void SetDes()

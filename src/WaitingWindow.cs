@@ -167,7 +167,7 @@ public class WaitItemView
     private GameObject itemGO;
 
     private WaitingInfo waitingInfo;
-    private Sprite spUnlcok;
+    private Sprite spUnlock;
     private Sprite spLock;
 
     public WaitItemView(GameObject _itemGo)
@@ -181,7 +181,7 @@ public class WaitItemView
         txtIntroduce = Util.GetChildControl<Text>(itemGO, "txtIntroduce");
 
         btnUpgrade = Util.GetChildControl<Button>(itemGO, "btnUpgrade");
-        spUnlcok = Singleton<LocalAssetMgr>.Instance.Load_UISprite("UI", "btnUnlock");
+        spUnlock = Singleton<LocalAssetMgr>.Instance.Load_UISprite("UI", "btnUnlock");
         spLock = Singleton<LocalAssetMgr>.Instance.Load_UISprite("UI", "btnLock");
         btnUpgrade.onClick.AddListener(OnBtnUpgradeClick);
     }
@@ -214,7 +214,7 @@ public class WaitItemView
     {
         txtValue.text = waitingInfo.GetAttributeDes();        
         txtCost.text = waitingInfo.GetCostDes();
-        imgUpgrade.sprite =  waitingInfo.CanUpgrade() ? spUnlcok : spLock;
+        imgUpgrade.sprite =  waitingInfo.CanUpgrade() ? spUnlock : spLock;
         btnUpgrade.enabled = waitingInfo.CanUpgrade();
     }
 
