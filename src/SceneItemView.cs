@@ -27,7 +27,7 @@ public class SceneItemView : MonoBehaviour
 		clickGold = new ClickGold(clickGoldGO);
 
 		// The upgrade hint waits for teaching step 5 to be reached in level.
-		teachFabric = TeachMgr.Instance.GetTeachInfo(5);
+		teachFabric = TeachMgr.Instance.GetTeachInfo(TeachMgr.TEACH_FABRIC);
 
 		fireGO.SetActive(false);
 

@@ -43,7 +43,7 @@ public class SettingWindow : BaseWindowWrapper<SettingWindow>
         signProxy = Util.GetChildControl<SignProxy>(gameObject, "Root/proxyRoot/SignRoot");
         signProxy.Init();
 
-        teachSkin = Singleton<TeachMgr>.Instance.GetTeachInfo(6);
+        teachSkin = Singleton<TeachMgr>.Instance.GetTeachInfo(TeachMgr.TEACH_SKIN);
         // The sign page starts hidden; Choose decides which page to show.
         signProxy.gameObject.SetActiveExten(false);
     }

@@ -181,8 +181,7 @@ public class SpinWindow : BaseWindowWrapper<SpinWindow>
             Util.SetActiveExten(teachHand.gameObject, false);
             Util.SetActiveExten(imgDiamond.gameObject, true);
             txtFreeCount.text = SpinMgr.Instance.ProgressDailyFree();
-            // The cost shown is a fixed 50 and does not come from the cost SpinMgr checks.
-            txtDiamond.text = 50.ToString();
+            txtDiamond.text = SpinMgr.DIAMOND_COST.ToString();
             bool enoughSuper = SpinMgr.Instance.IsDiamondEnough();
             bool canShowAD = CanShowAD();
             string diamondSpStr = enoughSuper ? "btnSure" : "btnCollectLock";
@@ -280,7 +279,7 @@ public class SpinWindow : BaseWindowWrapper<SpinWindow>
         int itemCount = itemViewList.Count;
         // Slices are 60 degrees apart. For example, with 6 items, a last index of 2 and a target
         // of 4, the wheel turns (4+4)*60 = 480 degrees, plus three full turns.
-        float difAngle = (index + (itemCount - lastIndex)) * 60f;
+        float difAngle = (index + (itemCount - lastIndex)) * SpinMgr.SINGLE_AREAR_ANGLE;
         lastIndex = index;
         // The current z angle is added so the turn carries on from where the wheel stopped.
         float targetAngle = difAngle + SPIN_ROTATE_ANGLE + spinTR.localEulerAngles.z;

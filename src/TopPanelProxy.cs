@@ -140,8 +140,8 @@ public class TopPanelProxy : MonoBehaviour
         // Throws if no object carries the UICamera tag.
         uiCamera = GameObject.FindWithTag("UICamera").GetComponent<Camera>();
 
-        teachSkin = Singleton<TeachMgr>.Instance.GetTeachInfo(6);
-        teachSpin = Singleton<TeachMgr>.Instance.GetTeachInfo(11);
+        teachSkin = Singleton<TeachMgr>.Instance.GetTeachInfo(TeachMgr.TEACH_SKIN);
+        teachSpin = Singleton<TeachMgr>.Instance.GetTeachInfo(TeachMgr.TEACH_SPIN);
 
         // 重置位置
         Util.SetActiveExten(fingerSkinRT.gameObject, false);
