@@ -101,8 +101,7 @@ public class RefitProxy : FacilityProxy
         // Extra views from a longer earlier list are cleared rather than removed.
         for (int i = count; i < itemViewList.Count; i++)
         {
-            var itemView = itemViewList[i];
-            itemView.ClearData();
+            itemViewList[i].ClearData();
         }
         // Height covers count + 1 rows, one row of slack; example: 5 items with 200 + 20 spacing
         // gives 1320.

@@ -184,8 +184,7 @@ public class SignProxy : MonoBehaviour
         }
         for (int i = count; i < signViewList.Count; i++)
         {
-            var signView = signViewList[i];
-            signView.ClearData();
+            signViewList[i].ClearData();
         }
     }
 

@@ -134,8 +134,7 @@ public class SkinWindow : BaseWindowWrapper<SkinWindow>
     {
         // The payload must be a boxed float with the remaining cooldown; any other type throws at
         // this cast.
-        float t = (float)_objs[0];
-        Refresh(t);
+        Refresh((float)_objs[0]);
     }
     /// <summary>
     /// The diamond button only takes clicks when the player has enough diamonds, and its sprite
@@ -234,7 +233,6 @@ public class SkinWindow : BaseWindowWrapper<SkinWindow>
     /// </summary>
     private void SetDiamond()
     {
-        bool isVisble = false;
-        Util.SetActiveExten(btnDiamond.gameObject, isVisble);
+        Util.SetActiveExten(btnDiamond.gameObject, false);
     }
 }

@@ -67,8 +67,6 @@ public class StationWindow : BaseWindowWrapper<StationWindow>
     }
     private void RefreshList()
     {
-        // curId is read but not used in this method.
-        int curId = WorldMgr.Instance.WorldID;
         List<WorldInfo> worldInfoList = WorldMgr.Instance.worldInfoList;
         int count = worldInfoList.Count;
         for (int i = 0; i < count; i++)
