@@ -57,17 +57,17 @@ public class ParMoveProxy : MonoBehaviour
         }
     }
 
-    private void SetTarget(RectTransform transform)
+    private void SetTarget(RectTransform targetRT)
     {
-        target = transform;
+        target = targetRT;
         ParticleSystem.MainModule main = par.main;
         main.simulationSpace = ParticleSystemSimulationSpace.Custom;
-        main.customSimulationSpace = transform;
+        main.customSimulationSpace = targetRT;
     }
 
-    public void Play(RectTransform transform)
+    public void Play(RectTransform targetRT)
     {
-        SetTarget(transform);
+        SetTarget(targetRT);
         Play();
         StartCoroutine(CoDelay());
     }

@@ -61,30 +61,30 @@ public class PathItemView : MonoBehaviour
             });
             return null;
         }
-        int num = 1;
-        int num2 = this.CarPathList.Count;
+        int minIndex = 1;
+        int maxIndex = this.CarPathList.Count;
         int refitLevel = Singleton<RefitMgr>.Instance.GetRefitLevel(worldID, RefitType.SpeedUp);
         // Road 0, or world 1 being the current world, picks from every path starting at index 0.
         // Other roads start at index 1 once SpeedUp is above 2.
         if (this.RoadID == 0 || Singleton<WorldMgr>.Instance.WorldID == 1)
         {
-            num = 0;
+            minIndex = 0;
         }
         else if (this.RoadID == 1)
         {
             if (refitLevel <= 2)
             {
-                num = 0;
-                num2 = 1;
+                minIndex = 0;
+                maxIndex = 1;
             }
         }
         else if (this.RoadID == 2 && refitLevel <= 2)
         {
-            num = 0;
-            num2 = 1;
+            minIndex = 0;
+            maxIndex = 1;
         }
         // Random.Range with ints excludes the upper bound, so the range (0, 1) always gives 0.
-        int index = UnityEngine.Random.Range(num, num2);
+        int index = UnityEngine.Random.Range(minIndex, maxIndex);
         if (this.carPathList.Count == 0)
         {
             Debug.LogError("CarPath Count is wrong!");

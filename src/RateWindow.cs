@@ -12,7 +12,7 @@ public class RateWindow : BaseWindowWrapper<RateWindow>
     /// <summary>
     /// Used as the lookup key for the localised text.
     /// </summary>
-    string rate1 = "Do you like our game?";
+    string rateDes = "Do you like our game?";
     protected override void InitCtrl()
     {
         btnClose = Util.GetChildControl<Button>(gameObject, "Root/btnClose");
@@ -39,7 +39,7 @@ public class RateWindow : BaseWindowWrapper<RateWindow>
     private void Refresh()
     {
         // Reloaded on every open so a language change is picked up.
-        txtDes.text = RefLanguage.GetValue(rate1);
+        txtDes.text = RefLanguage.GetValue(rateDes);
     }
 
 

@@ -11,33 +11,33 @@ public class ScaleProxy : MonoBehaviour
 
     public float speed = 1;
 
-    private float timer = 0;
+    private float curScale = 0;
 
-    private Vector3 local;
+    private Vector3 startScale;
 
-    private bool isScale = true;
+    private bool isScaleUp = true;
 
     void Awake()
     {
-        local = this.transform.localScale;
-        timer = local.x;
+        startScale = this.transform.localScale;
+        curScale = startScale.x;
     }
 
     void Update()
     {
-        if (isScale)
+        if (isScaleUp)
         {
-            timer += Time.deltaTime * speed;
-            this.transform.localScale = new Vector3(timer, timer, timer);
+            curScale += Time.deltaTime * speed;
+            this.transform.localScale = new Vector3(curScale, curScale, curScale);
             // Any overshoot past a bound is kept, so the scale goes slightly beyond it for one
             // frame.
-            if (timer >= maxScale) isScale = false;
+            if (curScale >= maxScale) isScaleUp = false;
         }
         else
         {
-            timer -= Time.deltaTime * speed;
-            this.transform.localScale = new Vector3(timer, timer, timer);
-            if (timer <= minScale) isScale = true;
+            curScale -= Time.deltaTime * speed;
+            this.transform.localScale = new Vector3(curScale, curScale, curScale);
+            if (curScale <= minScale) isScaleUp = true;
         }
     }
 }

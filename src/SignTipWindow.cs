@@ -54,12 +54,12 @@ public class SignTipWindow : BaseWindowWrapper<SignTipWindow>
 
         string sprite = signInfo.refSign.SignType == SignType.Diamond ? "diamond" : "icon_skin";
         // Non-diamond rewards get leading spaces, offsetting the text from the skin icon.
-        string _alert = signInfo.refSign.SignType == SignType.Diamond ? "" : "  ";
+        string prefix = signInfo.refSign.SignType == SignType.Diamond ? "" : "  ";
         ToolMgr.SetSprite(imgDiamond, sprite);
         imgDiamond.SetNativeSize();
         
         // The reward is truncated to an int; for example 12.7 shows as "+12".
-        txtDes.text = string.Format("{0}+{1}", _alert,( int)rewardNum.TurnToDoble());
+        txtDes.text = string.Format("{0}+{1}", prefix, (int)rewardNum.TurnToDoble());
         ToolMgr.SetSprite(imgIcon, signInfo.refSign.IconName);
     }
 
