@@ -45,10 +45,10 @@ public class RefitProxy : FacilityProxy
     {
         // Waits 0.1 s, likely so the layout settles first, then scrolls to the top; 1 means top
         // for verticalNormalizedPosition.
-        StartCoroutine(CoDely());
+        StartCoroutine(CoDelay());
     }
 
-    private System.Collections.IEnumerator CoDely()
+    private System.Collections.IEnumerator CoDelay()
     {
         yield return new WaitForSeconds(0.1f);
         sr.verticalNormalizedPosition = 1;
