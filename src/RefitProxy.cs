@@ -45,10 +45,10 @@ public class RefitProxy : FacilityProxy
     {
         // Waits 0.1 s, likely so the layout settles first, then scrolls to the top; 1 means top
         // for verticalNormalizedPosition.
-        StartCoroutine(CoDely());
+        StartCoroutine(CoDelay());
     }
 
-    private System.Collections.IEnumerator CoDely()
+    private System.Collections.IEnumerator CoDelay()
     {
         yield return new WaitForSeconds(0.1f);
         sr.verticalNormalizedPosition = 1;
@@ -101,8 +101,7 @@ public class RefitProxy : FacilityProxy
         // Extra views from a longer earlier list are cleared rather than removed.
         for (int i = count; i < itemViewList.Count; i++)
         {
-            var itemView = itemViewList[i];
-            itemView.ClearData();
+            itemViewList[i].ClearData();
         }
         // Height covers count + 1 rows, one row of slack; example: 5 items with 200 + 20 spacing
         // gives 1320.

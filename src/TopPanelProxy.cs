@@ -140,8 +140,8 @@ public class TopPanelProxy : MonoBehaviour
         // Throws if no object carries the UICamera tag.
         uiCamera = GameObject.FindWithTag("UICamera").GetComponent<Camera>();
 
-        teachSkin = Singleton<TeachMgr>.Instance.GetTeachInfo(6);
-        teachSpin = Singleton<TeachMgr>.Instance.GetTeachInfo(11);
+        teachSkin = Singleton<TeachMgr>.Instance.GetTeachInfo(TeachMgr.TEACH_SKIN);
+        teachSpin = Singleton<TeachMgr>.Instance.GetTeachInfo(TeachMgr.TEACH_SPIN);
 
         // 重置位置
         Util.SetActiveExten(fingerSkinRT.gameObject, false);
@@ -188,7 +188,7 @@ public class TopPanelProxy : MonoBehaviour
         Send.RegisterMsg(SendType.CreateDriveTip, OnCreateDriveTip);
         Send.RegisterMsg(SendType.CreateExpEffect, OnCreateExpEffect);
         Send.RegisterMsg(SendType.OnBtnNewCarClick, OnBtnNewCarClick);
-        Send.RegisterMsg(SendType.RefreshDaily, OnRefreshDailyDaily);
+        Send.RegisterMsg(SendType.RefreshDaily, OnRefreshDaily);
         Send.RegisterMsg(SendType.SignDayChange, OnSignDayChange);
         Send.RegisterMsg(SendType.JsonFinish, OnJsonFinish);
 
@@ -220,7 +220,7 @@ public class TopPanelProxy : MonoBehaviour
         Send.UnregisterMsg(SendType.CreateDriveTip, OnCreateDriveTip);
         Send.UnregisterMsg(SendType.CreateExpEffect, OnCreateExpEffect);
         Send.UnregisterMsg(SendType.OnBtnNewCarClick, OnBtnNewCarClick);
-        Send.UnregisterMsg(SendType.RefreshDaily, OnRefreshDailyDaily);
+        Send.UnregisterMsg(SendType.RefreshDaily, OnRefreshDaily);
         Send.UnregisterMsg(SendType.SignDayChange, OnSignDayChange);
         Send.UnregisterMsg(SendType.JsonFinish, OnJsonFinish);
 
@@ -241,7 +241,7 @@ public class TopPanelProxy : MonoBehaviour
         CheckSignAnim();
     }
 
-    private void OnRefreshDailyDaily(params object[] _objs)
+    private void OnRefreshDaily(params object[] _objs)
     {
         CheckSignAnim();
     }
