@@ -52,8 +52,8 @@ public class ParkInfo
         this.m_parkIndex = _parkIndex;
         this.dataInfo = _dataInfo;
         this.m_parkPos = _parkPos;
-        this.RowKey = _parkIndex / 6;
-        this.RowIndex = _parkIndex % 6;
+        this.RowKey = _parkIndex / ParkMgr.ROW_COUNT;
+        this.RowIndex = _parkIndex % ParkMgr.ROW_COUNT;
         this.stationInfo = Singleton<WorldMgr>.Instance.worldInfoList[this.WorldID];
         this.carInfo = null;
         this.InitState();

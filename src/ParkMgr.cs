@@ -34,7 +34,7 @@ public class ParkMgr : Singleton<ParkMgr>
         }
         // All eight entries are the same first child, so every world reads its 24 spots from one
         // set of positions.
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < WorldMgr.WORLD_COUNT; i++)
         {
             this.parkParentPosList.Add(this.parkRoot.GetChild(0));
         }
@@ -79,13 +79,13 @@ public class ParkMgr : Singleton<ParkMgr>
     /// </summary>
     private void OnDriveCars(object[] _objs)
     {
-        int num = (int)_objs[0];
-        this.DriveCountDic[num] = (int)_objs[1];
-        if (this.CreateDic.ContainsKey(num))
+        int worldID = (int)_objs[0];
+        this.DriveCountDic[worldID] = (int)_objs[1];
+        if (this.CreateDic.ContainsKey(worldID))
         {
-            CoDelegator.StopCoroutineEx(this.CreateDic[num]);
+            CoDelegator.StopCoroutineEx(this.CreateDic[worldID]);
         }
-        this.CreateDic[num] = CoDelegator.Coroutine(this.CoCheckCreate(num));
+        this.CreateDic[worldID] = CoDelegator.Coroutine(this.CoCheckCreate(worldID));
     }
     private void OnBottomDataChange(object[] _objs)
     {
@@ -106,16 +106,16 @@ public class ParkMgr : Singleton<ParkMgr>
     }
     private void InitData()
     {
-        int num = Singleton<WorldMgr>.Instance.WorldCount();
-        for (int i = 0; i < num; i++)
+        int worldCount = Singleton<WorldMgr>.Instance.WorldCount();
+        for (int i = 0; i < worldCount; i++)
         {
             List<ParkInfo> list = new List<ParkInfo>();
-            Transform transform = this.parkParentPosList[i];
+            Transform parkParent = this.parkParentPosList[i];
             BottomDataInfo carData = Singleton<BottomDataMgr>.Instance.GetDatas(i).carData;
             // Expects at least 24 children under the parent transform, or GetChild throws.
-            for (int j = 0; j < 24; j++)
+            for (int j = 0; j < PARK_COUNT; j++)
             {
-                Transform child = transform.GetChild(j);
+                Transform child = parkParent.GetChild(j);
                 list.Add(new ParkInfo(i, j, carData, child.position));
             }
             this.parksDic.Add(i, list);
@@ -168,7 +168,7 @@ public class ParkMgr : Singleton<ParkMgr>
             {
                 Debug.LogError("DriveCar is fail!");
             }
-            curIntervalTime = 0.65f;
+            curIntervalTime = CREATOR_INTERVAL_TIME;
         }
         // Waits one frame before reporting the change.
         yield return null;
@@ -241,10 +241,10 @@ public class ParkMgr : Singleton<ParkMgr>
             return null;
         }
         List<ParkInfo> list = this.parksDic[_worldID];
-        int num = _RowKey - 1;
+        int frontRowKey = _RowKey - 1;
         foreach (ParkInfo current in list)
         {
-            if (current.RowKey == num && current.RowIndex == _rowIndex)
+            if (current.RowKey == frontRowKey && current.RowIndex == _rowIndex)
             {
                 if (current.carInfo == null)
                 {

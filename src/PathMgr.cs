@@ -62,17 +62,17 @@ public class PathMgr : Singleton<PathMgr>
     {
         // Road levels start at 1 but the list starts at 0, so level 3 reads element 2. A level of
         // 0 gives -1, which passes the upper-bound check.
-        int num = Singleton<RoadMgr>.Instance.GetRoadLevel(stationID) - 1;
+        int roadIndex = Singleton<RoadMgr>.Instance.GetRoadLevel(stationID) - 1;
         PathItemView result = null;
-        if (this.pathDic.ContainsKey(stationID) && num < this.pathDic[stationID].Count)
+        if (this.pathDic.ContainsKey(stationID) && roadIndex < this.pathDic[stationID].Count)
         {
-            result = this.pathDic[stationID][num];
+            result = this.pathDic[stationID][roadIndex];
         }
         else
         {
             Debug.LogErrorFormat("PathDic not contains {0}", new object[]
             {
-                num
+                roadIndex
             });
         }
         return result;

@@ -41,10 +41,10 @@ public class PlaneView : Singleton<PlaneView>
     {
         this.sceneTR = Singleton<ObjectPool>.Instance.Get("Env", "Scene", false).transform;
         this.arrowGO = Util.GetChildControl<Transform>(this.sceneTR.gameObject, "Arrow/arrow").gameObject;
-        Transform childControl = Util.GetChildControl<Transform>(this.sceneTR.gameObject, "Plane");
-        for (int i = 0; i < childControl.childCount; i++)
+        Transform planeRoot = Util.GetChildControl<Transform>(this.sceneTR.gameObject, "Plane");
+        for (int i = 0; i < planeRoot.childCount; i++)
         {
-            this.planeList.Add(childControl.GetChild(i).gameObject);
+            this.planeList.Add(planeRoot.GetChild(i).gameObject);
         }
         this.Refresh();
     }
@@ -52,7 +52,7 @@ public class PlaneView : Singleton<PlaneView>
     {
         int worldID = Singleton<WorldMgr>.Instance.WorldID;
         // The arrow is hidden only in world 2.
-        Util.SetActiveExten(this.arrowGO, worldID != 2);
+        Util.SetActiveExten(this.arrowGO, worldID != HIDE_ARROW_INDEX);
         for (int i = 0; i < this.planeList.Count; i++)
         {
             this.planeList[i].SetActive(i == worldID);
