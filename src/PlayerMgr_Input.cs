@@ -24,7 +24,7 @@ public partial class PlayerMgr : Singleton<PlayerMgr>
     public void Init()
     {
         this.m_operationState = OperationState.MainScene;
-        this.teachFabric = Singleton<TeachMgr>.Instance.GetTeachInfo(5);
+        this.teachFabric = Singleton<TeachMgr>.Instance.GetTeachInfo(TeachMgr.TEACH_FABRIC);
         this.InitMsg();
     }
     public void Clear()
@@ -73,15 +73,14 @@ public partial class PlayerMgr : Singleton<PlayerMgr>
         }
         PointerEventData pointerEventData = (PointerEventData)_objs[0];
         Vector2 position = pointerEventData.position;
-        Vector2 vector = position - this.downPoint;
-        float value = Vector2.Distance(position, this.downPoint);
-        float num = 0.1f;
-        float num2 = this.moveMul;
-        if (Mathf.Abs(value) >= num)
+        Vector2 offset = position - this.downPoint;
+        float distance = Vector2.Distance(position, this.downPoint);
+        float minDistance = 0.1f;
+        if (Mathf.Abs(distance) >= minDistance)
         {
             Send.SendMsg(SendType.MoveSkinCamera, new object[]
             {
-                vector / num2
+                offset / this.moveMul
             });
         }
     }
@@ -110,12 +109,12 @@ public partial class PlayerMgr : Singleton<PlayerMgr>
         {
             // The backing fields are written directly, so no time-change message is sent here.
             // Update later sends one every frame while each timer counts down.
-            this.m_clickLeftTime = 2f;
-            this.m_clickRightTime = 2f;
+            this.m_clickLeftTime = CLICK_UP_TIME;
+            this.m_clickRightTime = CLICK_UP_TIME;
             this.stationGO = this.RayToStation(this.downPoint);
             this.clickGoldGO = this.RayToClickGold(this.downPoint);
-            GameObject gameObject = this.RayToClickSaboteur(this.downPoint);
-            if (gameObject != null)
+            GameObject saboteurGO = this.RayToClickSaboteur(this.downPoint);
+            if (saboteurGO != null)
             {
                 Send.SendMsg(SendType.ClickSaboteur, new object[0]);
             }
@@ -133,10 +132,10 @@ public partial class PlayerMgr : Singleton<PlayerMgr>
             });
             return;
         }
-        GameObject gameObject = this.RayToClickGold(position);
+        GameObject goldGO = this.RayToClickGold(position);
         // A coin counts as tapped only if press and release hit the same object. A drag off the
         // coin does nothing.
-        if (gameObject != null && gameObject == this.clickGoldGO)
+        if (goldGO != null && goldGO == this.clickGoldGO)
         {
             Send.SendMsg(SendType.ClickStationGold, new object[0]);
         }
@@ -146,16 +145,16 @@ public partial class PlayerMgr : Singleton<PlayerMgr>
         {
             return;
         }
-        GameObject gameObject2 = this.RayToStation(position);
-        if (gameObject2 != null && gameObject2 == this.stationGO)
+        GameObject upStationGO = this.RayToStation(position);
+        if (upStationGO != null && upStationGO == this.stationGO)
         {
             Send.SendMsg(SendType.OnWaitStationClick, new object[0]);
         }
     }
     public void AutoRunData()
     {
-        this.m_clickLeftTime = 2f;
-        this.m_clickRightTime = 2f;
+        this.m_clickLeftTime = CLICK_UP_TIME;
+        this.m_clickRightTime = CLICK_UP_TIME;
     }
     /// <summary>
     /// Converts screen pixels to a UI space 750 units wide. Both scales reduce to 750/width, so on
@@ -163,12 +162,12 @@ public partial class PlayerMgr : Singleton<PlayerMgr>
     /// </summary>
     private void CreateClickEffect(Vector2 pos)
     {
-        float num = 750f / (float)Screen.width;
-        float num2 = 750f * ((float)Screen.height / (float)Screen.width) / (float)Screen.height;
-        Vector2 pos2 = new Vector2(pos.x * num, pos.y * num2);
+        float scaleX = UI_WIDTH / Screen.width;
+        float scaleY = UI_WIDTH * ((float)Screen.height / Screen.width) / Screen.height;
+        Vector2 uiPos = new Vector2(pos.x * scaleX, pos.y * scaleY);
         Send.SendMsg(SendType.CreateClickEffect, new object[]
         {
-            pos2
+            uiPos
         });
     }
     private GameObject RayToStation(Vector2 pos)
@@ -177,7 +176,7 @@ public partial class PlayerMgr : Singleton<PlayerMgr>
         RaycastHit raycastHit;
         // Shifts the layer index into a bitmask so the ray only hits that layer.
         LayerMask mask = 1 << LayerMask.NameToLayer("Station");
-        if (!Physics.Raycast(ray, out raycastHit, 300f, mask))
+        if (!Physics.Raycast(ray, out raycastHit, RAY_DIS, mask))
         {
             return null;
         }
@@ -188,7 +187,7 @@ public partial class PlayerMgr : Singleton<PlayerMgr>
         Ray ray = Camera.main.ScreenPointToRay(pos);
         RaycastHit raycastHit;
         LayerMask mask = 1 << LayerMask.NameToLayer("StationMoney");
-        if (!Physics.Raycast(ray, out raycastHit, 300f, mask))
+        if (!Physics.Raycast(ray, out raycastHit, RAY_DIS, mask))
         {
             return null;
         }
@@ -199,7 +198,7 @@ public partial class PlayerMgr : Singleton<PlayerMgr>
         Ray ray = Camera.main.ScreenPointToRay(pos);
         RaycastHit raycastHit;
         LayerMask mask = 1 << LayerMask.NameToLayer("Saboteur");
-        if (!Physics.Raycast(ray, out raycastHit, 300f, mask))
+        if (!Physics.Raycast(ray, out raycastHit, RAY_DIS, mask))
         {
             return null;
         }
@@ -210,14 +209,12 @@ public partial class PlayerMgr : Singleton<PlayerMgr>
     /// </summary>
     public float GetClickSpeed(bool isRight = true)
     {
-        float result = 1f;
-        float result2 = 1.5f;
-        bool flag = isRight ? this.IsClickRightSpeedUp() : this.IsClickLeftSpeedUp();
-        if (!flag)
+        bool isSpeedUp = isRight ? this.IsClickRightSpeedUp() : this.IsClickLeftSpeedUp();
+        if (!isSpeedUp)
         {
-            return result;
+            return 1f;
         }
-        return result2;
+        return 1.5f;
     }
     public bool IsClickRightSpeedUp()
     {
