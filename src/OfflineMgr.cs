@@ -101,8 +101,7 @@ public class OfflineMgr : Singleton<OfflineMgr>
                 offlineDic[i] = new BigNumber();
                 continue;
             }
-            BigNumber num =  new BigNumber(offMinMoney).Times(mul);
-            offlineDic[i] = num;
+            offlineDic[i] = new BigNumber(offMinMoney).Times(mul);
         }
     }
 
@@ -140,7 +139,7 @@ public class OfflineMgr : Singleton<OfflineMgr>
         int maxtime = 8;
         BigNumber invalidMoney = new(200);
 
-        float flag = time;
+        float startTime = time;
 
         // Walks down one hour per step. With 2.5 h: row 2 gets 0.5, then rows 1 and 0 get a full 1
         // each. The first step pays only the fractional part; each lower row pays a whole hour.
@@ -155,7 +154,7 @@ public class OfflineMgr : Singleton<OfflineMgr>
             else
             {
                 int index = Mathf.FloorToInt(time );
-                float value = time >= flag ? time - index : 1;
+                float value = time >= startTime ? time - index : 1;
                 TotalMoney.Add(GetOfflineMoney(index,value));
                 time--;
             }

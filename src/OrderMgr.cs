@@ -79,7 +79,7 @@ public class OrderMgr : Singleton<OrderMgr>
     /// </summary>
     public void Init()
     {
-        teachInfo = Singleton<TeachMgr>.Instance.GetTeachInfo(12);
+        teachInfo = Singleton<TeachMgr>.Instance.GetTeachInfo(TeachMgr.TEACH_ORDER);
         m_orderTime = LocalSave.GetFloat(ORDER_TIME, 0);
 
         // Keys 0 to 2 must exist for CreateShowOrder; a missing key skips that slot with an error

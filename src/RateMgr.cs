@@ -15,7 +15,7 @@ public class RateMgr : Singleton<RateMgr>
         set
         {
             this.m_lastRateTime = value;
-            LocalSave.SetString("LastRateTimeKey", value.ToString());
+            LocalSave.SetString(LAST_RATE_TIME_KEY, value.ToString());
         }
     }
 
@@ -32,14 +32,14 @@ public class RateMgr : Singleton<RateMgr>
         set
         {
             this.m_rateCount = value;
-            LocalSave.SetInt("RateCountKey", this.m_rateCount);
+            LocalSave.SetInt(RATE_COUNT_KEY, this.m_rateCount);
         }
     }
     public void Init()
     {
         // long.Parse throws if the saved string is not a number.
-        this.m_lastRateTime = long.Parse(LocalSave.GetString("LastRateTimeKey", "0"));
-        this.m_rateCount = LocalSave.GetInt("RateCountKey", 0);
+        this.m_lastRateTime = long.Parse(LocalSave.GetString(LAST_RATE_TIME_KEY, "0"));
+        this.m_rateCount = LocalSave.GetInt(RATE_COUNT_KEY, 0);
         this.InitMsg();
     }
     public void Clear()
@@ -67,7 +67,7 @@ public class RateMgr : Singleton<RateMgr>
     }
     public void HasRate()
     {
-        LocalSave.SetBool("HasRating", true);
+        LocalSave.SetBool(RATE_KEY, true);
     }
     public void ShowRate(int grade)
     {

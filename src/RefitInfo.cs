@@ -304,7 +304,7 @@ public class RefitInfo
     {
         // Each world adds 50 levels and each owned level adds AddLevel, e.g. base 10, world 2,
         // AddLevel 3, level 4 gives 10+100+12 = 122.
-        return refRefit.UnlockLevel + WorldID* 50  + GetAddUnlockLevel();
+        return refRefit.UnlockLevel + WorldID* WorldMgr.WORLD_LEVEL  + GetAddUnlockLevel();
     }
 
     private int GetAddUnlockLevel()
