@@ -47,22 +47,22 @@ public class Refit : MonoBehaviour
     /// </summary>
     public Transform GetBallonTR()
     {
-        var renfits = refitParentList.Where(x => x.name == $"{ballonID}");
-        foreach (var rTr in renfits)
+        var refitParents = refitParentList.Where(x => x.name == $"{ballonID}");
+        foreach (var rTr in refitParents)
         {
-            Transform v = null;
+            Transform activeVariant = null;
             for (int i = 0; i < rTr.childCount; i++)
             {
                 if (rTr.GetChild(i).gameObject.activeSelf)
                 {
-                    v = rTr.GetChild(i);
+                    activeVariant = rTr.GetChild(i);
                 }
             }
-            if (v == null || v.childCount < 1)
+            if (activeVariant == null || activeVariant.childCount < 1)
                 return null;
 
-            var vStatus = v.GetChild(0);
-            return vStatus.gameObject.activeSelf? vStatus: null;
+            var ballonTR = activeVariant.GetChild(0);
+            return ballonTR.gameObject.activeSelf? ballonTR: null;
         }
         return null;
 
@@ -89,35 +89,35 @@ public class Refit : MonoBehaviour
 
             string searchName = refitInfo.refRefit.RefitID.ToString();
 
-            var renfits = refitParentList.Where(x => x.name == searchName);
+            var refitParents = refitParentList.Where(x => x.name == searchName);
 
-            foreach (var rfTr in renfits)
+            foreach (var rfTr in refitParents)
             {
                 var viewCount = refitInfo.GetViewCount();
 
-                Transform renfitTr;
+                Transform refitTr;
 
                 if (refitInfo.refRefit.Mul)
                 {
                     // For Mul refits, road level N shows variant child N-1, clamped to 0. GetChild
                     // throws if the road level is above the child count.
-                    int count = Singleton<RoadMgr>.Instance.GetRoadLevel(refitInfo.WorldID)-1;
-                    count = count < 0 ? 0 : count;
-                    renfitTr = rfTr.GetChild(count);
+                    int variantIndex = Singleton<RoadMgr>.Instance.GetRoadLevel(refitInfo.WorldID)-1;
+                    variantIndex = variantIndex < 0 ? 0 : variantIndex;
+                    refitTr = rfTr.GetChild(variantIndex);
 
                     for (int k = 0; k < rfTr.childCount; k++)
                     {
-                        Util.SetActiveExten(rfTr.GetChild(k).gameObject, k == count);
+                        Util.SetActiveExten(rfTr.GetChild(k).gameObject, k == variantIndex);
                     }
                 }
                 else
                 {
-                    renfitTr = rfTr;
+                    refitTr = rfTr;
                 }
 
-                for (int k = 0; k < renfitTr.childCount; k++)
+                for (int k = 0; k < refitTr.childCount; k++)
                 {
-                    GameObject view = renfitTr.GetChild(k).gameObject;
+                    GameObject view = refitTr.GetChild(k).gameObject;
                     if (k < viewCount)
                     {
                         Transform vTr = view.transform;
@@ -168,49 +168,49 @@ public class Refit : MonoBehaviour
             return;
         }
 
-        var renfits = refitParentList.Where(x => x.name == searchName);
+        var refitParents = refitParentList.Where(x => x.name == searchName);
 
-        foreach (var rfTr in renfits)
+        foreach (var rfTr in refitParents)
         {
             var viewCount = curRefitInfo.GetViewCount();
 
-            Transform renfitTr;
+            Transform refitTr;
 
             if (curRefitInfo.refRefit.Mul)
             {
-                int count = Singleton<RoadMgr>.Instance.GetRoadLevel(curRefitInfo.WorldID)-1;
-                count = count < 0 ? 0 : count;
-                renfitTr = rfTr.GetChild(count);
+                int variantIndex = Singleton<RoadMgr>.Instance.GetRoadLevel(curRefitInfo.WorldID)-1;
+                variantIndex = variantIndex < 0 ? 0 : variantIndex;
+                refitTr = rfTr.GetChild(variantIndex);
 
                 for (int k = 0; k < rfTr.childCount; k++)
                 {
-                    GameObject rTrObj = rfTr.GetChild(k).gameObject;
-                    if (k == count)
+                    GameObject variant = rfTr.GetChild(k).gameObject;
+                    if (k == variantIndex)
                     {
-                        if (!rTrObj.activeSelf)
+                        if (!variant.activeSelf)
                         {
-                            Send.SendMsg(SendType.CreateRefitTip, new object[] { rTrObj.transform.position, curRefitInfo.GetIconDes() ,0.75f});
-                            rTrObj.transform.localScale = Vector3.zero;
-                            rTrObj.transform.DOScale(1, SCALE_TIME).SetEase(Ease.Linear);
+                            Send.SendMsg(SendType.CreateRefitTip, new object[] { variant.transform.position, curRefitInfo.GetIconDes() ,0.75f});
+                            variant.transform.localScale = Vector3.zero;
+                            variant.transform.DOScale(1, SCALE_TIME).SetEase(Ease.Linear);
                         }
                             
 
-                        Util.SetActiveExten(rTrObj, true);
+                        Util.SetActiveExten(variant, true);
                     }
                     else
                     {
-                        Util.SetActiveExten(rTrObj, false);
+                        Util.SetActiveExten(variant, false);
                     }
                 }
             }
             else
             {
-                renfitTr = rfTr;
+                refitTr = rfTr;
             }
-            GameObject checkGo = null;
-            for (int k = 0; k < renfitTr.childCount; k++)
+            GameObject lastActiveView = null;
+            for (int k = 0; k < refitTr.childCount; k++)
             {
-                GameObject view = renfitTr.GetChild(k).gameObject;
+                GameObject view = refitTr.GetChild(k).gameObject;
                 if (k < viewCount)
                 {
                     Transform vTr = view.transform;
@@ -249,13 +249,13 @@ public class Refit : MonoBehaviour
 
                 if (view.activeSelf)
                 {
-                    checkGo = view;
+                    lastActiveView = view;
                 }
             }
 
-            if (checkGo != null)
+            if (lastActiveView != null)
             {
-                Singleton<ParticleMgr>.Instance.CreateParticle(ParticleType.ribbon, checkGo.transform.position);
+                Singleton<ParticleMgr>.Instance.CreateParticle(ParticleType.ribbon, lastActiveView.transform.position);
             }
 
         }
