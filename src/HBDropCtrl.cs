@@ -48,8 +48,8 @@ public class HBDropCtrl : SingletonMonoBehavior<HBDropCtrl>
 
     void RemoveHBDrop(object[] objs)
     {
-        var render = (HBDropProxy)objs[0];
-        Remove(render);
+        var hbDrop = (HBDropProxy)objs[0];
+        Remove(hbDrop);
     }
 
     public void Update()
@@ -96,15 +96,15 @@ public class HBDropCtrl : SingletonMonoBehavior<HBDropCtrl>
             if (!string.IsNullOrEmpty(hBConfig.configId))
             {
                 var go = Singleton<ObjectPool>.Instance.Get("HB", "HBDrop", false);
-                var hbDropRender = Util.AddMissingComponent<HBDropProxy>(go);
-                hbDropRender.transform.SetParent(spawnPos.go.transform);
-                hbDropRender.transform.localScale = Vector3.one;
+                var hbDrop = Util.AddMissingComponent<HBDropProxy>(go);
+                hbDrop.transform.SetParent(spawnPos.go.transform);
+                hbDrop.transform.localScale = Vector3.one;
 
-                hbDropRender.Init(hBConfig);
-                hbDropRender.SetPos();
-                hbDropRender.Drop();
-                spawnPos.hbDrop = hbDropRender;
-                dropList.Add(hbDropRender);
+                hbDrop.Init(hBConfig);
+                hbDrop.SetPos();
+                hbDrop.Drop();
+                spawnPos.hbDrop = hbDrop;
+                dropList.Add(hbDrop);
             }
         }
     }

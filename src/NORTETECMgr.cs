@@ -260,9 +260,9 @@ public class NORTETECMgr : Singleton<NORTETECMgr>
         // A null or empty payload means there is no level reward, so no touch pickup is shown.
         if (string.IsNullOrEmpty(json))
             return;
-        HBConfig configId = new HBConfig();
-        ReadJson(configId, json);
-        SingletonMonoBehavior<HBMgr>.Instance.ShowTouchHB(configId);
+        HBConfig config = new HBConfig();
+        ReadJson(config, json);
+        SingletonMonoBehavior<HBMgr>.Instance.ShowTouchHB(config);
     }
 
     /// <summary>
@@ -459,8 +459,8 @@ public class NORTETECMgr : Singleton<NORTETECMgr>
         str = str.Replace("]", "");
         if (!string.IsNullOrEmpty(str))
         {
-            string[] obj = str.Split(',');
-            foreach (var item in obj)
+            string[] notices = str.Split(',');
+            foreach (var item in notices)
             {
                 AnnouncementList.Add(item.Replace("'", ""));
             }

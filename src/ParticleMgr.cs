@@ -50,7 +50,7 @@ public class ParticleMgr : Singleton<ParticleMgr>
     public GameObject CreateParticle(ParticleType type, Vector2 spawnPos,RectTransform parent)
     {
         if (type == ParticleType.None) { return null; }
-        GameObject particleObj = Singleton<ObjectPool>.Instance.Get("Particles", type.ToString(),(Transform)parent, false);
+        GameObject particleObj = Singleton<ObjectPool>.Instance.Get("Particles", type.ToString(),parent, false);
         RecycleParticle rp = particleObj.AddMissingComponent<RecycleParticle>();
         particleObj.GetComponent<RectTransform>().anchoredPosition = spawnPos;
         // anchoredPosition is applied under the given parent first; SetParent keeps world position

@@ -128,10 +128,10 @@ public class PermanentHB : SingletonMonoBehavior<PermanentHB>
             curTime += Time.deltaTime;
             // Remaining whole seconds, e.g. hideTime 60 and curTime 12.6 gives 47; the text is
             // only rewritten when this number changes.
-            int t = Mathf.RoundToInt(hideTime - curTime);
-            if (t != countTime)
+            int secondsLeft = Mathf.RoundToInt(hideTime - curTime);
+            if (secondsLeft != countTime)
             {
-                countTime = t;
+                countTime = secondsLeft;
                 txtTime.text = countTime + "s";
             }
             if (curTime >= hideTime)
