@@ -94,7 +94,7 @@ public class BonusPanelProxy : MonoBehaviour
     private void OnFreeStateChange(params object[] _objs)
     {
         string key = (string)_objs[0];
-        if (key == "Free_Bonus_Key")
+        if (key == BonusMgr.FREE_BONUS_KEY)
         {
             teachGO.SetActive(IsFree());
         }
@@ -122,7 +122,7 @@ public class BonusPanelProxy : MonoBehaviour
     {
         // HasFree records that the free claim was already used, so "free" means the flag is not
         // yet set.
-        return !Singleton<BonusMgr>.Instance.HasFree("Free_Bonus_Key");
+        return !Singleton<BonusMgr>.Instance.HasFree(BonusMgr.FREE_BONUS_KEY);
     }
 
     private void OnBtnBonusClick()
@@ -154,7 +154,7 @@ public class BonusPanelProxy : MonoBehaviour
         // yet.
         if (IsFree())
         {
-            Singleton<BonusMgr>.Instance.SetHasFree("Free_Bonus_Key", true);
+            Singleton<BonusMgr>.Instance.SetHasFree(BonusMgr.FREE_BONUS_KEY, true);
         }
     }
 

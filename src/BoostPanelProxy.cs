@@ -45,7 +45,7 @@ public class BoostPanelProxy : MonoBehaviour
 
         boostRT.anchoredPosition = new Vector2(hideX, boostRT.anchoredPosition.y);
         // The boost button is gated by tutorial step 10.
-        teachBoost = Singleton<TeachMgr>.Instance.GetTeachInfo(10);
+        teachBoost = Singleton<TeachMgr>.Instance.GetTeachInfo(TeachMgr.TEACH_BOOST);
         Util.SetRectPosY(rootRT, boostUpPos);
         isShowBoost = false;
         btnBoost.enabled = false;

@@ -50,7 +50,7 @@ public class BottomDataItemView {
         handRT.gameObject.SetActive(false);
         // Tutorial step 2 is the first upgrade. It governs the hint hand and is marked done on the
         // first successful upgrade.
-        teachUpgrade = Singleton<TeachMgr>.Instance.GetTeachInfo(2);
+        teachUpgrade = Singleton<TeachMgr>.Instance.GetTeachInfo(TeachMgr.TEACH_UPGRADE);
 
         btnData.onClick.AddListener(OnBtnDataClick);
     }

@@ -106,14 +106,14 @@ public class BottomPanelProxy : MonoBehaviour {
         imgOrderNew = Util.GetChildControl<Image>(gameObject, "btnOrder/imgNew");
         imgStationNew = Util.GetChildControl<Image>(gameObject, "btnWorld/imgNew");
 
-        teachWait = Singleton<TeachMgr>.Instance.GetTeachInfo(5);
-        teachRefit = Singleton<TeachMgr>.Instance.GetTeachInfo(8);
-        teachWorld = Singleton<TeachMgr>.Instance.GetTeachInfo(9);
-        teachBottom = Singleton<TeachMgr>.Instance.GetTeachInfo(3);
-        teachOrder = Singleton<TeachMgr>.Instance.GetTeachInfo(12);
-        teachSkin = Singleton<TeachMgr>.Instance.GetTeachInfo(6);
-        teachManager = Singleton<TeachMgr>.Instance.GetTeachInfo(13);
-        teachUltra = Singleton<TeachMgr>.Instance.GetTeachInfo(14);
+        teachWait = Singleton<TeachMgr>.Instance.GetTeachInfo(TeachMgr.TEACH_FABRIC);
+        teachRefit = Singleton<TeachMgr>.Instance.GetTeachInfo(TeachMgr.TEACH_REFIT);
+        teachWorld = Singleton<TeachMgr>.Instance.GetTeachInfo(TeachMgr.TEACH_WORLD);
+        teachBottom = Singleton<TeachMgr>.Instance.GetTeachInfo(TeachMgr.TEACH_BOTTOM);
+        teachOrder = Singleton<TeachMgr>.Instance.GetTeachInfo(TeachMgr.TEACH_ORDER);
+        teachSkin = Singleton<TeachMgr>.Instance.GetTeachInfo(TeachMgr.TEACH_SKIN);
+        teachManager = Singleton<TeachMgr>.Instance.GetTeachInfo(TeachMgr.TEACH_MANAGER);
+        teachUltra = Singleton<TeachMgr>.Instance.GetTeachInfo(TeachMgr.TEACH_ULTRA);
 
         // Everything tutorial-gated starts hidden so that OnOpen and teach messages are what
         // reveal it.
@@ -380,7 +380,7 @@ public class BottomPanelProxy : MonoBehaviour {
     private void RefreshList() {
         // Three tiles: speed, price and car, in that order. Any extra pooled views are cleared and
         // hidden.
-        int itemValue = 3;
+        int itemCount = BottomDataMgr.BOTTOM_DATA_COUNT;
         BottomDatas datas = Singleton<BottomDataMgr>.Instance.GetCurDatas();
         List<BottomDataInfo> dataList = new List<BottomDataInfo> {
             datas.speedData,
@@ -388,7 +388,7 @@ public class BottomPanelProxy : MonoBehaviour {
             datas.carData,
         };
 
-        for (int i = 0; i < itemValue; i++) {
+        for (int i = 0; i < itemCount; i++) {
             BottomDataInfo itemData = dataList[i];
             BottomDataItemView itemView = null;
             // Views are reused by index and only created when missing, so repeated refreshes, for
@@ -403,7 +403,7 @@ public class BottomPanelProxy : MonoBehaviour {
             itemView.SetData(itemData);
         }
 
-        for (int i = itemValue; i < itemViewList.Count; i++) {
+        for (int i = itemCount; i < itemViewList.Count; i++) {
             itemViewList[i].ClearData();
         }
 

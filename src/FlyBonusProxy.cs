@@ -179,7 +179,7 @@ public class FlyBonusProxy : MonoBehaviour
         RandomPos();
         dir = -dir;
         SetRotation(dir);
-        repeTW = transform.DOPath(GetMovePath(transform.position, new Vector3(dir * repePos.x, repePos.y, repePos.z), 5), 4f, PathType.CatmullRom).SetEase(Ease.InOutQuad);
+        repeTW = transform.DOPath(GetMovePath(transform.position, new Vector3(dir * repePos.x, repePos.y, repePos.z), 5), ANIM_TIME, PathType.CatmullRom).SetEase(Ease.InOutQuad);
         // A coroutine cannot be started on an inactive object.
         if (gameObject.activeSelf)
         {
@@ -207,7 +207,7 @@ public class FlyBonusProxy : MonoBehaviour
     IEnumerator CoRepeMove()
     {
         // Only unpaused time counts, so no swing starts while an advert runs.
-        for (float time = 0; time < 7; time += pause ? 0 : Time.deltaTime)
+        for (float time = 0; time < ANIM_TIME + WAIT_TIME; time += pause ? 0 : Time.deltaTime)
         {
             yield return null;
         }

@@ -30,7 +30,7 @@ public class FlyConfirmWindow : BaseWindowWrapper<FlyConfirmWindow>
     {
         // free is true when the "Free_Fly_Key" free use is not available. In that case the ad icon
         // and the close button are hidden.
-        bool free = !Singleton<BonusMgr>.Instance.HasFree("Free_Fly_Key");
+        bool free = !Singleton<BonusMgr>.Instance.HasFree(BonusMgr.FREE_FLY_KEY);
         imgAD.gameObject.SetActiveExten(!free);
         btnClsoe.gameObject.SetActiveExten(!free);
         txtGold.text = Singleton<BonusMgr>.Instance.flyNum.ToRoundString();
