@@ -40,7 +40,7 @@ public class BonusPanelProxy : MonoBehaviour
     private List<Color> imgFillColor = new List<Color>();
 
     private List<string> strDesList = new List<string>() { "Speed", "Gold", "Exp" };
-    private List<Sprite> spIconLsit = new List<Sprite>();
+    private List<Sprite> spIconList = new List<Sprite>();
 
     /// <summary>
     /// 初始位置动画之前,获取ＵＩ引用,设定初始位置
@@ -189,7 +189,7 @@ public class BonusPanelProxy : MonoBehaviour
         imgAD.gameObject.SetActive(!isFree);
         txtDes.rectTransform.anchoredPosition = new Vector2(imgAddX, txtDes.rectTransform.anchoredPosition.y);
         // Sprites were added in Init in speed, gold, exp order, matching the index chosen above.
-        imgIcon.sprite = spIconLsit[index];
+        imgIcon.sprite = spIconList[index];
         imgFill.fillAmount = 1;
         ShowBonus();
     }
@@ -244,6 +244,6 @@ public class BonusPanelProxy : MonoBehaviour
     private void Load_SP(string str)
     {
         Sprite sp = Singleton<LocalAssetMgr>.Instance.Load_UISprite("UI", str);
-        spIconLsit.Add(sp);
+        spIconList.Add(sp);
     }
 }

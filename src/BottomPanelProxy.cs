@@ -140,7 +140,7 @@ public class BottomPanelProxy : MonoBehaviour {
         // that has no data yet.
         RefreshBtn();
         RefreshList();
-        RefreshReadPoint();
+        RefreshRedPoint();
 
         flyBonusProxy.OnOpen();
         btnWait.onClick.AddListener(OnBtnWaitClick);
@@ -244,7 +244,7 @@ public class BottomPanelProxy : MonoBehaviour {
     }
 
     private void OnRefreshOrder(object[] _objs) {
-        RefreshReadPoint();
+        RefreshRedPoint();
     }
 
     private void OnBtnOrderClick() {
@@ -332,7 +332,7 @@ public class BottomPanelProxy : MonoBehaviour {
     }
 
     private void OnWaitInfoChange(object[] _objs) {
-        RefreshReadPoint();
+        RefreshRedPoint();
     }
 
     private void OnSetStationTip(object[] _objs) {
@@ -344,11 +344,11 @@ public class BottomPanelProxy : MonoBehaviour {
     }
 
     private void OnGradeChange(object[] _objs) {
-        RefreshReadPoint();
+        RefreshRedPoint();
     }
 
     private void OnRefreshRedPoint(object[] _objs) {
-        RefreshReadPoint();
+        RefreshRedPoint();
     }
 
     private void OnBottomDataChange(object[] _objs) {
@@ -365,12 +365,12 @@ public class BottomPanelProxy : MonoBehaviour {
 
     private void OnStationChange(object[] _objs) {
         RefreshList();
-        RefreshReadPoint();
+        RefreshRedPoint();
     }
 
     private void OnGoldChange(object[] _objs) {
         RefreshView();
-        RefreshReadPoint();
+        RefreshRedPoint();
     }
 
     private bool IsShowOrder() {
@@ -432,7 +432,7 @@ public class BottomPanelProxy : MonoBehaviour {
         Singleton<WindowMgr>.Instance.OpenWindow<FacilitiesWindow>();
     }
 
-    private void RefreshReadPoint() {
+    private void RefreshRedPoint() {
         int stationID = Singleton<WorldMgr>.Instance.WorldID;
         bool refitCanUnlock = Singleton<RefitMgr>.Instance.IsCanUnlock(stationID);
         bool refitCanUpgrade = Singleton<RefitMgr>.Instance.IsCanUpgrade(stationID);

@@ -289,14 +289,14 @@ public class FlyBonusProxy : MonoBehaviour
     public Vector3[] GetMovePath(Vector3 StartVec, Vector3 EndVec, int number)
     {
         float x = 1;
-        float ammplityRatio = 0.1f;
+        float amplitudeRatio = 0.1f;
         float biasRatio = 0.1f;
         float staticy = EndVec.y;
-        StartVec.y *= x + ammplityRatio + biasRatio;
-        EndVec.y *= x + ammplityRatio + biasRatio;
+        StartVec.y *= x + amplitudeRatio + biasRatio;
+        EndVec.y *= x + amplitudeRatio + biasRatio;
 
-        StartVec.x *= x - ammplityRatio + biasRatio;
-        EndVec.x *= x - ammplityRatio + biasRatio;
+        StartVec.x *= x - amplitudeRatio + biasRatio;
+        EndVec.x *= x - amplitudeRatio + biasRatio;
 
 
         Vector3[] PosArr = new Vector3[number];
@@ -305,14 +305,14 @@ public class FlyBonusProxy : MonoBehaviour
         for (int i = 1; i < number; i++)
         {
             PosArr[i].x = PosArr[i - 1].x + stepx / number;
-            PosArr[i].y = StartVec.y + GetRamdomLength(i);
+            PosArr[i].y = StartVec.y + GetRandomLength(i);
             PosArr[i].z = 100;
         }
         // The last point is replaced by the unscaled end, so the path lands exactly on the target.
         PosArr[number - 1] = new Vector3(EndVec.x, staticy, EndVec.z);
         return PosArr;
     }
-    float GetRamdomLength(int i)
+    float GetRandomLength(int i)
     {
         if (i % 2 == 0)
         {

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 public class FlyConfirmWindow : BaseWindowWrapper<FlyConfirmWindow>
 {
     private Button btnCollect;
-    private Button btnClsoe;
+    private Button btnClose;
     private Image imgAD;
     private Image imgIcon;
 
@@ -16,7 +16,7 @@ public class FlyConfirmWindow : BaseWindowWrapper<FlyConfirmWindow>
     protected override void InitCtrl()
     {
         btnCollect = Util.GetChildControl<Button>(gameObject, "Root/btnCollect");
-        btnClsoe = Util.GetChildControl<Button>(gameObject, "Root/btnClose");
+        btnClose = Util.GetChildControl<Button>(gameObject, "Root/btnClose");
 
         txtGold = Util.GetChildControl<Text>(gameObject, "Root/img/gold/txtGold");
         txtCollect = Util.GetChildControl<Text>(gameObject, "Root/btnCollect/txtCollect");
@@ -28,24 +28,24 @@ public class FlyConfirmWindow : BaseWindowWrapper<FlyConfirmWindow>
 
     protected override void OnOpen()
     {
-        // free is true when the "Free_Fly_Key" free use is not available. In that case the ad icon
-        // and the close button are hidden.
+        // free is true while the "Free_Fly_Key" free use has not been taken yet. In that case the ad
+        // icon and the close button are hidden.
         bool free = !Singleton<BonusMgr>.Instance.HasFree(BonusMgr.FREE_FLY_KEY);
         imgAD.gameObject.SetActiveExten(!free);
-        btnClsoe.gameObject.SetActiveExten(!free);
+        btnClose.gameObject.SetActiveExten(!free);
         txtGold.text = Singleton<BonusMgr>.Instance.flyNum.ToRoundString();
     }
 
     protected override void InitMsg()
     {
         btnCollect.onClick.AddListener(OnBtnCollectClick);
-        btnClsoe.onClick.AddListener(OnBtnClsoeClick);
+        btnClose.onClick.AddListener(OnBtnCloseClick);
     }
 
     protected override void ClearMsg()
     {
         btnCollect.onClick.RemoveListener(OnBtnCollectClick);
-        btnClsoe.onClick.RemoveListener(OnBtnClsoeClick);
+        btnClose.onClick.RemoveListener(OnBtnCloseClick);
     }
 
     void OnBtnCollectClick()
@@ -65,7 +65,7 @@ public class FlyConfirmWindow : BaseWindowWrapper<FlyConfirmWindow>
         Singleton<WindowMgr>.Instance.CloseWindow<FlyConfirmWindow>();
     }
 
-    void OnBtnClsoeClick()
+    void OnBtnCloseClick()
     {
         var json = Singleton<JsonMgr>.Instance.CurJsonInfo;
         // The interstitial on close is shown only when the remote json enables it.

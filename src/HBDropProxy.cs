@@ -124,14 +124,14 @@ public class HBDropProxy: MonoBehaviour
       if (success)
       {
          Send.SendMsg(SendType.RemoveHBDrop, this);
-         Recliam();
+         Reclaim();
       }
    }
    
    /// <summary>
    /// Returns the packet to an inactive pooled state; Init must be called again before reuse.
    /// </summary>
-   public void Recliam()
+   public void Reclaim()
    {
       hBConfig = null;
       StopAnim();

@@ -61,8 +61,8 @@ public class MainWindow : BaseWindowWrapper<MainWindow>
     private void Update()
     {
         //金币翻倍动效属性
-        SetPSActice(BonusType.DoubleSpeed, psSpeed.gameObject);
-        SetPSActice(BonusType.DoubleGold, psGold.gameObject);
+        SetPSActive(BonusType.DoubleSpeed, psSpeed.gameObject);
+        SetPSActive(BonusType.DoubleGold, psGold.gameObject);
 
         // Click cooldown timer; CountClick only shows the ad and click reward once it has run down
         // to zero or below.
@@ -231,7 +231,7 @@ public class MainWindow : BaseWindowWrapper<MainWindow>
         bottomPanelProxy.OnClose();
     }
 
-    private void SetPSActice(BonusType type, GameObject psGO)
+    private void SetPSActive(BonusType type, GameObject psGO)
     {
         // Toggled only when the state changes, so SetActive is not called on every frame.
         if (Singleton<BonusMgr>.Instance.IsGlobalUp(type))

@@ -8,7 +8,7 @@ public class ManagerProxy : FacilityProxy
     Text txtTime;
     Text txtDiamond;
     Button btnDiamond;
-    Image igmDiamond;
+    Image imgDiamond;
     GameObject freeGO;
     GameObject costGO;
 
@@ -23,7 +23,7 @@ public class ManagerProxy : FacilityProxy
         txtTime = Util.GetChildControl<Text>(this.gameObject, "imgTimeBG/txtTime");
         txtDiamond = Util.GetChildControl<Text>(this.gameObject, "btnDiamond/cost/txtDiamond");
         btnDiamond = Util.GetChildControl<Button>(this.gameObject, "btnDiamond");
-        igmDiamond = Util.GetChildControl<Image>(this.gameObject, "btnDiamond");
+        imgDiamond = Util.GetChildControl<Image>(this.gameObject, "btnDiamond");
         freeGO = Util.GetChildControl<RectTransform>(this.gameObject, "btnDiamond/free").gameObject;
         costGO = Util.GetChildControl<RectTransform>(this.gameObject, "btnDiamond/cost").gameObject;
     }
@@ -81,7 +81,7 @@ public class ManagerProxy : FacilityProxy
         var _isBuy = Singleton<SuperManagerMgr>.Instance.CanBuy();
         // Only the Button is disabled, so the lock sprite stays visible while clicks are ignored.
         btnDiamond.enabled = _isBuy;
-        ToolMgr.SetSprite(igmDiamond, _isBuy ? "btnCollect" : "btnCollectLock", "UI");
+        ToolMgr.SetSprite(imgDiamond, _isBuy ? "btnCollect" : "btnCollectLock", "UI");
     }
 
     /// <summary>
