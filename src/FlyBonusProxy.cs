@@ -288,15 +288,15 @@ public class FlyBonusProxy : MonoBehaviour
     /// </summary>
     public Vector3[] GetMovePath(Vector3 StartVec, Vector3 EndVec, int number)
     {
-        float x = 1;
+        float baseRatio = 1;
         float amplitudeRatio = 0.1f;
         float biasRatio = 0.1f;
         float staticy = EndVec.y;
-        StartVec.y *= x + amplitudeRatio + biasRatio;
-        EndVec.y *= x + amplitudeRatio + biasRatio;
+        StartVec.y *= baseRatio + amplitudeRatio + biasRatio;
+        EndVec.y *= baseRatio + amplitudeRatio + biasRatio;
 
-        StartVec.x *= x - amplitudeRatio + biasRatio;
-        EndVec.x *= x - amplitudeRatio + biasRatio;
+        StartVec.x *= baseRatio - amplitudeRatio + biasRatio;
+        EndVec.x *= baseRatio - amplitudeRatio + biasRatio;
 
 
         Vector3[] PosArr = new Vector3[number];

@@ -70,13 +70,13 @@ public class HBFlyProxy : MonoBehaviour
 
     void InitMsg()
     {
-        Util.AddListener(et, EventTriggerType.PointerUp, PointerEnter);
+        Util.AddListener(et, EventTriggerType.PointerUp, OnPointerUp);
         Send.RegisterMsg(SendType.HideFlyHB, HideFlyHB);
     }
 
     void ClearMsg()
     {
-        Util.RemoveListener(et, EventTriggerType.PointerUp, PointerEnter);
+        Util.RemoveListener(et, EventTriggerType.PointerUp, OnPointerUp);
         Send.UnregisterMsg(SendType.HideFlyHB, HideFlyHB);
     }
 
@@ -87,7 +87,7 @@ public class HBFlyProxy : MonoBehaviour
         et.gameObject.SetActive(isActive);
     }
 
-    void PointerEnter(BaseEventData data)
+    void OnPointerUp(BaseEventData data)
     {
         // While the reward window is open, the expiry timer is paused.
         pause = true;

@@ -74,14 +74,14 @@ public class ManagerProxy : FacilityProxy
     void Refresh()
     {
         // While FirstSuperMgr is true the free label replaces the diamond cost.
-        var _isUse = Singleton<SuperManagerMgr>.Instance.FirstSuperMgr;
-        Util.SetActiveExten(costGO, !_isUse);
-        Util.SetActiveExten(freeGO, _isUse);
+        var _isFree = Singleton<SuperManagerMgr>.Instance.FirstSuperMgr;
+        Util.SetActiveExten(costGO, !_isFree);
+        Util.SetActiveExten(freeGO, _isFree);
         txtTime.text = ToolMgr.Format3LengthTime(Singleton<SuperManagerMgr>.Instance.SuperMgrTime);
-        var _isBuy = Singleton<SuperManagerMgr>.Instance.CanBuy();
+        var _canBuy = Singleton<SuperManagerMgr>.Instance.CanBuy();
         // Only the Button is disabled, so the lock sprite stays visible while clicks are ignored.
-        btnDiamond.enabled = _isBuy;
-        ToolMgr.SetSprite(imgDiamond, _isBuy ? "btnCollect" : "btnCollectLock", "UI");
+        btnDiamond.enabled = _canBuy;
+        ToolMgr.SetSprite(imgDiamond, _canBuy ? "btnCollect" : "btnCollectLock", "UI");
     }
 
     /// <summary>

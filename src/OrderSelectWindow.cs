@@ -99,8 +99,8 @@ public class OrderSelectWindow : BaseWindowWrapper<OrderSelectWindow>
     void RefreshList()
     {
         //显示刷新出来的订单
-        int cutNum = OrderMgr.Instance.OrderShowInfoList.Count;
-        for (int n = 0; n < cutNum; n++)
+        int orderCount = OrderMgr.Instance.OrderShowInfoList.Count;
+        for (int n = 0; n < orderCount; n++)
         {
             OrderShowInfo showInfo = OrderMgr.Instance.OrderShowInfoList[n];
             OrderSelectItemView itemProxy = null;
@@ -117,7 +117,7 @@ public class OrderSelectWindow : BaseWindowWrapper<OrderSelectWindow>
         }
 
         //隐藏多余的
-        for (int n = cutNum; n < itemProxyList.Count; n++)
+        for (int n = orderCount; n < itemProxyList.Count; n++)
         {
             itemProxyList[n].ClearData();
         }

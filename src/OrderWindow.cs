@@ -122,10 +122,10 @@ public class OrderWindow : BaseWindowWrapper<OrderWindow>
     /// </summary>
     void RefreshList()
     {
-        int cutNum = OrderMgr.Instance.CurOrderInfo.taskInfoList.Count;
-        for (int n = 0; n < cutNum; n++)
+        int taskCount = OrderMgr.Instance.CurOrderInfo.taskInfoList.Count;
+        for (int n = 0; n < taskCount; n++)
         {
-            OrderTaskInfo showInfo = OrderMgr.Instance.CurOrderInfo.taskInfoList[n];
+            OrderTaskInfo orderTaskInfo = OrderMgr.Instance.CurOrderInfo.taskInfoList[n];
             OrderTaskItemView itemProxy = null;
             if (itemProxyList.Count > n)
             {
@@ -136,11 +136,11 @@ public class OrderWindow : BaseWindowWrapper<OrderWindow>
                 itemProxy = new OrderTaskItemView(GameObject.Instantiate(itemPrefab, transListParent, false));
                 itemProxyList.Add(itemProxy);
             }
-            itemProxy.SetData(showInfo);
+            itemProxy.SetData(orderTaskInfo);
         }
 
         //隐藏多余的
-        for (int n = cutNum; n < itemProxyList.Count; n++)
+        for (int n = taskCount; n < itemProxyList.Count; n++)
         {
             itemProxyList[n].ClearData();
         }
