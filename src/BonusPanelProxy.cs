@@ -114,8 +114,7 @@ public class BonusPanelProxy : MonoBehaviour
     private void OnRefreshBonusProgress(params object[] _objs)
     {
         // The sender must pass a boxed float; any other type throws on the cast.
-        float _fillAmount = (float)_objs[0];
-        imgFill.fillAmount = _fillAmount;
+        imgFill.fillAmount = (float)_objs[0];
     }
 
     private bool IsFree()
@@ -243,7 +242,6 @@ public class BonusPanelProxy : MonoBehaviour
 
     private void Load_SP(string str)
     {
-        Sprite sp = Singleton<LocalAssetMgr>.Instance.Load_UISprite("UI", str);
-        spIconList.Add(sp);
+        spIconList.Add(Singleton<LocalAssetMgr>.Instance.Load_UISprite("UI", str));
     }
 }

@@ -121,17 +121,17 @@ public class MainWindow : BaseWindowWrapper<MainWindow>
     }
 
     #region 触屏回调
-    void OnPointDown(BaseEventData arg0)
+    void OnPointDown(BaseEventData eventData)
     {
-        Send.SendMsg(SendType.CtrlDown, arg0);
+        Send.SendMsg(SendType.CtrlDown, eventData);
     }
 
-    void OnPointUp(BaseEventData arg0)
+    void OnPointUp(BaseEventData eventData)
     {
-        Send.SendMsg(SendType.CtrlUp, arg0);
+        Send.SendMsg(SendType.CtrlUp, eventData);
         // The cast holds because this handler is only registered for pointer events on imgCtrl.
-        var eventPos = (PointerEventData)arg0;
-        var eventUIPos = GetUIPos(eventPos.position);
+        var pointerData = (PointerEventData)eventData;
+        var eventUIPos = GetUIPos(pointerData.position);
         var clickPos = this.transform.TransformPoint(eventUIPos);
         // Keeps the window's own depth so the reward effect lies in the UI plane and not at the
         // converted z.
@@ -140,9 +140,9 @@ public class MainWindow : BaseWindowWrapper<MainWindow>
         CountClick(clickPos, true);
     }
 
-    void OnDrag(BaseEventData arg0)
+    void OnDrag(BaseEventData eventData)
     {
-        Send.SendMsg(SendType.CtrlDrag, arg0);
+        Send.SendMsg(SendType.CtrlDrag, eventData);
     }
     #endregion
 
@@ -153,20 +153,18 @@ public class MainWindow : BaseWindowWrapper<MainWindow>
     /// </summary>
     Vector2 GetUIPos(Vector2 clickPos)
     {
-        var _v = Vector2.zero;
-        var beginPos = imgCtrl.gameObject.GetComponent<RectTransform>();
-        var _rc = beginPos.rect;
-        var siz = new Vector2(_rc.width, _rc.height);
-        var _x = clickPos.x * (siz.x / Screen.width);
-        var _y = clickPos.y * (siz.y / Screen.height);
-        _v = new Vector2(_x, _y) - new Vector2(siz.x / 2, siz.y / 2);
-        return _v;
+        var ctrlRT = imgCtrl.gameObject.GetComponent<RectTransform>();
+        var _rc = ctrlRT.rect;
+        var size = new Vector2(_rc.width, _rc.height);
+        var _x = clickPos.x * (size.x / Screen.width);
+        var _y = clickPos.y * (size.y / Screen.height);
+        return new Vector2(_x, _y) - new Vector2(size.x / 2, size.y / 2);
     }
 
     /// <summary>
     /// 用于触发每数次点击获得插屏广告效果
     /// </summary>
-    public void CountClick(Vector3 clickPos, bool isAc = false)
+    public void CountClick(Vector3 clickPos, bool isActiveClick = false)
     {
         clickCount++;
 
@@ -187,19 +185,17 @@ public class MainWindow : BaseWindowWrapper<MainWindow>
             clickCount = 0;
             SingletonMonoBehavior<HBMgr>.Instance.ShowHBInterAD(NORTETECMgr.REWARD_ID_CLICKUI, false, null);
 
-            //ActiveClick
-            if (isAc)
+            if (isActiveClick)
             {
                 // World ids start at 0 while the reward lookup is 1-based, hence the +1.
                 var _count = Singleton<NORTETECMgr>.Instance.GetClickReward(Singleton<WorldMgr>.Instance.WorldID + 1);
                 if(_count > 0)
                 {
-                    var pos = clickPos;
                     // Pooled effect object, parented to the modal canvas so it draws above the
                     // window.
                     var _hbGo = Singleton<ObjectPool>.Instance.Get("HB", "FxHB", false);
                     _hbGo.transform.SetParent(UIRootTwoD.Instance.modalCanvas.transform);
-                    _hbGo.GetComponent<FXHBProxy>().Show(pos, _count);
+                    _hbGo.GetComponent<FXHBProxy>().Show(clickPos, _count);
                     // The balance changes only when a positive reward is shown.
                     Singleton<NORTETECMgr>.Instance.ChangeCurHBCount(_count);
                 }

@@ -77,7 +77,7 @@ public class OrderSelectItemView
         {
             OrderTaskData orderTaskData = new OrderTaskData();
             orderTaskData.worldID = orderShowInfo.taskKey[n];
-            orderTaskData.num = new BigNumber((double)orderShowInfo.taskValue[n]);
+            orderTaskData.num = new BigNumber(orderShowInfo.taskValue[n]);
             orderTaskDatas.Add(orderTaskData);
         }
         // Pads to three slots with nulls so every order shows three task rows; for example, one
