@@ -147,7 +147,7 @@ public class FacilitiesWindow : BaseWindowWrapper<FacilitiesWindow>
     void OpenRefresh()
     {
         // A tab counts as visible if its IsShow flag is false, or if it is being newly shown right
-        // now. IsShow true seems to mean "not yet revealed".
+        // now. IsShow true means the tab has not been revealed yet.
         int showCount = 0;
         FacilitiesItemView showItem = null;
         foreach (var _itemView in itemViewList)
