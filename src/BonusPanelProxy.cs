@@ -40,7 +40,7 @@ public class BonusPanelProxy : MonoBehaviour
     private List<Color> imgFillColor = new List<Color>();
 
     private List<string> strDesList = new List<string>() { "Speed", "Gold", "Exp" };
-    private List<Sprite> spIconLsit = new List<Sprite>();
+    private List<Sprite> spIconList = new List<Sprite>();
 
     /// <summary>
     /// 初始位置动画之前,获取ＵＩ引用,设定初始位置
@@ -94,7 +94,7 @@ public class BonusPanelProxy : MonoBehaviour
     private void OnFreeStateChange(params object[] _objs)
     {
         string key = (string)_objs[0];
-        if (key == "Free_Bonus_Key")
+        if (key == BonusMgr.FREE_BONUS_KEY)
         {
             teachGO.SetActive(IsFree());
         }
@@ -114,15 +114,14 @@ public class BonusPanelProxy : MonoBehaviour
     private void OnRefreshBonusProgress(params object[] _objs)
     {
         // The sender must pass a boxed float; any other type throws on the cast.
-        float _fillAmount = (float)_objs[0];
-        imgFill.fillAmount = _fillAmount;
+        imgFill.fillAmount = (float)_objs[0];
     }
 
     private bool IsFree()
     {
         // HasFree records that the free claim was already used, so "free" means the flag is not
         // yet set.
-        return !Singleton<BonusMgr>.Instance.HasFree("Free_Bonus_Key");
+        return !Singleton<BonusMgr>.Instance.HasFree(BonusMgr.FREE_BONUS_KEY);
     }
 
     private void OnBtnBonusClick()
@@ -154,7 +153,7 @@ public class BonusPanelProxy : MonoBehaviour
         // yet.
         if (IsFree())
         {
-            Singleton<BonusMgr>.Instance.SetHasFree("Free_Bonus_Key", true);
+            Singleton<BonusMgr>.Instance.SetHasFree(BonusMgr.FREE_BONUS_KEY, true);
         }
     }
 
@@ -189,7 +188,7 @@ public class BonusPanelProxy : MonoBehaviour
         imgAD.gameObject.SetActive(!isFree);
         txtDes.rectTransform.anchoredPosition = new Vector2(imgAddX, txtDes.rectTransform.anchoredPosition.y);
         // Sprites were added in Init in speed, gold, exp order, matching the index chosen above.
-        imgIcon.sprite = spIconLsit[index];
+        imgIcon.sprite = spIconList[index];
         imgFill.fillAmount = 1;
         ShowBonus();
     }
@@ -243,7 +242,6 @@ public class BonusPanelProxy : MonoBehaviour
 
     private void Load_SP(string str)
     {
-        Sprite sp = Singleton<LocalAssetMgr>.Instance.Load_UISprite("UI", str);
-        spIconLsit.Add(sp);
+        spIconList.Add(Singleton<LocalAssetMgr>.Instance.Load_UISprite("UI", str));
     }
 }

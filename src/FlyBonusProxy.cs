@@ -179,7 +179,7 @@ public class FlyBonusProxy : MonoBehaviour
         RandomPos();
         dir = -dir;
         SetRotation(dir);
-        repeTW = transform.DOPath(GetMovePath(transform.position, new Vector3(dir * repePos.x, repePos.y, repePos.z), 5), 4f, PathType.CatmullRom).SetEase(Ease.InOutQuad);
+        repeTW = transform.DOPath(GetMovePath(transform.position, new Vector3(dir * repePos.x, repePos.y, repePos.z), 5), ANIM_TIME, PathType.CatmullRom).SetEase(Ease.InOutQuad);
         // A coroutine cannot be started on an inactive object.
         if (gameObject.activeSelf)
         {
@@ -207,7 +207,7 @@ public class FlyBonusProxy : MonoBehaviour
     IEnumerator CoRepeMove()
     {
         // Only unpaused time counts, so no swing starts while an advert runs.
-        for (float time = 0; time < 7; time += pause ? 0 : Time.deltaTime)
+        for (float time = 0; time < ANIM_TIME + WAIT_TIME; time += pause ? 0 : Time.deltaTime)
         {
             yield return null;
         }
@@ -288,15 +288,15 @@ public class FlyBonusProxy : MonoBehaviour
     /// </summary>
     public Vector3[] GetMovePath(Vector3 StartVec, Vector3 EndVec, int number)
     {
-        float x = 1;
-        float ammplityRatio = 0.1f;
+        float baseRatio = 1;
+        float amplitudeRatio = 0.1f;
         float biasRatio = 0.1f;
         float staticy = EndVec.y;
-        StartVec.y *= x + ammplityRatio + biasRatio;
-        EndVec.y *= x + ammplityRatio + biasRatio;
+        StartVec.y *= baseRatio + amplitudeRatio + biasRatio;
+        EndVec.y *= baseRatio + amplitudeRatio + biasRatio;
 
-        StartVec.x *= x - ammplityRatio + biasRatio;
-        EndVec.x *= x - ammplityRatio + biasRatio;
+        StartVec.x *= baseRatio - amplitudeRatio + biasRatio;
+        EndVec.x *= baseRatio - amplitudeRatio + biasRatio;
 
 
         Vector3[] PosArr = new Vector3[number];
@@ -305,14 +305,14 @@ public class FlyBonusProxy : MonoBehaviour
         for (int i = 1; i < number; i++)
         {
             PosArr[i].x = PosArr[i - 1].x + stepx / number;
-            PosArr[i].y = StartVec.y + GetRamdomLength(i);
+            PosArr[i].y = StartVec.y + GetRandomLength(i);
             PosArr[i].z = 100;
         }
         // The last point is replaced by the unscaled end, so the path lands exactly on the target.
         PosArr[number - 1] = new Vector3(EndVec.x, staticy, EndVec.z);
         return PosArr;
     }
-    float GetRamdomLength(int i)
+    float GetRandomLength(int i)
     {
         if (i % 2 == 0)
         {
