@@ -21,7 +21,7 @@ public class OrderSelectItemView
     //图标
     Image imgChest;
     //任务
-    List<OrderSelectTaskItemView> itemProxyList = new List<OrderSelectTaskItemView>();
+    List<OrderTeaskItemView> itemProxyList = new List<OrderTeaskItemView>();
 
     public OrderSelectItemView(GameObject _itemGO)
     {
@@ -92,14 +92,14 @@ public class OrderSelectItemView
         }
         for (int n = 0; n < orderTaskDatas.Count; ++n)
         {
-            OrderSelectTaskItemView itemProxy = null;
+            OrderTeaskItemView itemProxy = null;
             if (itemProxyList.Count > n)
             {
                 itemProxy = itemProxyList[n];
             }
             else
             {
-                itemProxy = new OrderSelectTaskItemView(GameObject.Instantiate(taskGO, taskRootRT, false));
+                itemProxy = new OrderTeaskItemView(GameObject.Instantiate(taskGO, taskRootRT, false));
                 itemProxyList.Add(itemProxy);
             }
             itemProxy.SetData(orderTaskDatas[n]);

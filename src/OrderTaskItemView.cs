@@ -4,7 +4,7 @@ using UnityEngine.UI;
 /// <summary>
 /// 三个进度的item
 /// </summary>
-public class OrderSelectTaskItemView
+public class OrderTeaskItemView
 {
     /// <summary>
     /// Shows one task slot; a null task shows a dash and the empty image instead of a world icon.
@@ -15,7 +15,7 @@ public class OrderSelectTaskItemView
     Image imgWorld;
     Text txtValue;
 
-    public OrderSelectTaskItemView(GameObject _itemGO)
+    public OrderTeaskItemView(GameObject _itemGO)
     {
         itemGO = _itemGO;
         imgTask = Util.GetChildControl<Image>(itemGO, "imgTask");
