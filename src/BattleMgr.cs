@@ -76,13 +76,13 @@ public class BattleMgr : Singleton<BattleMgr>
 	/// </summary>
 	void GetDeviceType()
     {
-		float asceptRatio = (float)Screen.width / Screen.height;
+		float aspectRatio = (float)Screen.width / Screen.height;
 
-		if (asceptRatio > 0.7)
+		if (aspectRatio > 0.7)
 		{
 			deviceType = DeviceType.Ipad;
 		}
-		else if (asceptRatio > 0.5)
+		else if (aspectRatio > 0.5)
 		{
 			deviceType = DeviceType.Phone;
 		}

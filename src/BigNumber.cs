@@ -97,7 +97,7 @@ public class BigNumber
         return value > other.value;
     }
 
-    public double TurnToDoble()
+    public double TurnToDouble()
     {
         return value;
     }

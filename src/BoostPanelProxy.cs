@@ -84,7 +84,7 @@ public class BoostPanelProxy : MonoBehaviour
     {
         // Falling back below the level hides the button again; HideBoost does nothing if it was
         // not showing.
-        if (!teachBoost.IsEnoguhLevel())
+        if (!teachBoost.IsEnoughLevel())
         {
             HideBoost();
             return;

@@ -63,7 +63,7 @@ public class CarInfo
 
     /// <summary> 漂移角度 </summary>
     private float driftAngle;
-    public float DriftAngel
+    public float DriftAngle
     {
         get => driftAngle;
         set => driftAngle = value;
@@ -71,7 +71,7 @@ public class CarInfo
 
     private float driveAngle = 40f;
     /// <summary> 漂移速度，影响漂移时的运动速度，val=1 ==> 正常速度。 </summary>
-    private float drifSpeed = 1f;
+    private float driftSpeed = 1f;
 
     /// <summary> 泡泡机加速，影响运动速度。 </summary>
     private float speedUp = 1f;
@@ -114,7 +114,7 @@ public class CarInfo
         SpeedUpTime = 0F;
 
         driftAngle = 0f;
-        drifSpeed = 1f;
+        driftSpeed = 1f;
         // The skin is picked at random for each new instance and is not restored from a save.
         SkinIndex = UnityEngine.Random.Range(0, CAR_SKIN_COUNT);
         SaveKey = string.Format("Car_{0}_{1}", WorldID, _saveIndex);
@@ -234,7 +234,7 @@ public class CarInfo
         yield return new WaitForSeconds(delayTime);
 
         // 设置驾驶到起点曲线
-        firstPos = CurPathCreator.bezierPath.GetFirsetPoint();
+        firstPos = CurPathCreator.bezierPath.GetFirstPoint();
 
         MoveRotate(firstPos, () =>
         {
@@ -251,7 +251,7 @@ public class CarInfo
         CurParkInfo = null;
     }
     // 车驶向起点动画
-    IEnumerator CoDealyRotate(float moveTime)
+    IEnumerator CoDelayRotate(float moveTime)
     {
         // The car turns back to zero rotation during the last 0.25 s of the move. The wait is
         // scaled by the world speed multiplier, the same way as the tweens.
@@ -298,12 +298,12 @@ public class CarInfo
     {
         StopDriftTw();
         driftAngle = 0f;
-        drifSpeed = 1f;
+        driftSpeed = 1f;
         lastDriftIndex = -1;
         MoveTime = 0f;
         CurCarState = CarState.WaitPark;
 
-        ParkInfo parkinfo = Singleton<ParkMgr>.Instance.GetEmpatyParkInfo(WorldID);
+        ParkInfo parkinfo = Singleton<ParkMgr>.Instance.GetEmptyParkInfo(WorldID);
         // With no free slot, the car stays in WaitPark at the path end with no slot.
         if (parkinfo == null)
             return;
@@ -339,7 +339,7 @@ public class CarInfo
         Tweener rotateAngle = carInfoGo.transform.DORotate(rotateVal, ROTATE_TIME);
         // Distance / 20, so 40 units take 2 s.
         float moveTime = GetDriveTime(targetPos, carInfoGo.transform.position);
-        Coroutine CoRotate = CoDelegator.Coroutine(CoDealyRotate(moveTime));
+        Coroutine CoRotate = CoDelegator.Coroutine(CoDelayRotate(moveTime));
 
         Tweener moveTW = carInfoGo.transform.DOMove(targetPos, moveTime).SetEase(Ease.Linear).
             OnComplete(() =>
@@ -457,8 +457,8 @@ public class CarInfo
         float speed = dir == 0 ? 1f : 0.75f;
         StopDriftTw();
 
-        driftTW = DOTween.To(() => { return DriftAngel; }, (x) => { DriftAngel = x; }, angle, driftTime).SetEase(Ease.OutCubic);
-        speedTW = DOTween.To(() => { return drifSpeed; }, (x) => { drifSpeed = x; }, speed, speedTime).SetEase(Ease.OutCubic);
+        driftTW = DOTween.To(() => { return DriftAngle; }, (x) => { DriftAngle = x; }, angle, driftTime).SetEase(Ease.OutCubic);
+        speedTW = DOTween.To(() => { return driftSpeed; }, (x) => { driftSpeed = x; }, speed, speedTime).SetEase(Ease.OutCubic);
     }
 
     private void StopDriftTw()
@@ -476,10 +476,10 @@ public class CarInfo
     public float GetCarSpeed()
     {
         // 加速速度
-        float spped = SpeedUpTime > 0 ? SPEED_UP_VALUE : 1F;
+        float cubeSpeed = SpeedUpTime > 0 ? SPEED_UP_VALUE : 1F;
         // Factors multiply. For example, a global speed of 2 while drifting (0.75) with the cube
         // boost (1.5) gives 2.25.
-        return Singleton<CarMgr>.Instance.GetGlobalSpeed(WorldID) * drifSpeed * spped * speedUp;
+        return Singleton<CarMgr>.Instance.GetGlobalSpeed(WorldID) * driftSpeed * cubeSpeed * speedUp;
     }
 
     // 驶向进场点的时间

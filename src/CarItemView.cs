@@ -137,7 +137,7 @@ public class CarItemView : MonoBehaviour
         transform.rotation = CurCarInfo.carInfoGo.transform.rotation;
         // Only the inner car body is yawed by the drift angle, so the root and its trail anchors
         // keep following the path direction.
-        carRootTR.transform.localEulerAngles =new Vector3(0,CurCarInfo.DriftAngel) ;
+        carRootTR.transform.localEulerAngles =new Vector3(0,CurCarInfo.DriftAngle) ;
         if (CurCarInfo.CurCarState==CarState.Drift)
         {
             // Drift trails scale inversely with track speed, e.g. 0.5 s at speed 2 gives 0.25; any

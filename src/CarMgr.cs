@@ -428,8 +428,8 @@ public class CarMgr : Singleton<CarMgr>
             Debug.LogError("CarInfoDic not contaion key: " + worldID);
             return isEmpty;
         }
-        var curDirves = carInfoDic[worldID].Where(x => x.CurCarState == CarState.Drive);
-        foreach (var info in curDirves)
+        var curDrives = carInfoDic[worldID].Where(x => x.CurCarState == CarState.Drive);
+        foreach (var info in curDrives)
         {
             isEmpty = false;
         }

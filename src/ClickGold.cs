@@ -87,10 +87,10 @@ public class ClickGold
     }
     void SetActiveShow()
     {
-        Transform ballonTr = Singleton<RefitViews>.Instance.GetBallonTrans();
+        Transform balloonTr = Singleton<RefitViews>.Instance.GetBalloonTrans();
         // With no balloon in the scene the show is cancelled and the timer restarts, so a retry
         // comes after a whole interval.
-        if (ballonTr == null)
+        if (balloonTr == null)
         {
             isShow = false;
             curTime = 0;
@@ -108,7 +108,7 @@ public class ClickGold
 
         float segmentNum = 10;
 
-        rootGO.transform.position = ballonTr.transform.position;
+        rootGO.transform.position = balloonTr.transform.position;
         Util.SetActiveExten(rootGO, true);
 
         Vector3 startPos = rootGO.transform.position;

@@ -49,7 +49,7 @@ public class EarnInfo
     {
         carInfo = _carInfo;
         BigNumber earn;
-        Vector3 effectSpwanPos = carInfo.carInfoGo.transform.position + new Vector3(0, 8);
+        Vector3 effectSpawnPos = carInfo.carInfoGo.transform.position + new Vector3(0, 8);
 
         // While DoubleGold is active, special cars lose their x2, so the two bonuses never stack.
         if (Singleton<BonusMgr>.Instance.IsGlobalUp(BonusType.DoubleGold))
@@ -77,17 +77,17 @@ public class EarnInfo
 
             if (Singleton<BonusMgr>.Instance.IsGlobalUp(BonusType.DoubleExp))
             {
-                Send.SendMsg(SendType.CreateExpEffect, new object[] { effectSpwanPos });
+                Send.SendMsg(SendType.CreateExpEffect, new object[] { effectSpawnPos });
             }
 
             if (Singleton<BonusMgr>.Instance.IsGlobalUp(BonusType.DoubleGold))
             {
                 // 掉落特效 暴击 两倍金币特效
-                Singleton<ParticleMgr>.Instance.CreateParticle(ParticleType.moreCoin, effectSpwanPos);
+                Singleton<ParticleMgr>.Instance.CreateParticle(ParticleType.moreCoin, effectSpawnPos);
             }
             else
             {
-                Singleton<ParticleMgr>.Instance.CreateParticle(ParticleType.coin, effectSpwanPos);
+                Singleton<ParticleMgr>.Instance.CreateParticle(ParticleType.coin, effectSpawnPos);
             }
             
 
@@ -108,7 +108,7 @@ public class EarnInfo
 
                 if (cam.gameObject.activeInHierarchy)
                 {
-                    Vector3 uiPos = Singleton<ToolMgr>.Instance.WorldPosToUI(cam, effectSpwanPos);
+                    Vector3 uiPos = Singleton<ToolMgr>.Instance.WorldPosToUI(cam, effectSpawnPos);
                     Send.SendMsg(SendType.SetFlyHBTarget, new object[] {null, reward, uiPos, true, 1, false });
                 }
                 else

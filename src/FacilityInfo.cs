@@ -28,10 +28,10 @@ public class FacilityInfo
 
         teachInfo = Singleton<TeachMgr>.Instance.GetTeachInfo(refFacility.TeachIndex);
 
-        Refreh();
+        Refresh();
     }
 
-    public void Refreh()
+    public void Refresh()
     {
         // Stations never read the saved flag, so m_isShow keeps its previous value (false when
         // first built).
@@ -54,6 +54,6 @@ public class FacilityInfo
         if (refFacility.FacilitiesType == FacilitiesType.Ultra && !Singleton<JsonMgr>.Instance.CurJsonInfo.ultra_enable)
             return false;
 
-        return teachInfo.IsEnoguhLevel();
+        return teachInfo.IsEnoughLevel();
     }
 }

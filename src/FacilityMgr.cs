@@ -36,7 +36,7 @@ public class FacilityMgr : Singleton<FacilityMgr>
     {
         foreach (var item in facilityInfoList)
         {
-            item.Refreh();
+            item.Refresh();
         }
     }
 

@@ -18,7 +18,7 @@ public class GameAnalytics : Singleton<GameAnalytics>
     {
 
     }
-    public void Log_UM_Event(string eventName, string lable)
+    public void Log_UM_Event(string eventName, string label)
     {
 
     }

@@ -106,7 +106,7 @@ public class GradeMgr : Singleton<GradeMgr>
 
     public float GradeProgress()
     {
-        return Mathf.Clamp01((float)(exp.TurnToDoble() / GetNeedExp().TurnToDoble()));
+        return Mathf.Clamp01((float)(exp.TurnToDouble() / GetNeedExp().TurnToDouble()));
     }
 
     /// <summary>

@@ -14,19 +14,19 @@ public class HBDailyEnter : MonoBehaviour
     /// <summary>
     /// Stores whether the finger hint has been dismissed, so it stays dismissed across sessions.
     /// </summary>
-    const string HBDAILY_TOURIAL_KEY = "HBDailyTourial";
+    const string HBDAILY_TUTORIAL_KEY = "HBDailyTourial";
 
-    bool m_HBDailyTourial;
-    public bool HBDailyTourial
+    bool m_HBDailyTutorial;
+    public bool HBDailyTutorial
     {
         get
         {
-            return m_HBDailyTourial;
+            return m_HBDailyTutorial;
         }
         set
         {
-            m_HBDailyTourial = value;
-            LocalSave.SetBool(HBDAILY_TOURIAL_KEY, value);
+            m_HBDailyTutorial = value;
+            LocalSave.SetBool(HBDAILY_TUTORIAL_KEY, value);
         }
     }
 
@@ -35,7 +35,7 @@ public class HBDailyEnter : MonoBehaviour
 
     private void Awake()
     {
-        m_HBDailyTourial = LocalSave.GetBool(HBDAILY_TOURIAL_KEY, false);
+        m_HBDailyTutorial = LocalSave.GetBool(HBDAILY_TUTORIAL_KEY, false);
         btnClick = Util.GetChildControl<Button>(gameObject, "button");
         txtCount = Util.GetChildControl<Text>(gameObject, "button/txtCount");
         finger = Util.GetChildControl<Transform>(gameObject, "button/Finger");
@@ -49,7 +49,7 @@ public class HBDailyEnter : MonoBehaviour
         btnClick.gameObject.SetActive(SingletonMonoBehavior<HBMgr>.Instance.ShowHBDailyBtn);
         txtCount.text = Singleton<NORTETECMgr>.Instance.GetBonusAmount();
         // The hint shows only before the first tap and only from grade 2 onwards.
-        finger.gameObject.SetActive(!HBDailyTourial && Singleton<GradeMgr>.Instance.CurGrade >= 2);
+        finger.gameObject.SetActive(!HBDailyTutorial && Singleton<GradeMgr>.Instance.CurGrade >= 2);
     }
 
     private void OnDestroy()
@@ -72,7 +72,7 @@ public class HBDailyEnter : MonoBehaviour
     void GradeChange(object[] objs)
     {
         // Once the hint is dismissed, grade changes never bring it back.
-        if (!HBDailyTourial)
+        if (!HBDailyTutorial)
         {
             finger.gameObject.SetActive(Singleton<GradeMgr>.Instance.CurGrade >= 2);
         }
@@ -81,9 +81,9 @@ public class HBDailyEnter : MonoBehaviour
     void OnClick()
     {
         // The tap marks the hint as seen only when the finger was actually visible.
-        if (!HBDailyTourial && finger.gameObject.activeSelf)
+        if (!HBDailyTutorial && finger.gameObject.activeSelf)
         {
-            HBDailyTourial = true;
+            HBDailyTutorial = true;
             finger.gameObject.SetActive(false);
         }
 

@@ -19,28 +19,28 @@ public class HBMgr: SingletonMonoBehavior<HBMgr>
     
     public bool HBRedeemClick
     {
-        get { return m_hbReddemClick; }
+        get { return m_hbRedeemClick; }
         set
         {
-            m_hbReddemClick = value;
+            m_hbRedeemClick = value;
             LocalSave.SetBool(HBREDEEM_CLICK_TUTORIAL, value);
         }
     }
 
     public bool HBRedeem
     {
-        get { return m_hbReddem; }
+        get { return m_hbRedeem; }
         set
         {
-            m_hbReddem = value;
+            m_hbRedeem = value;
             LocalSave.SetBool(HBREDEEM_TUTORIAL, value);
         }
     }
 
     private Action<bool> successAction;
 
-    private bool m_hbReddemClick;
-    private bool m_hbReddem;
+    private bool m_hbRedeemClick;
+    private bool m_hbRedeem;
     public bool HBDotTip;
     
     public bool canRefreshRecord;
@@ -55,8 +55,8 @@ public class HBMgr: SingletonMonoBehavior<HBMgr>
     {
         // Initialised in the boot scene by HWManager, so it must outlive the load of Main as HWManager does.
         DontDestroyOnLoad(gameObject);
-        m_hbReddemClick = LocalSave.GetBool(HBREDEEM_CLICK_TUTORIAL);
-        m_hbReddem = LocalSave.GetBool(HBREDEEM_TUTORIAL);
+        m_hbRedeemClick = LocalSave.GetBool(HBREDEEM_CLICK_TUTORIAL);
+        m_hbRedeem = LocalSave.GetBool(HBREDEEM_TUTORIAL);
         ShowHBDailyBtn = Singleton<NORTETECMgr>.Instance.IsBonusShow();
         RefreshDotTip();
     }

@@ -8,7 +8,7 @@ using UnityEngine;
 public class HumanMgr : Singleton<HumanMgr>
 {
     public const float MOVE_END_TIME = 25.0f;
-    private const int INIT_HUAMN_COUNT = 4;
+    private const int INIT_HUMAN_COUNT = 4;
     /// <summary>
     /// The key counter wraps to 0 above this value, so keys can repeat only after wrapping.
     /// </summary>
@@ -46,7 +46,7 @@ public class HumanMgr : Singleton<HumanMgr>
     #region
     public void Init()
     {
-        InitHumanCount = INIT_HUAMN_COUNT;
+        InitHumanCount = INIT_HUMAN_COUNT;
         InitMsg();
     }
     public void Clear()
@@ -151,7 +151,7 @@ public class HumanMgr : Singleton<HumanMgr>
         // the path.
         if (InitHumanCount > 0 && isInit)
         {
-            initIndex = INIT_HUAMN_COUNT - InitHumanCount;
+            initIndex = INIT_HUMAN_COUNT - InitHumanCount;
             InitHumanCount--;
         }
         CreateEnterHuman(worldID, initIndex);
@@ -384,7 +384,7 @@ public class HumanMgr : Singleton<HumanMgr>
     /// </summary>
     /// <param name="worldID"></param>
     /// <returns></returns>
-    public int GetWaitHuamnCount(int worldID)
+    public int GetWaitHumanCount(int worldID)
     {
         int result = 0;
         List<HumanInfo> list = new List<HumanInfo>();
@@ -441,7 +441,7 @@ public class HumanMgr : Singleton<HumanMgr>
     public string GetCurHumanCountDes()
     {
         int worldId = Singleton<WorldMgr>.Instance.WorldID;
-        return string.Format("{0}/{1}", GetWaitHuamnCount(worldId), GetMaxHumanCount(worldId));
+        return string.Format("{0}/{1}", GetWaitHumanCount(worldId), GetMaxHumanCount(worldId));
     }
 
     #region 产生vip
@@ -461,7 +461,7 @@ public class HumanMgr : Singleton<HumanMgr>
     public bool IsFull(int worldID)
     {
         // Capacity is a float, so a fractional capacity rounds up in practice: 3.5 is full at 4.
-        return GetWaitHuamnCount(worldID) >= GetMaxHumanCount(worldID);
+        return GetWaitHumanCount(worldID) >= GetMaxHumanCount(worldID);
     }
 
     public int GetQueueCount(int worldID)

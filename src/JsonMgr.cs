@@ -140,25 +140,25 @@ public class JsonMgr : Singleton<JsonMgr>
     private FieldInfo GetFieldInfo(string key)
     {
         // Strips the prefix, so "DefaultValues.spin_enabled" maps to field spin_enabled.
-        var filedName = key.Replace("DefaultValues.", "");
-        return CurJsonInfo.GetType().GetField(filedName);
+        var fieldName = key.Replace("DefaultValues.", "");
+        return CurJsonInfo.GetType().GetField(fieldName);
     }
 
     private void InitData(string key)
     {
-        FieldInfo filedInfo = GetFieldInfo(key);
-        if (filedInfo == null)
+        FieldInfo fieldInfo = GetFieldInfo(key);
+        if (fieldInfo == null)
         {
             Debug.LogError("FiledInfo is null " + key);
             return;
         }
 
         // Booleans give "True" or "False" here, which bool.TryParse accepts when cached.
-        string oldValue = System.Convert.ToString(filedInfo.GetValue(CurJsonInfo), CultureInfo.InvariantCulture);
+        string oldValue = System.Convert.ToString(fieldInfo.GetValue(CurJsonInfo), CultureInfo.InvariantCulture);
         
-        string defaulValue = LocalSave.GetString(GetSaveKey(key), oldValue);
+        string defaultValue = LocalSave.GetString(GetSaveKey(key), oldValue);
 
-        CoverData(key, defaulValue);
+        CoverData(key, defaultValue);
     }
 
     private void CoverData(string key, string value)
@@ -166,14 +166,14 @@ public class JsonMgr : Singleton<JsonMgr>
         // The panel_size weight is only for picking a test and has no field to set.
         if (key.Contains(PANEL_SIZE))
             return;
-        FieldInfo filedInfo = GetFieldInfo(key);
-        if (filedInfo == null)
+        FieldInfo fieldInfo = GetFieldInfo(key);
+        if (fieldInfo == null)
         {
             Debug.LogError("FiledInfo is null " + key + "_" + value);
             return;
         }
 
-        var type = filedInfo.FieldType;
+        var type = fieldInfo.FieldType;
         if (type == null)
         {
             Debug.LogError("Filed type is null " + key + "_" + value);
@@ -186,7 +186,7 @@ public class JsonMgr : Singleton<JsonMgr>
             float newValue = 0;
             if (float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out newValue))
             {
-                filedInfo.SetValue(CurJsonInfo, newValue);
+                fieldInfo.SetValue(CurJsonInfo, newValue);
                 LocalSave.SetString(GetSaveKey(key), value);
             }
         }
@@ -195,7 +195,7 @@ public class JsonMgr : Singleton<JsonMgr>
             bool newValue = false;
             if (bool.TryParse(value, out newValue))
             {
-                filedInfo.SetValue(CurJsonInfo, newValue);
+                fieldInfo.SetValue(CurJsonInfo, newValue);
                 LocalSave.SetString(GetSaveKey(key), value);
             }
         }
@@ -204,14 +204,14 @@ public class JsonMgr : Singleton<JsonMgr>
             int newValue = 0;
             if (int.TryParse(value, out newValue))
             {
-                filedInfo.SetValue(CurJsonInfo, newValue);
+                fieldInfo.SetValue(CurJsonInfo, newValue);
                 LocalSave.SetString(GetSaveKey(key), value);
             }
         }
         else if (type == typeof(string))
         {
           
-                filedInfo.SetValue(CurJsonInfo,value);
+                fieldInfo.SetValue(CurJsonInfo,value);
                 LocalSave.SetString(GetSaveKey(key), value);
 
         }

@@ -42,7 +42,7 @@ public class OfflineMgr : Singleton<OfflineMgr>
 
     public void StartBattle()
     {
-        CheckOffMoeny();
+        CheckOffMoney();
     }
 
     public void Clear()
@@ -75,7 +75,7 @@ public class OfflineMgr : Singleton<OfflineMgr>
 
     private void OnCheckOffline(object[] _objs)
     {
-        CheckOffMoeny();
+        CheckOffMoney();
     }
 
     private void OnSaveLastTime(object[] _objs)
@@ -89,9 +89,9 @@ public class OfflineMgr : Singleton<OfflineMgr>
     private void InitOfflineMoney()
     {
         offlineDic.Clear();
-        BigNumber eranMin = Singleton<WorldMgr>.Instance.GetTotatlMinEarn();
+        BigNumber earnMin = Singleton<WorldMgr>.Instance.GetTotatlMinEarn();
         // Per-minute earnings times 0.00125 * 60 = 0.075 form the base for each table row.
-        BigNumber offMinMoney = new BigNumber().SetNumber(eranMin.Times(OFFLINE_MAX_MUL * TO_HOUR));
+        BigNumber offMinMoney = new BigNumber().SetNumber(earnMin.Times(OFFLINE_MAX_MUL * TO_HOUR));
         for (int i = 0; i < RefOffline.cacheMap.Count; i++)
         {
             // Row index i is the whole hour slot; a zero multiple makes that hour earn nothing.
@@ -117,7 +117,7 @@ public class OfflineMgr : Singleton<OfflineMgr>
         return num;
     }
 
-    private void CheckOffMoeny()
+    private void CheckOffMoney()
     {
         InitOfflineMoney();
         TotalMoney = new BigNumber();

@@ -114,7 +114,7 @@ public class OrderMgr : Singleton<OrderMgr>
         }
 
         // Run after loading so the reward matches the restored order type.
-        CalcRwardGold();
+        CalcRewardGold();
 
         InitMsg();
     }
@@ -148,7 +148,7 @@ public class OrderMgr : Singleton<OrderMgr>
         Send.RegisterMsg(SendType.OrderTaskDone, OnOrderTaskDone);
         Send.RegisterMsg(SendType.BtnOrderClick, OnBtnOrderClick);
         Send.RegisterMsg(SendType.TestOrderFail, OnTestOrderFail);
-        Send.RegisterMsg(SendType.TestOrderSuccess, OnTestOderSuccess);
+        Send.RegisterMsg(SendType.TestOrderSuccess, OnTestOrderSuccess);
         Send.RegisterMsg(SendType.TryAddOrderCount, OnTryAddOrderCount);
         Send.RegisterMsg(SendType.CollectOrderReward, OnCollectOrderReward);
     }
@@ -164,14 +164,14 @@ public class OrderMgr : Singleton<OrderMgr>
         Send.UnregisterMsg(SendType.OrderTaskDone, OnOrderTaskDone);
         Send.UnregisterMsg(SendType.BtnOrderClick, OnBtnOrderClick);
         Send.UnregisterMsg(SendType.TestOrderFail, OnTestOrderFail);
-        Send.UnregisterMsg(SendType.TestOrderSuccess, OnTestOderSuccess);
+        Send.UnregisterMsg(SendType.TestOrderSuccess, OnTestOrderSuccess);
         Send.UnregisterMsg(SendType.TryAddOrderCount, OnTryAddOrderCount);
         Send.UnregisterMsg(SendType.CollectOrderReward, OnCollectOrderReward);
     }
 
-    private void OnTestOderSuccess(object[] _objs)
+    private void OnTestOrderSuccess(object[] _objs)
     {
-        CalcRwardGold();
+        CalcRewardGold();
         SetState(OrderState.Done);
         Send.SendMsg(SendType.RefreshOrder);
     }
@@ -230,7 +230,7 @@ public class OrderMgr : Singleton<OrderMgr>
     {
         if (CurOrderInfo.IsDone())
         {
-            CalcRwardGold();
+            CalcRewardGold();
             SetState(OrderState.Done);
         }
         Send.SendMsg(SendType.RefreshOrder);
@@ -361,7 +361,7 @@ public class OrderMgr : Singleton<OrderMgr>
         return (long)(carNum * (orderTime / 60) * multiplier) / taskCount;
     }
 
-    private void CalcRwardGold()
+    private void CalcRewardGold()
     {
         // Poor..High give 1..4, so richer orders scale the reward linearly.
         int index = GetOrderTypeIndex(CurOrderShowInfo.CurOrderType) + 1;
@@ -410,7 +410,7 @@ public class OrderMgr : Singleton<OrderMgr>
     public void AutoRunData()
     {
         // Auto-picking runs only once the tutorial level for teach entry 12 is reached.
-        if (!teachInfo.IsEnoguhLevel())
+        if (!teachInfo.IsEnoughLevel())
         {
             return;
         }

@@ -20,9 +20,9 @@ public class OrderTaskInfo
         CurTaskState = m_targetCount.IsBiggerAndNotEquals(new BigNumber()) ? IsDone() ? OrderTaskState.Done : OrderTaskState.Doing : OrderTaskState.None;
     }
 
-    public void SetData(BigNumber _tagetCount)
+    public void SetData(BigNumber _targetCount)
     {
-        m_targetCount.SetNumber(_tagetCount);
+        m_targetCount.SetNumber(_targetCount);
         CurTaskState = OrderTaskState.Doing;
     }
 
@@ -49,7 +49,7 @@ public class OrderTaskInfo
     public float GetProgress()
     {
         // Not clamped to 1 once the task is past its target.
-        return (float)(new BigNumber(m_taskCount) / new BigNumber(m_targetCount)).TurnToDoble();
+        return (float)(new BigNumber(m_taskCount) / new BigNumber(m_targetCount)).TurnToDouble();
     }
 
     public string GetDes()

@@ -60,7 +60,7 @@ public class ParkInfo
     }
     private void InitState()
     {
-        if (!this.stationInfo.IsUnlcok)
+        if (!this.stationInfo.IsUnlock)
         {
             this.SetState(ParkState.Lock);
             return;
@@ -103,7 +103,7 @@ public class ParkInfo
     /// </summary>
     public void Refresh()
     {
-        if (!this.stationInfo.IsUnlcok)
+        if (!this.stationInfo.IsUnlock)
         {
             if (this.state != ParkState.Lock)
             {

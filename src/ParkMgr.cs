@@ -208,7 +208,7 @@ public class ParkMgr : Singleton<ParkMgr>
     /// <summary>
     /// Returns the lowest-index empty spot, or null if every spot is locked or taken.
     /// </summary>
-    public ParkInfo GetEmpatyParkInfo(int worldID)
+    public ParkInfo GetEmptyParkInfo(int worldID)
     {
         if (!this.parksDic.ContainsKey(worldID))
         {

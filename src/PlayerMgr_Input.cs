@@ -141,7 +141,7 @@ public partial class PlayerMgr : Singleton<PlayerMgr>
         }
         // Station taps are ignored until the tutorial level check passes. Coin taps are still
         // accepted.
-        if (!this.teachFabric.IsEnoguhLevel())
+        if (!this.teachFabric.IsEnoughLevel())
         {
             return;
         }

@@ -16,7 +16,7 @@ public class Refit : MonoBehaviour
     /// <summary>
     /// 1002 is the RefitID whose active view is used as the spawn point for the flying coin.
     /// </summary>
-    int ballonID = 1002;
+    int balloonID = 1002;
     const float SCALE_TIME = 0.65f;
     const int SUPER_COUNT = 2;
     public void Init()
@@ -45,9 +45,9 @@ public class Refit : MonoBehaviour
     /// Returns child 0 of the last active variant under the "1002" node, or null when that node is
     /// missing, empty or hidden.
     /// </summary>
-    public Transform GetBallonTR()
+    public Transform GetBalloonTR()
     {
-        var refitParents = refitParentList.Where(x => x.name == $"{ballonID}");
+        var refitParents = refitParentList.Where(x => x.name == $"{balloonID}");
         foreach (var rTr in refitParents)
         {
             Transform activeVariant = null;
@@ -61,8 +61,8 @@ public class Refit : MonoBehaviour
             if (activeVariant == null || activeVariant.childCount < 1)
                 return null;
 
-            var ballonTR = activeVariant.GetChild(0);
-            return ballonTR.gameObject.activeSelf? ballonTR: null;
+            var balloonTR = activeVariant.GetChild(0);
+            return balloonTR.gameObject.activeSelf? balloonTR: null;
         }
         return null;
 

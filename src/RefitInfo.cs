@@ -98,7 +98,7 @@ public class RefitInfo
     public void Refresh()
     {
         // Locked until the grade reaches the unlock level, which goes up with CurLevel.
-        itemState = Singleton<GradeMgr>.Instance.CurGrade >= GetUnlcokLevel() ? RefitItemState.Normal : RefitItemState.Lock;
+        itemState = Singleton<GradeMgr>.Instance.CurGrade >= GetUnlockLevel() ? RefitItemState.Normal : RefitItemState.Lock;
     }
     private const int SUPER_MUL = 5;
 
@@ -300,7 +300,7 @@ public class RefitInfo
     /// 解锁该装修需要的等级要求
     /// </summary>
     /// <returns></returns>
-    public int GetUnlcokLevel()
+    public int GetUnlockLevel()
     {
         // Each world adds 50 levels and each owned level adds AddLevel, e.g. base 10, world 2,
         // AddLevel 3, level 4 gives 10+100+12 = 122.
@@ -316,7 +316,7 @@ public class RefitInfo
     {
         if (itemState == RefitItemState.Lock)
         {
-            return string.Format("{0} {1}", RefLanguage.GetValue("Lv"), GetUnlcokLevel());
+            return string.Format("{0} {1}", RefLanguage.GetValue("Lv"), GetUnlockLevel());
         }
         else if (!IsMax())
         {

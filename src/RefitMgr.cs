@@ -114,7 +114,7 @@ public class RefitMgr : Singleton<RefitMgr>
             // Sorts the stored list in place, so later GetRefitInfoList calls also see the sorted
             // order.
             result = refitInfoDic[stationID];
-            result.Sort(Comperer);
+            result.Sort(Comparer);
         }
         return result;
     }
@@ -135,7 +135,7 @@ public class RefitMgr : Singleton<RefitMgr>
     /// Orders non-max entries before maxed ones, then by ascending unlock level, then by ascending
     /// RefitID.
     /// </summary>
-    public int Comperer(RefitInfo x, RefitInfo y)
+    public int Comparer(RefitInfo x, RefitInfo y)
     {
         if (x.IsMax() && !y.IsMax())
         {
@@ -145,11 +145,11 @@ public class RefitMgr : Singleton<RefitMgr>
         {
             return -1;
         }
-        if (x.GetUnlcokLevel() > y.GetUnlcokLevel())
+        if (x.GetUnlockLevel() > y.GetUnlockLevel())
         {
             return 1;
         }
-        else if (x.GetUnlcokLevel() == y.GetUnlcokLevel())
+        else if (x.GetUnlockLevel() == y.GetUnlockLevel())
         {
             if (x.refRefit.RefitID < y.refRefit.RefitID)
             {
@@ -240,7 +240,7 @@ public class RefitMgr : Singleton<RefitMgr>
     public void AutoRunData()
     {
         // Does nothing until the tutorial step has reached its required level.
-        if (!teachInfo.IsEnoguhLevel())
+        if (!teachInfo.IsEnoughLevel())
         {
             return;
         }

@@ -27,13 +27,13 @@ public class RefitViews : Singleton<RefitViews>
     public void InitMsg()
     {
         Send.RegisterMsg(SendType.GradeChange, OnGradeChange);
-        Send.RegisterMsg(SendType.WorldChange, OnStationChnage);
+        Send.RegisterMsg(SendType.WorldChange, OnStationChange);
         Send.RegisterMsg(SendType.RefitInfoChange, OnRefitInfoChange);
     }
     public void ClearMsg()
     {
         Send.UnregisterMsg(SendType.GradeChange, OnGradeChange);
-        Send.UnregisterMsg(SendType.WorldChange, OnStationChnage);
+        Send.UnregisterMsg(SendType.WorldChange, OnStationChange);
         Send.UnregisterMsg(SendType.RefitInfoChange, OnRefitInfoChange);
     }
 
@@ -61,7 +61,7 @@ public class RefitViews : Singleton<RefitViews>
         RefreshRefit(stationID, searchName);
     }
 
-    private void OnStationChnage(params object[] _objs)
+    private void OnStationChange(params object[] _objs)
     {
         Refresh();
     }
@@ -128,7 +128,7 @@ public class RefitViews : Singleton<RefitViews>
     }
     #endregion
 
-    public Transform GetBallonTrans()
+    public Transform GetBalloonTrans()
     {
         int worldID = Singleton<WorldMgr>.Instance.WorldID;
         if (!refitRootDic.ContainsKey(worldID))
@@ -137,6 +137,6 @@ public class RefitViews : Singleton<RefitViews>
             // Callers must handle null when the current station has no view.
             return null;
         }
-        return refitRootDic[worldID].GetBallonTR();
+        return refitRootDic[worldID].GetBalloonTR();
     }
 }

@@ -5,7 +5,7 @@ using UnityEngine;
 public class RoadChangeColor : MonoBehaviour
 {
 	private MeshRenderer mr;
-	private float warnningTime = 1f;
+	private float warningTime = 1f;
 	private float destoryTime = 1.5f;
 	private float animTime = 0.1f;
 	private Tweener colorTW;
@@ -15,9 +15,9 @@ public class RoadChangeColor : MonoBehaviour
 	private float curTime = 0;
 	private Color roadColor;
 
-	private string warnningColor = "FF8B8BFF";
+	private string warningColor = "FF8B8BFF";
 	private string destoryColor = "FF8B8BFF";
-	private string warnningColor3 = "FFDBD328";
+	private string warningColor3 = "FFDBD328";
 	private string destoryColor3 = "FF8B8B28";
 
 	private void Awake()
@@ -72,7 +72,7 @@ public class RoadChangeColor : MonoBehaviour
 		if (SaboteurMgr.Instance.CurSaboteurInfo.CurState == SaboteurState.Wait)
 		{
 			Util.SetActiveExten(lightEffect, false);
-			UpdateColor(warnningTime, IsWorld3() ? ToolMgr.HexToColor(warnningColor3) : ToolMgr.HexToColor(warnningColor));
+			UpdateColor(warningTime, IsWorld3() ? ToolMgr.HexToColor(warningColor3) : ToolMgr.HexToColor(warningColor));
 		}
 		else if (SaboteurMgr.Instance.CurSaboteurInfo.CurState == SaboteurState.Destory)
 		{

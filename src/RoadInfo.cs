@@ -24,10 +24,10 @@ public class RoadInfo
 	// road升级标准
 	private const int ROAD_UPGRADE_LEVEL = 10;
 	// 最大增加阶段等级
-	private const int MAX_ADD_LEVLE = 2;
-	public RoadInfo(int _staionID)
+	private const int MAX_ADD_LEVEL = 2;
+	public RoadInfo(int _stationID)
 	{
-		StationID = _staionID;
+		StationID = _stationID;
 		// With no saved value the road starts at level 1.
 		m_curRoadLevel = LocalSave.GetInt(SaveKey(), 1);
 	}
@@ -39,7 +39,7 @@ public class RoadInfo
 		// grades, capped at +2. Example: station 1 at grade 75 gives (75 - 50) / 10 = 2, so level
 		// 3.
 		int addLevel = (GradeMgr.Instance.CurGrade - WorldMgr.WORLD_LEVEL * StationID) / ROAD_UPGRADE_LEVEL;
-		addLevel = (addLevel > MAX_ADD_LEVLE)? MAX_ADD_LEVLE : (addLevel < 0) ? 0 : addLevel;
+		addLevel = (addLevel > MAX_ADD_LEVEL)? MAX_ADD_LEVEL : (addLevel < 0) ? 0 : addLevel;
 		int newLevel = defaultLevel + addLevel;
 		// Saving and the UnlockRoad message happen only when the level rises, so repeated calls
 		// announce each unlock once.

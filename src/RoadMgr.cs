@@ -49,7 +49,7 @@ public class RoadMgr : Singleton<RoadMgr>
 		// Shows the deferred notice only once, then removes it.
 		if (unlockTipDic.ContainsKey(stationID))
 		{
-			OpenUnlcokWin();
+			OpenUnlockWin();
 			unlockTipDic.Remove(stationID);
 		}
 	}
@@ -109,13 +109,13 @@ public class RoadMgr : Singleton<RoadMgr>
 		bool isCurStation = (stationID == WorldMgr.Instance.WorldID);
 		if (isCurStation)
 		{
-			OpenUnlcokWin();
+			OpenUnlockWin();
 		}
 
 		return isCurStation;
 	}
 
-	private void OpenUnlcokWin()
+	private void OpenUnlockWin()
 	{
 		BaseWindowWrapper<UnlockWindow>.Instance.SetData(UnlockType.Road);
 		WindowMgr.Instance.OpenWindow<UnlockWindow>();

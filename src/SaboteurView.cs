@@ -39,7 +39,7 @@ public class SaboteurView : Singleton<SaboteurView>
 	#region message
 	public void InitMsg()
 	{
-		Send.RegisterMsg(SendType.WorldChange, OnWolrdChange);
+		Send.RegisterMsg(SendType.WorldChange, OnWorldChange);
 		Send.RegisterMsg(SendType.ShowSaboteur, OnShowSaboteur);
 		Send.RegisterMsg(SendType.HideSaboteur, OnHideSaboteur);
 		Send.RegisterMsg(SendType.SaboteurWaitDestoryTimeChange, OnSaboteurWaitDestoryTimeChange);
@@ -47,14 +47,14 @@ public class SaboteurView : Singleton<SaboteurView>
 
 	public void ClearMsg()
 	{
-		Send.UnregisterMsg(SendType.WorldChange, OnWolrdChange);
+		Send.UnregisterMsg(SendType.WorldChange, OnWorldChange);
 		Send.UnregisterMsg(SendType.ShowSaboteur, OnShowSaboteur);
 		Send.UnregisterMsg(SendType.HideSaboteur, OnHideSaboteur);
 		Send.UnregisterMsg(SendType.SaboteurWaitDestoryTimeChange, OnSaboteurWaitDestoryTimeChange);
 	}
 	#endregion
 
-	private void OnWolrdChange(params object[] _objs)
+	private void OnWorldChange(params object[] _objs)
 	{
 		if (itemView == null)
 		{

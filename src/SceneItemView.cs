@@ -103,7 +103,7 @@ public class SceneItemView : MonoBehaviour
 
 	public void RefreshStationTip()
 	{
-		if (!teachFabric.IsEnoguhLevel())
+		if (!teachFabric.IsEnoughLevel())
 		{
 			animator.gameObject.SetActive(false);
 		}

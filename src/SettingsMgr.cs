@@ -21,13 +21,13 @@ public class SettingsMgr : Singleton<SettingsMgr>
         }
     }
 
-    private bool m_openVirate;
-    public bool OpenVirate
+    private bool m_openVibrate;
+    public bool OpenVibrate
     {
-        get => m_openVirate;
+        get => m_openVibrate;
         set
         {
-            m_openVirate = value;
+            m_openVibrate = value;
             LocalSave.SetBool(OPEN_VIBRATE_KEY, value);
         }
     }
@@ -38,7 +38,7 @@ public class SettingsMgr : Singleton<SettingsMgr>
     {
         // Both switches are on for a new save.
         m_openMusic = LocalSave.GetBool(OPEN_MUSIC_KEY, true);
-        m_openVirate = LocalSave.GetBool(OPEN_VIBRATE_KEY, true);
+        m_openVibrate = LocalSave.GetBool(OPEN_VIBRATE_KEY, true);
 
         // 音效挂在一个不可见、切场景不销毁的物体上
         GameObject go = new GameObject("SettingsMgr_Sound");
@@ -62,7 +62,7 @@ public class SettingsMgr : Singleton<SettingsMgr>
 
     public void PlayVibrate(HapticTypes type)
     {
-        if (!OpenVirate)
+        if (!OpenVibrate)
         {
             return;
         }

@@ -59,7 +59,7 @@ public class SignTipWindow : BaseWindowWrapper<SignTipWindow>
         imgDiamond.SetNativeSize();
         
         // The reward is truncated to an int; for example 12.7 shows as "+12".
-        txtDes.text = string.Format("{0}+{1}", prefix, (int)rewardNum.TurnToDoble());
+        txtDes.text = string.Format("{0}+{1}", prefix, (int)rewardNum.TurnToDouble());
         ToolMgr.SetSprite(imgIcon, signInfo.refSign.IconName);
     }
 

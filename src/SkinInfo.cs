@@ -75,13 +75,13 @@ public class SkinInfo
 
     public string GetLevelDes()
     {
-        return "Lv " + FomatLevel(Level);
+        return "Lv " + FormatLevel(Level);
     }
 
     /// <summary>
     /// Pads single digits to two, e.g. 7 becomes "07"; 10 and up are unchanged.
     /// </summary>
-    private string FomatLevel(int num)
+    private string FormatLevel(int num)
     {
         if (num < 10)
         {

@@ -115,7 +115,7 @@ public class SkinViews : SingletonMonoBehavior<SkinViews>
     private void OnNewSkinChange(object[] _objs)
     {
         SkinInfo skinInfo = (SkinInfo)_objs[0];
-        ShowHelicoper(skinInfo);
+        ShowHelicopter(skinInfo);
     }
 
     private void RefreshCarHB(object[] _objs)
@@ -166,7 +166,7 @@ public class SkinViews : SingletonMonoBehavior<SkinViews>
     /// A new delivery interrupts any running one: the in-flight copy is destroyed and the interrupted
     /// item is refreshed so its level still appears.
     /// </summary>
-    private void ShowHelicoper(SkinInfo skinInfo)
+    private void ShowHelicopter(SkinInfo skinInfo)
     {
         if (putTW != null)
         {

@@ -26,7 +26,7 @@ public class SpinMgr : Singleton<SpinMgr>
     /// <summary>
     /// Six wheel sectors of 60 degrees each make up the full 360-degree turn.
     /// </summary>
-    public const float SINGLE_AREAR_ANGLE = 60f;
+    public const float SINGLE_AREA_ANGLE = 60f;
 
     private const string DAILY_FREE_COUNT = "DAILY_FREE_COUNT";
     private int m_dailyFreeCount;
@@ -104,7 +104,7 @@ public class SpinMgr : Singleton<SpinMgr>
     /// Always returns null; the result arrives later through the RewardSpin message once the ad
     /// reward callback runs.
     /// </summary>
-    public SpinInfo TryFreeUnLcok()
+    public SpinInfo TryFreeUnlock()
     {
         if (IsDailyFree())
         {
@@ -205,7 +205,7 @@ public class SpinMgr : Singleton<SpinMgr>
 
     public string GetNextFreeDes()
     {
-        return Singleton<TimeMgr>.Instance.GetNexDayInterval();
+        return Singleton<TimeMgr>.Instance.GetNextDayInterval();
     }
 
     void ResetDaily()

@@ -45,7 +45,7 @@ public class SpinView
 
     private void ResetAngle(int index)
     {
-        itemGo.transform.localEulerAngles = new Vector3(0, 0, -SpinMgr.SINGLE_AREAR_ANGLE * index);
+        itemGo.transform.localEulerAngles = new Vector3(0, 0, -SpinMgr.SINGLE_AREA_ANGLE * index);
     }
 
     /// <summary>

@@ -213,7 +213,7 @@ public class SpinWindow : BaseWindowWrapper<SpinWindow>
             Tip();
             return;
         }
-        CheckSpinTarget(SpinMgr.Instance.TryFreeUnLcok());
+        CheckSpinTarget(SpinMgr.Instance.TryFreeUnlock());
     }
 
     private void OnBtnDiamondClick()
@@ -279,7 +279,7 @@ public class SpinWindow : BaseWindowWrapper<SpinWindow>
         int itemCount = itemViewList.Count;
         // Slices are 60 degrees apart. For example, with 6 items, a last index of 2 and a target
         // of 4, the wheel turns (4+4)*60 = 480 degrees, plus three full turns.
-        float difAngle = (index + (itemCount - lastIndex)) * SpinMgr.SINGLE_AREAR_ANGLE;
+        float difAngle = (index + (itemCount - lastIndex)) * SpinMgr.SINGLE_AREA_ANGLE;
         lastIndex = index;
         // The current z angle is added so the turn carries on from where the wheel stopped.
         float targetAngle = difAngle + SPIN_ROTATE_ANGLE + spinTR.localEulerAngles.z;

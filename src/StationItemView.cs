@@ -150,7 +150,7 @@ public class StationItemView
             txtLocked.text = string.Format("{0} {1}", RefLanguage.GetValue("LV"), stationInfo.GetUnlockLevel());
             // fillAmount is clamped by Unity UI to 0..1, so the progress value is expected in that
             // range.
-            imgFill.fillAmount = stationInfo.GetUnlcokProgress();
+            imgFill.fillAmount = stationInfo.GetUnlockProgress();
 
             btnChoose.image.color = ToolMgr.HexToColor(strLock);
             lockGO.SetActive(true);
@@ -160,7 +160,7 @@ public class StationItemView
 
     private void OnBtnUnlockClick()
     {
-        stationInfo.TryUnlcock();
+        stationInfo.TryUnlock();
     }
 
     private void OnBtnChooseClick()

@@ -41,7 +41,7 @@ public class TeachInfo
     public void Update()
     {
         if (carData == null) return;
-        if (!IsEnoguhLevel()) return;
+        if (!IsEnoughLevel()) return;
         // Once the time is reached counting stops, but CanShowTeach is still sent on each frame
         // that first crosses it, and never again after.
         if (CanShow()) return;
@@ -56,13 +56,13 @@ public class TeachInfo
     {
         return string.Format("Teach_Cut_Down_{0}", teach_Index);
     }
-    public bool IsEnoguhLevel()
+    public bool IsEnoughLevel()
     {
         return carData.DataLevel >= TeachLevel;
     }
     public bool CanShow()
     {
-        if (!IsEnoguhLevel()) return false;
+        if (!IsEnoughLevel()) return false;
         return CurTime >= teach_Time;
     }
     public bool IsEqualIndex()

@@ -19,7 +19,7 @@ public class TestCarMove : MonoBehaviour
     //速度
     public float speed = 30f;
     private float driftAngle;
-    public float DriftAngel { get { return driftAngle; } set { driftAngle = value; } }
+    public float DriftAngle { get { return driftAngle; } set { driftAngle = value; } }
 
     float driftSpeed = 1f;
     float trailTime = 1f;
@@ -83,7 +83,7 @@ public class TestCarMove : MonoBehaviour
     {
         // Only the child "Car" is rotated, so the drift angle adds to the path rotation instead of
         // replacing it.
-        carRootTR.transform.localEulerAngles = new Vector3(0, DriftAngel, 0);
+        carRootTR.transform.localEulerAngles = new Vector3(0, DriftAngle, 0);
         if (CurCarState == CarState.Drift)
         {
             // While drifting the trail timer stays full; after drifting ends trails remain for
@@ -167,8 +167,8 @@ public class TestCarMove : MonoBehaviour
     /// <param name="dir"></param>
     void DriftTW(float dir)
     {
-        float drifAngleTime = 0.45f;
-        float drifAngleSpeedTime = 0.3f;
+        float driftAngleTime = 0.45f;
+        float driftAngleSpeedTime = 0.3f;
 
         // With driveAngle 40 a direction of 1 tilts to 40 degrees, -1 to -40, 0 back to straight.
         float angle = driveAngle * dir;
@@ -176,8 +176,8 @@ public class TestCarMove : MonoBehaviour
         float targetSpeed = dir == 0 ? 1 : 0.75f;
         // Killing the running tweens first keeps two tweens from writing the same angle at once.
         StopDriftTw();
-        driftTW = DOTween.To(() => DriftAngel, (x) => DriftAngel = x, angle, drifAngleTime).SetEase(Ease.OutCubic);
-        speedTW = DOTween.To(() => driftSpeed, (x) => driftSpeed = x, targetSpeed, drifAngleSpeedTime).SetEase(Ease.OutCubic);
+        driftTW = DOTween.To(() => DriftAngle, (x) => DriftAngle = x, angle, driftAngleTime).SetEase(Ease.OutCubic);
+        speedTW = DOTween.To(() => driftSpeed, (x) => driftSpeed = x, targetSpeed, driftAngleSpeedTime).SetEase(Ease.OutCubic);
     }
     void StopDriftTw()
     {

@@ -249,7 +249,7 @@ public class TimeMgr : Singleton<TimeMgr>
     /// 下一天的间隔时间
     /// </summary>
     /// <returns></returns>
-    public string GetNexDayInterval()
+    public string GetNextDayInterval()
     {
         // Time left until midnight: at 22:30:15 this gives "01:29:45"; at exactly midnight Hours
         // is 0, giving "00:00:00".

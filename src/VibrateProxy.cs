@@ -55,14 +55,14 @@ public class VibrateProxy : MonoBehaviour
     /// </summary>
     private void OnBtnVibrateClick()
     {
-        if (Singleton<SettingsMgr>.Instance.OpenVirate)
+        if (Singleton<SettingsMgr>.Instance.OpenVibrate)
         {
-            Singleton<SettingsMgr>.Instance.OpenVirate = false;
+            Singleton<SettingsMgr>.Instance.OpenVibrate = false;
             ToolMgr.SetSprite(imgVibrate, OffName, "UI", false);
         }
         else
         {
-            Singleton<SettingsMgr>.Instance.OpenVirate = true;
+            Singleton<SettingsMgr>.Instance.OpenVibrate = true;
             ToolMgr.SetSprite(imgVibrate, OnName, "UI", false);
         }
 
@@ -76,7 +76,7 @@ public class VibrateProxy : MonoBehaviour
     /// <param name="isSkipAnim">是否跳过动画</param>
     private void Refresh(bool isSkipAnim)
     {
-        bool isOn = Singleton<SettingsMgr>.Instance.OpenVirate;
+        bool isOn = Singleton<SettingsMgr>.Instance.OpenVibrate;
 
         string des = isOn ? "ON" : "OFF";
         txtDes.text = string.Format("{0}: {1}", RefLanguage.GetValue(BtnName), RefLanguage.GetValue(des));

@@ -135,7 +135,7 @@ public class WaitingMgr : Singleton<WaitingMgr>
     public void AutoRunData()
     {
         // Automatic upgrades wait until the wait tutorial's required level is reached.
-        if (!teachInfo.IsEnoguhLevel()) return;
+        if (!teachInfo.IsEnoughLevel()) return;
 
         int worldID = Singleton<WorldMgr>.Instance.WorldID;
         if (!datasDic.ContainsKey(worldID))

@@ -276,7 +276,7 @@ public class WorldMgr : Singleton<WorldMgr>
     {
         foreach (var item in worldInfoList)
         {
-            item.TryUnlcock();
+            item.TryUnlock();
         }
     }
 
@@ -318,7 +318,7 @@ public class WorldMgr : Singleton<WorldMgr>
         // one.
         for (int i = 0; i < worldInfoList.Count; i++)
         {
-            if (worldInfoList[i].IsUnlcok)
+            if (worldInfoList[i].IsUnlock)
             {
                 lastCanUseWorldID = worldInfoList[i].WorldID;
             }
@@ -348,7 +348,7 @@ public class WorldInfo
 
     float curTime;
     bool isInitHuman;
-    float creatorHuamnTime;
+    float creatorHumanTime;
 
     const float BASE_COST = 10000;
     const float COST_MUL = 1000;
@@ -368,13 +368,13 @@ public class WorldInfo
 
     public StationState State { get; private set; }
     private const string UNLOCK_KEY = "UnlockStationId";
-    private bool m_isUnlcok;
-    public bool IsUnlcok
+    private bool m_isUnlock;
+    public bool IsUnlock
     {
-        get => m_isUnlcok;
+        get => m_isUnlock;
         set
         {
-            m_isUnlcok = value;
+            m_isUnlock = value;
             LocalSave.SetBool(UNLOCK_KEY + worldID, value);
         }
     }
@@ -403,7 +403,7 @@ public class WorldInfo
         worldID = _stationID;
         m_isFinishDrive = true;
         m_isTip = LocalSave.GetBool(SAVE_TIP_KEY + worldID, true);
-        m_isUnlcok = LocalSave.GetBool(UNLOCK_KEY + worldID, false);
+        m_isUnlock = LocalSave.GetBool(UNLOCK_KEY + worldID, false);
         m_parkRewardCount = LocalSave.GetInt(PARK_REWARD_COUNT_KEY + worldID, 0);
         if (worldID == 0)
         {
@@ -427,7 +427,7 @@ public class WorldInfo
     public void StartBattle()
     {
         // The first spawn delay is rolled before any passengers are placed.
-        creatorHuamnTime = GetCreateTime();
+        creatorHumanTime = GetCreateTime();
         InitHuman();
         SetState();
     }
@@ -445,7 +445,7 @@ public class WorldInfo
             return;
         }
         UpdateCreatorHuman();
-        UpdateCheckeCreator();
+        UpdateCheckCreator();
     }
 
     #region 更新
@@ -458,15 +458,15 @@ public class WorldInfo
         // Spawning time grows with the world speed upgrade, the double-speed bonus and the tap
         // speed.
         curTime += Time.deltaTime * GetGlobalSpeed() * Singleton<PlayerMgr>.Instance.GetClickSpeed(true);
-        if (curTime >= creatorHuamnTime)
+        if (curTime >= creatorHumanTime)
         {
             curTime = 0;
-            creatorHuamnTime = GetCreateTime();
+            creatorHumanTime = GetCreateTime();
             Send.SendMsg(SendType.CreateHuman, worldID, false);
         }
     }
     //检测是否所有客车已发车
-    void UpdateCheckeCreator()
+    void UpdateCheckCreator()
     {
         if (!IsFinishDrive)
         {
@@ -479,7 +479,7 @@ public class WorldInfo
         }
 
         int bottomWaitSize = (int)Singleton<BottomDataMgr>.Instance.GetDatas(worldID).carData.GetAttribute();
-        int actionWaitCount = Singleton<HumanMgr>.Instance.GetWaitHuamnCount(worldID);
+        int actionWaitCount = Singleton<HumanMgr>.Instance.GetWaitHumanCount(worldID);
         // Sends the smaller of bus capacity and waiting passengers, e.g. capacity 5 with 3 waiting
         // sends 3.
         bottomWaitSize = actionWaitCount < bottomWaitSize ? actionWaitCount : bottomWaitSize;
@@ -539,9 +539,9 @@ public class WorldInfo
     {
         // World 0 is always treated as unlocked and is saved as unlocked on its first pass through
         // here.
-        if (IsUnlcok || worldID == 0)
+        if (IsUnlock || worldID == 0)
         {
-            IsUnlcok = true;
+            IsUnlock = true;
             State = Singleton<WorldMgr>.Instance.WorldID == worldID ? StationState.InUse : StationState.Unlock;
         }
         else
@@ -613,7 +613,7 @@ public class WorldInfo
         return Singleton<CurrencyMgr>.Instance.CurrentGold.IsBiggerThan(GetCost());
     }
 
-    public void TryUnlcock()
+    public void TryUnlock()
     {
         if (CanUnlock())
         {
@@ -629,7 +629,7 @@ public class WorldInfo
 
     void Unlock()
     {
-        IsUnlcok = true;
+        IsUnlock = true;
         Send.SendMsg(SendType.UnlockStation);
         InitHuman();
     }
@@ -689,7 +689,7 @@ public class WorldInfo
     #region New
 
     //等级解锁进度
-    public float GetUnlcokProgress()
+    public float GetUnlockProgress()
     {
         float curGrade = Singleton<GradeMgr>.Instance.CurGrade;
         // Both values are shifted by 1 so progress starts from level 1; for world 1 at level 25
@@ -702,7 +702,7 @@ public class WorldInfo
 
     public string GetUnlockProgressDes()
     {
-        string progressStr = (GetUnlcokProgress() * 100).ToString("0");
+        string progressStr = (GetUnlockProgress() * 100).ToString("0");
         return RefLanguage.GetValue("Unlock") + " " + progressStr + "%";
     }
 

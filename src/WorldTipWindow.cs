@@ -29,7 +29,7 @@ public class WorldTipWindow : BaseWindowWrapper<WorldTipWindow>
 
         // Progress comes from worldInfoList index 1, so the list needs at least two entries; a
         // 0..1 value of 0.456 shows "46%".
-        string curProgress = (Singleton<WorldMgr>.Instance.worldInfoList[1].GetUnlcokProgress() * 100).ToString("0");
+        string curProgress = (Singleton<WorldMgr>.Instance.worldInfoList[1].GetUnlockProgress() * 100).ToString("0");
 
         txtDes.text = RefLanguage.GetValue("Unlock the next world progress") +" "+ curProgress + "%";
     }

@@ -1,6 +1,6 @@
 // Stand-in for Path Creator's BezierPath (PathCreation): here the world-space anchor points of a
 // polyline, whether it closes back to the first, and the game's own additions over the per-anchor drift
-// data (GetFirsetPoint, GetClosestRootPoint, GetDriftData).
+// data (GetFirstPoint, GetClosestRootPoint, GetDriftData).
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -25,7 +25,7 @@ namespace PathCreation
         }
 
         /// <summary>The first anchor, where a car joins the path.</summary>
-        public Vector3 GetFirsetPoint() { return points.Count > 0 ? points[0] : Vector3.zero; }
+        public Vector3 GetFirstPoint() { return points.Count > 0 ? points[0] : Vector3.zero; }
 
         /// <summary>
         /// The anchor after lastIndex (-1: none yet) once pos has reached or passed it, else -1. Anchors are

@@ -13,20 +13,20 @@ public class BigNumberTests
         Assert.Same(n, n.Times(3));
         n.Add(new BigNumber(50));
         n.Minus(new BigNumber(25));
-        Assert.Equal(325, n.TurnToDoble());
+        Assert.Equal(325, n.TurnToDouble());
 
         var copy = new BigNumber(n);
         Assert.Same(copy, copy.SetNumber(1f));
-        Assert.Equal(325, n.TurnToDoble());
+        Assert.Equal(325, n.TurnToDouble());
 
-        Assert.Equal(650, (n + n).TurnToDoble());
-        Assert.Equal(300, (n - new BigNumber(25)).TurnToDoble());
-        Assert.Equal(162.5, (n * 0.5f).TurnToDoble());
-        Assert.Equal(0.25, (new BigNumber(1) / new BigNumber(4)).TurnToDoble());
-        Assert.Equal(325, n.TurnToDoble());
+        Assert.Equal(650, (n + n).TurnToDouble());
+        Assert.Equal(300, (n - new BigNumber(25)).TurnToDouble());
+        Assert.Equal(162.5, (n * 0.5f).TurnToDouble());
+        Assert.Equal(0.25, (new BigNumber(1) / new BigNumber(4)).TurnToDouble());
+        Assert.Equal(325, n.TurnToDouble());
 
         n.ResetBigNum();
-        Assert.Equal(0, n.TurnToDoble());
+        Assert.Equal(0, n.TurnToDouble());
     }
 
     [Theory]

@@ -18,8 +18,8 @@ public class BonusTests
     [Fact] public void DoublesCapAt30MinutesAndPaidUsesNeedDiamonds() => Sandbox.Run(typeof(BonusTests), nameof(RulesBody));
 
     static BonusMgr Bonus => Singleton<BonusMgr>.Instance;
-    static double Earn => Singleton<EarnMgr>.Instance.earnInfoDic[0].GetEarn().TurnToDoble();
-    static double Diamonds => Singleton<CurrencyMgr>.Instance.SuperGold.TurnToDoble();
+    static double Earn => Singleton<EarnMgr>.Instance.earnInfoDic[0].GetEarn().TurnToDouble();
+    static double Diamonds => Singleton<CurrencyMgr>.Instance.SuperGold.TurnToDouble();
     static int AdCount(string id) => Host.Records.Count(r => r == "Ad reward_video " + id);
 
     /// <summary>A returning player whose 14 cars have passed every tutorial step.</summary>
@@ -117,11 +117,11 @@ public class BonusTests
         Assert.Null(Host.Find("ClickGold/Root"));
         Host.RunFrames(3f);
         Assert.NotNull(Host.Find("ClickGold/Root/New_01"));
-        double gold = Singleton<CurrencyMgr>.Instance.CurrentGold.TurnToDoble();
+        double gold = Singleton<CurrencyMgr>.Instance.CurrentGold.TurnToDouble();
         BigNumber pay = Bonus.GetFlyNum().Times(config.station_money_multiplier);
         Assert.True(Host.Tap("ClickGold/Root/New_01"));
         Host.RunFrames(Host.FrameLength);
-        Assert.True(Singleton<CurrencyMgr>.Instance.CurrentGold.TurnToDoble() - gold >= pay.TurnToDoble() - 0.01);
+        Assert.True(Singleton<CurrencyMgr>.Instance.CurrentGold.TurnToDouble() - gold >= pay.TurnToDouble() - 0.01);
         Assert.Contains("txtEarn(Clone): +" + pay, Play.Show());
         Assert.Null(Host.Find("ClickGold/Root"));
         Assert.Empty(Host.Errors);

@@ -67,7 +67,7 @@ public class IdleLoopTests
         Assert.NotEqual(before, car.carInfoGo.transform.position);
         Host.RunFrames(29f);
         Assert.Equal(2, earns.Count);
-        Assert.Equal(30090, Singleton<CurrencyMgr>.Instance.CurrentGold.TurnToDoble());
+        Assert.Equal(30090, Singleton<CurrencyMgr>.Instance.CurrentGold.TurnToDouble());
         Assert.Contains("bottomGold/txtGold: 30.09K", Play.Show("TopPanel"));
         Assert.Empty(Host.Errors);
     }
@@ -178,14 +178,14 @@ public class IdleLoopTests
         LocalSave.SetBool("UnlockStationId1", true);
         var pays = new List<(int world, double gold)>();
         var exps = new List<double>();
-        Send.RegisterMsg(SendType.AddEarn, o => pays.Add((((CarInfo)o[0]).WorldID, Singleton<CurrencyMgr>.Instance.CurrentGold.TurnToDoble())));
-        Send.RegisterMsg(SendType.AddExp, o => exps.Add(((BigNumber)o[0]).TurnToDoble()));
+        Send.RegisterMsg(SendType.AddEarn, o => pays.Add((((CarInfo)o[0]).WorldID, Singleton<CurrencyMgr>.Instance.CurrentGold.TurnToDouble())));
+        Send.RegisterMsg(SendType.AddExp, o => exps.Add(((BigNumber)o[0]).TurnToDouble()));
         Play.Start();
         Host.RunFrames(25f);
         Assert.Contains(pays, p => p.world == 0);
         Assert.Contains(pays, p => p.world == 1);
         // the listener runs before EarnMgr's, so each entry is the gold before that lap's pay
-        var gold = pays.Select(p => p.gold).Append(Singleton<CurrencyMgr>.Instance.CurrentGold.TurnToDoble()).ToList();
+        var gold = pays.Select(p => p.gold).Append(Singleton<CurrencyMgr>.Instance.CurrentGold.TurnToDouble()).ToList();
         for (int i = 0; i < pays.Count; i++)
         {
             double pay = pays[i].world == 0 ? 1125 : 45000;

@@ -93,14 +93,14 @@ public class OrderTests
         Assert.Equal(OrderState.Done, Orders.CurOrderShowInfo.CurOrderState);
         Assert.Matches(@"^2/1$", Orders.CurOrderInfo.taskInfoList[0].GetDes());
         Assert.Null(Host.Find("OrderWindow"));
-        double reward = Singleton<BonusMgr>.Instance.GetShowFlyNum().TurnToDoble() * Singleton<JsonMgr>.Instance.CurJsonInfo.order_reward_multiplier;
-        Assert.Equal(reward, Orders.RewardNum.TurnToDoble(), 3);
+        double reward = Singleton<BonusMgr>.Instance.GetShowFlyNum().TurnToDouble() * Singleton<JsonMgr>.Instance.CurJsonInfo.order_reward_multiplier;
+        Assert.Equal(reward, Orders.RewardNum.TurnToDouble(), 3);
         Assert.Contains("txtGold: +" + Orders.RewardNum, Play.Show("OrderGetRewardWindow"));
 
-        double gold = Singleton<CurrencyMgr>.Instance.CurrentGold.TurnToDoble();
+        double gold = Singleton<CurrencyMgr>.Instance.CurrentGold.TurnToDouble();
         Play.Click("OrderGetRewardWindow/Root/btnCollect");
         Host.RunFrames(0.1f);
-        Assert.InRange(Singleton<CurrencyMgr>.Instance.CurrentGold.TurnToDoble() - gold, 2 * reward, 2.5 * reward);
+        Assert.InRange(Singleton<CurrencyMgr>.Instance.CurrentGold.TurnToDouble() - gold, 2 * reward, 2.5 * reward);
         Assert.Equal(OrderState.None, Orders.CurOrderShowInfo.CurOrderState);
         Assert.Contains("Ad reward_video OtherAD", Host.Records);
         Assert.Empty(Host.Errors);
@@ -124,12 +124,12 @@ public class OrderTests
         SavedOrder(OrderType.High, OrderState.Done, 100, 0f);
         Play.Start();
         // High pays four times the base reward.
-        double reward = Singleton<BonusMgr>.Instance.GetShowFlyNum().TurnToDoble() * Singleton<JsonMgr>.Instance.CurJsonInfo.order_reward_multiplier * 4;
-        Assert.Equal(reward, Orders.RewardNum.TurnToDoble(), 3);
+        double reward = Singleton<BonusMgr>.Instance.GetShowFlyNum().TurnToDouble() * Singleton<JsonMgr>.Instance.CurJsonInfo.order_reward_multiplier * 4;
+        Assert.Equal(reward, Orders.RewardNum.TurnToDouble(), 3);
         Play.Click("TopPanel/Order");
-        double gold = Singleton<CurrencyMgr>.Instance.CurrentGold.TurnToDoble();
+        double gold = Singleton<CurrencyMgr>.Instance.CurrentGold.TurnToDouble();
         Play.Click("OrderGetRewardWindow/Root/btnClose");
-        Assert.InRange(Singleton<CurrencyMgr>.Instance.CurrentGold.TurnToDoble() - gold, reward, 1.5 * reward);
+        Assert.InRange(Singleton<CurrencyMgr>.Instance.CurrentGold.TurnToDouble() - gold, reward, 1.5 * reward);
         Assert.Equal(OrderState.None, Orders.CurOrderShowInfo.CurOrderState);
 
         // New offers: 40, 90, 140 or 190 minutes by chest; laps = cars a minute × minutes × multiplier.

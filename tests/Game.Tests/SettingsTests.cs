@@ -50,7 +50,7 @@ public class SettingsTests
     {
         Play.Start();
         Assert.False(Prefs.OpenMusic);
-        Assert.False(Prefs.OpenVirate);
+        Assert.False(Prefs.OpenVibrate);
         Play.Click("TopPanel/Head/btnSetting");
         Assert.Contains("btnSound/txtDes: Sound: OFF", Play.Show("SettingWindow"));
         Play.Click(Settings + "btnSound");
@@ -122,10 +122,10 @@ public class SettingsTests
         Assert.Equal(3, Host.Texts("PurchWindow").Count(l => l.EndsWith("btnBuy")));
 
         // No billing: a buy changes nothing.
-        double diamonds = Singleton<CurrencyMgr>.Instance.SuperGold.TurnToDoble();
+        double diamonds = Singleton<CurrencyMgr>.Instance.SuperGold.TurnToDouble();
         int records = Host.Records.Count;
         Play.Click("PurchWindow/Root/SR/content/item(Clone)/btnBuy");
-        Assert.Equal(diamonds, Singleton<CurrencyMgr>.Instance.SuperGold.TurnToDoble());
+        Assert.Equal(diamonds, Singleton<CurrencyMgr>.Instance.SuperGold.TurnToDouble());
         Assert.Equal(records, Host.Records.Count);
         Play.Click("PurchWindow/Root/btnClose");
         Assert.Null(Host.Find("PurchWindow"));

@@ -28,14 +28,14 @@ public class SpinSignTests
         Assert.Contains("btnDiamond/txtDiamond: Free", Play.Show("SpinWindow"));
 
         // The first try is free and lands on the gold slice, paying the amount the slice showed.
-        double gold = Money.CurrentGold.TurnToDoble();
+        double gold = Money.CurrentGold.TurnToDouble();
         Play.Click("SpinWindow/Root/btnPay/btnDiamond");
         Assert.Null(Host.Find("SpinTipWindow"));
         Host.RunFrames(3.2f);
         Assert.Contains("txtDes: Earning x" + Spins.spinNum.To3LengthString(), Play.Show("SpinTipWindow"));
         Play.Click("SpinTipWindow/Root/btnSure");
-        Assert.InRange(Money.CurrentGold.TurnToDoble() - gold, Spins.spinNum.TurnToDoble(), Spins.spinNum.TurnToDoble() + 1000);
-        Assert.Equal(0, Money.SuperGold.TurnToDoble());
+        Assert.InRange(Money.CurrentGold.TurnToDouble() - gold, Spins.spinNum.TurnToDouble(), Spins.spinNum.TurnToDouble() + 1000);
+        Assert.Equal(0, Money.SuperGold.TurnToDouble());
 
         // Then by ad: one of the six a day.
         Assert.Contains("btnAD/txtFreeCount: (6/6)", Play.Show("SpinWindow"));
@@ -57,12 +57,12 @@ public class SpinSignTests
         const int draws = 6000;
         Money.AddGold(new BigNumber(draws * SpinMgr.DIAMOND_COST), GoldType.Diamond);
         Assert.Equal(RewardType.Gold, Spins.TryDiamondUnLock().refSpin.RewardType);
-        Assert.Equal(draws * SpinMgr.DIAMOND_COST, Money.SuperGold.TurnToDoble());
+        Assert.Equal(draws * SpinMgr.DIAMOND_COST, Money.SuperGold.TurnToDouble());
 
         // Each later spin costs 50 diamonds; the slice is drawn by weight.
         var counts = Spins.spinInfoList.ToDictionary(s => s, s => 0);
         for (int i = 0; i < draws; i++) counts[Spins.TryDiamondUnLock()]++;
-        Assert.Equal(0, Money.SuperGold.TurnToDoble());
+        Assert.Equal(0, Money.SuperGold.TurnToDouble());
         double total = Spins.spinInfoList.Sum(s => s.refSpin.Weight);
         foreach (var spin in Spins.spinInfoList)
             Assert.InRange(counts[spin] / (double)draws, spin.refSpin.Weight / total - 0.03, spin.refSpin.Weight / total + 0.03);
@@ -71,7 +71,7 @@ public class SpinSignTests
         // Each slice pays its reward when its tip is closed.
         foreach (var spin in Spins.spinInfoList)
         {
-            double diamonds = Money.SuperGold.TurnToDoble();
+            double diamonds = Money.SuperGold.TurnToDouble();
             Send.SendMsg(SendType.RewardSpinResult, spin.refSpin);
             var bonus = spin.refSpin.RewardType switch
             {
@@ -81,7 +81,7 @@ public class SpinSignTests
                 _ => (BonusType?)null,
             };
             if (bonus != null) Assert.True(Singleton<BonusMgr>.Instance.IsGlobalUp(bonus.Value), spin.refSpin.RewardType + " bonus");
-            if (spin.refSpin.RewardType == RewardType.Diamond) Assert.Equal(diamonds + spin.refSpin.RewardNum, Money.SuperGold.TurnToDoble());
+            if (spin.refSpin.RewardType == RewardType.Diamond) Assert.Equal(diamonds + spin.refSpin.RewardNum, Money.SuperGold.TurnToDouble());
         }
         Assert.Empty(Host.Errors);
     }
@@ -99,7 +99,7 @@ public class SpinSignTests
         Assert.Null(Host.Find("SettingRoot"));
 
         Play.Click(Collect);
-        Assert.Equal(10, Money.SuperGold.TurnToDoble());
+        Assert.Equal(10, Money.SuperGold.TurnToDouble());
         Assert.Contains("txtGold: +10", Play.Show("SignTipWindow"));
         Play.Click("SignTipWindow/Root/btnSure");
 
@@ -171,10 +171,10 @@ public class SpinSignTests
         LastPlayedYesterday();
         Play.Start(4f);
         Assert.Equal(0, Spins.DailyFreeCount);
-        double diamonds = Money.SuperGold.TurnToDoble();
+        double diamonds = Money.SuperGold.TurnToDouble();
         Play.Click("TopPanel/Head/btnSetting");
         Play.Click(Collect);
-        Assert.Equal(diamonds + 30, Money.SuperGold.TurnToDoble());
+        Assert.Equal(diamonds + 30, Money.SuperGold.TurnToDouble());
         Assert.Equal(SignState.Signed, Singleton<SignMgr>.Instance.signInfoList[3].signState);
         Assert.Equal(SignState.SignLock, Singleton<SignMgr>.Instance.signInfoList[4].signState);
         Assert.Empty(Host.Errors);

@@ -38,12 +38,12 @@ public class UpgradeTests
     {
         Play.Start();
         // A new player sees the Cars tile alone; a tap pays 90 and shows the next level and cost.
-        double before = Gold.TurnToDoble();
+        double before = Gold.TurnToDouble();
         Play.Click("btnBottom(Clone)");
         Assert.Equal(1, Datas.carData.DataLevel);
         Assert.Equal("x2", TileText("Cars", "txtValue"));
         Assert.Equal("$720", TileText("Cars", "txtUpgrade/txtCost"));
-        Assert.True(before - Gold.TurnToDoble() >= 90);
+        Assert.True(before - Gold.TurnToDouble() >= 90);
 
         // The tutorial then shows Speed and Price.
         Host.RunFrames(3f);
@@ -79,11 +79,11 @@ public class UpgradeTests
         for (int i = 0; i < 60 && Host.Find("SuperUpgradeWindow") == null; i++) TapTile("Speed");
         Host.RunFrames(1f);
         level = Datas.speedData.DataLevel;
-        double gold = Gold.TurnToDoble();
+        double gold = Gold.TurnToDouble();
         BigNumber cost = Datas.speedData.GetCost();
         Play.Click("SuperUpgradeWindow/Root/btnNoThank");
         Assert.Equal(level + 1, Datas.speedData.DataLevel);
-        Assert.True(gold - Gold.TurnToDoble() >= cost.TurnToDoble() * 0.999);
+        Assert.True(gold - Gold.TurnToDouble() >= cost.TurnToDouble() * 0.999);
         Assert.Empty(Host.Errors);
     }
 
@@ -106,11 +106,11 @@ public class UpgradeTests
         const string rows = "FacilitiesWindow/Root/part/stationRoot/content";
         Assert.Equal("Capacity x3", Text(Row(rows, "Station"), "txtValue"));
         Assert.Equal("$2K", Text(Row(rows, "Station"), "btnUpgrade/txtCost"));
-        double gold = Gold.TurnToDoble();
+        double gold = Gold.TurnToDouble();
         Assert.True(Tap(Row(rows, "Station"), "btnUpgrade"));
         Assert.True(Tap(Row(rows, "Queue"), "btnUpgrade"));
         Assert.True(Tap(Row(rows, "Customers"), "btnUpgrade"));
-        Assert.InRange(gold - Gold.TurnToDoble(), 2000 + 2240 + 2560, 2000 + 2240 + 2560 + 100);
+        Assert.InRange(gold - Gold.TurnToDouble(), 2000 + 2240 + 2560, 2000 + 2240 + 2560 + 100);
         var wait = Singleton<WaitingMgr>.Instance.GetWaitData(0);
         Assert.Equal((1, 1, 1), (wait.capacityInfo.DataLevel, wait.QueueInfo.DataLevel, wait.customersInfo.DataLevel));
         Assert.Equal("Capacity x4", Text(Row(rows, "Station"), "txtValue"));
@@ -141,10 +141,10 @@ public class UpgradeTests
         // The Refit page (new at this step) sells the balloon for the price it shows.
         Play.Click("btnWait");
         Assert.Equal("$2K", Text(Row(rows, "Balloon"), "btnUpgrade/txtCost"));
-        double gold = Gold.TurnToDoble();
+        double gold = Gold.TurnToDouble();
         Assert.True(Tap(Row(rows, "Balloon"), "btnUpgrade"));
         Assert.Equal(1, balloon.CurLevel);
-        Assert.InRange(gold - Gold.TurnToDoble(), 2000, 2100);
+        Assert.InRange(gold - Gold.TurnToDouble(), 2000, 2100);
         Assert.Null(Host.Find("FacilitiesWindow"));
         Host.RunFrames(0.5f);
         Assert.Contains("txtDes: Unlock a new refit!", Play.Show("UnlockWindow"));
@@ -179,7 +179,7 @@ public class UpgradeTests
         Assert.Empty(Host.Errors);
     }
 
-    static void Near(double expected, BigNumber actual) => Assert.InRange(actual.TurnToDoble(), expected * 0.99999, expected * 1.00001);
+    static void Near(double expected, BigNumber actual) => Assert.InRange(actual.TurnToDouble(), expected * 0.99999, expected * 1.00001);
 
     static void SetGold(double gold)
     {
@@ -266,11 +266,11 @@ public class UpgradeTests
         Assert.Equal(1, Datas.speedData.DataLevel);
         SetGold(2001);
         Assert.True(capacity.TryUpgrade(false));
-        Assert.Equal(1, Gold.TurnToDoble(), 0);
+        Assert.Equal(1, Gold.TurnToDouble(), 0);
         SetGold(801);
         trees.TryUpgrade(false);
         Assert.Equal(1, trees.CurLevel);
-        Assert.Equal(1, Gold.TurnToDoble(), 0);
+        Assert.Equal(1, Gold.TurnToDouble(), 0);
         SetGold(10001);
         Assert.True(france.CanUnlock());
 

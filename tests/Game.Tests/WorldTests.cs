@@ -7,8 +7,8 @@ using Xunit;
 public class WorldTests
 {
     static GradeMgr Grade => Singleton<GradeMgr>.Instance;
-    static double Gold => Singleton<CurrencyMgr>.Instance.CurrentGold.TurnToDoble();
-    static double LevelReward => Math.Max(Singleton<WorldMgr>.Instance.GetTotatlMinEarn().TurnToDoble(), 500);
+    static double Gold => Singleton<CurrencyMgr>.Instance.CurrentGold.TurnToDouble();
+    static double LevelReward => Math.Max(Singleton<WorldMgr>.Instance.GetTotatlMinEarn().TurnToDouble(), 500);
 
     [Fact] public void LapsBringLevelUps() => Sandbox.Run(typeof(WorldTests), nameof(LevelUpBody));
     static void LevelUpBody()
@@ -193,7 +193,7 @@ public class WorldTests
                 (Open(Refit(0, "Trees")), Open(Refit(0, "Balloon")), Open(Refit(0, "Fountain")), Open(Refit(0, "Speed Up")), Open(Refit(1, "Trees"))));
         }
         // A world costs 10000 x 1000^(w-1).
-        Assert.Equal((1e4, 1e10), (worlds[1].GetCost().TurnToDoble(), worlds[3].GetCost().TurnToDoble()));
+        Assert.Equal((1e4, 1e10), (worlds[1].GetCost().TurnToDouble(), worlds[3].GetCost().TurnToDouble()));
         Assert.Empty(Host.Errors);
     }
 
