@@ -555,7 +555,7 @@ public class BonusMgr : Singleton<BonusMgr>
 	{
 		float rate = 0.02f;
 		BigNumber minPrice = new BigNumber(500f);
-		var price = Singleton<WorldMgr>.Instance.GetTotatlMinEarn().Times(rate);
+		var price = Singleton<WorldMgr>.Instance.GetTotalMinEarn().Times(rate);
 		if (price <= minPrice)
 		{
 			price = minPrice;

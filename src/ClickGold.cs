@@ -16,7 +16,7 @@ public class ClickGold
     GameObject effectGO;
     BoxCollider boxCollider;
 
-    float heighOffset = 50;
+    float heightOffset = 50;
 
     private Vector3 txtSpawnPos = new Vector3(81.47f, 18.9f, 17.34f);
     private Vector3 rootPos = new Vector3(81.47f, 14.9f, 17.34f);
@@ -113,8 +113,8 @@ public class ClickGold
 
         Vector3 startPos = rootGO.transform.position;
         Vector3 endPos = rootPos;
-        // The control point sits midway, raised by heighOffset (50), which arcs the path upward.
-        Vector3 controlPos = (endPos + startPos) / 2 + new Vector3(0, heighOffset);
+        // The control point sits midway, raised by heightOffset (50), which arcs the path upward.
+        Vector3 controlPos = (endPos + startPos) / 2 + new Vector3(0, heightOffset);
 
         Vector3[] paths = ToolMgr.Bezier(startPos, controlPos, endPos, segmentNum).ToArray();
 

@@ -129,7 +129,7 @@ public class GradeMgr : Singleton<GradeMgr>
 
     private BigNumber GetLevelReward()
     {
-        BigNumber reward = Singleton<WorldMgr>.Instance.GetTotatlMinEarn();
+        BigNumber reward = Singleton<WorldMgr>.Instance.GetTotalMinEarn();
         if (reward <= new BigNumber(MIN_LEVEL_REWARD))
         {
             reward = new BigNumber(MIN_LEVEL_REWARD);

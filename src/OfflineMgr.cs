@@ -89,7 +89,7 @@ public class OfflineMgr : Singleton<OfflineMgr>
     private void InitOfflineMoney()
     {
         offlineDic.Clear();
-        BigNumber earnMin = Singleton<WorldMgr>.Instance.GetTotatlMinEarn();
+        BigNumber earnMin = Singleton<WorldMgr>.Instance.GetTotalMinEarn();
         // Per-minute earnings times 0.00125 * 60 = 0.075 form the base for each table row.
         BigNumber offMinMoney = new BigNumber().SetNumber(earnMin.Times(OFFLINE_MAX_MUL * TO_HOUR));
         for (int i = 0; i < RefOffline.cacheMap.Count; i++)

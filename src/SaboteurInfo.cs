@@ -56,7 +56,7 @@ public class SaboteurInfo
 		Send.SendMsg(SendType.ClearSaboteur);
 	}
 
-	public void Updata()
+	public void Update()
 	{
 		if (pathCreator == null)
 		{

@@ -128,7 +128,7 @@ public class SaboteurMgr : Singleton<SaboteurMgr>
 	{
 		if (saboteurInfo != null)
 		{
-			saboteurInfo.Updata();
+			saboteurInfo.Update();
 		}
 	}
 

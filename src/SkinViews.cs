@@ -27,7 +27,7 @@ public class SkinViews : SingletonMonoBehavior<SkinViews>
     private float flyTime = 2.5f;
 
     private const float LIMIT_POS_DOWN = 6;
-    private const float HELICOPTER_HEIGH = 0.45f;
+    private const float HELICOPTER_HEIGHT = 0.45f;
     private const float HIDE_POS_Z = -17;
     private const float LIMIT_POS_LEFT = 19.75f;
     private const float LIMIT_POS_RIGHT = 18.6f;
@@ -194,7 +194,7 @@ public class SkinViews : SingletonMonoBehavior<SkinViews>
         MoveCamera(curItemView.CarGO.transform);
         targetCarGO = curItemView.CarGO;
 
-        HelicopterTR.position = new Vector3(targetCarGO.transform.position.x, HELICOPTER_HEIGH, HIDE_POS_Z);
+        HelicopterTR.position = new Vector3(targetCarGO.transform.position.x, HELICOPTER_HEIGHT, HIDE_POS_Z);
         HelicopterTR.localEulerAngles = Vector3.zero;
         // Earlier copies are destroyed immediately since the loop always removes child 0 and
         // relies on childCount shrinking at once.

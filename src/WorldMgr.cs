@@ -250,7 +250,7 @@ public class WorldMgr : Singleton<WorldMgr>
         return false;
     }
 
-    public BigNumber GetTotatlMinEarn()
+    public BigNumber GetTotalMinEarn()
     {
         BigNumber totalEarn = new BigNumber(null, 0);
         // Adds per-minute earnings only for worlds that are unlocked or in use; locked worlds give

@@ -23,7 +23,7 @@ public class OfflineTests
     static double Gold => Singleton<CurrencyMgr>.Instance.CurrentGold.TurnToDouble();
     static double Total => Singleton<OfflineMgr>.Instance.TotalMoney.TurnToDouble();
     /// <summary>The table's unit: 0.075 of a minute's earnings, paid Multiple times an hour.</summary>
-    static double Unit => Singleton<WorldMgr>.Instance.GetTotatlMinEarn().TurnToDouble() * 0.075;
+    static double Unit => Singleton<WorldMgr>.Instance.GetTotalMinEarn().TurnToDouble() * 0.075;
     static double Rows(int from, int to) => Enumerable.Range(from, to - from + 1).Sum(i => RefOffline.GetRef(i).Multiple);
 
     /// <summary>A saved time `seconds` ago, as a returning player's save holds it.</summary>

@@ -8,7 +8,7 @@ public class WorldTests
 {
     static GradeMgr Grade => Singleton<GradeMgr>.Instance;
     static double Gold => Singleton<CurrencyMgr>.Instance.CurrentGold.TurnToDouble();
-    static double LevelReward => Math.Max(Singleton<WorldMgr>.Instance.GetTotatlMinEarn().TurnToDouble(), 500);
+    static double LevelReward => Math.Max(Singleton<WorldMgr>.Instance.GetTotalMinEarn().TurnToDouble(), 500);
 
     [Fact] public void LapsBringLevelUps() => Sandbox.Run(typeof(WorldTests), nameof(LevelUpBody));
     static void LevelUpBody()
