@@ -268,7 +268,7 @@ public class HumanMgr : Singleton<HumanMgr>
     }
     private void RemoveHuman(int worldID, HumanInfo _humanInfo)
     {
-        List<HumanInfo> list = new List<HumanInfo>();
+        List<HumanInfo> list;
         if (!humanInfoDic.ContainsKey(worldID))
         {
             return;
@@ -290,7 +290,7 @@ public class HumanMgr : Singleton<HumanMgr>
     /// <param name="worldID"></param>
     private void RefreshEnterHuman(int worldID)
     {
-        List<HumanInfo> list = new List<HumanInfo>();
+        List<HumanInfo> list;
         if (!humanInfoDic.ContainsKey(worldID))
         {
             return;
@@ -363,7 +363,7 @@ public class HumanMgr : Singleton<HumanMgr>
     public HumanInfo GetWaitCarHuman(int worldID)
     {
         HumanInfo result = null;
-        List<HumanInfo> list = new List<HumanInfo>();
+        List<HumanInfo> list;
         if (!humanInfoDic.ContainsKey(worldID))
         {
             return null;
@@ -407,7 +407,7 @@ public class HumanMgr : Singleton<HumanMgr>
     /// <param name="worldID"></param>
     private void SortHumanList(int worldID)
     {
-        List<HumanInfo> list = new List<HumanInfo>();
+        List<HumanInfo> list;
         if (!humanInfoDic.ContainsKey(worldID))
         {
             return;

@@ -87,7 +87,7 @@ public class WaitingMgr : Singleton<WaitingMgr>
     {
         bool result = false;
         int worldID = Singleton<WorldMgr>.Instance.WorldID;
-        WaitData data = new WaitData();
+        WaitData data;
         if (!datasDic.ContainsKey(worldID))
         {
             return result;
